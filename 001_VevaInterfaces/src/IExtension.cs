@@ -1,0 +1,7 @@
+namespace VevaInterfaces
+{
+    public interface IExtension
+    {
+        void OnRemove();
+    }
+}

@@ -1,0 +1,9 @@
+namespace VevaInterfaces
+{
+    using System.Windows.Media;
+
+    public interface ISupportColor
+    {
+        SolidColorBrush BorderColor { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace VevaInterfaces
+{
+    public interface ISupportOpacity
+    {
+        double Opacity { get; set; }
+    }
+}

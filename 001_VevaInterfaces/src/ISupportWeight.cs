@@ -1,0 +1,7 @@
+namespace VevaInterfaces
+{
+    public interface ISupportWeight
+    {
+        double BorderLineWidth { get; set; }
+    }
+}

@@ -1,0 +1,63 @@
+using System;
+using System.Collections.Specialized;
+using System.Linq;
+
+namespace CommonLightweightUtils.Collections.CollectionChanges
+{
+    public class CollectionChangedAction<T>
+    {
+        public CollectionAddDelegate<T> AddDelegate { get; set; }
+
+        public CollectionRemoveDelegate<T> RemoveDelegate { get; set; }
+
+        public CollectionReplaceDelegate<T> ReplaceDelegate { get; set; }
+
+        public CollectionMoveDelegate<T> MoveDelegate { get; set; }
+
+        public CollectionResetDelegate<T> ResetDelegate { get; set; }
+
+        /// <summary>
+        /// Add, Remove and Replace invoke their delegate without a null check, so an unset one
+        /// throws NullReferenceException; Reset and Move are optional.
+        /// </summary>
+        public void Execute(CollectionChangedInfo<T> collectionChangedInfo)
+        {
+            var action = collectionChangedInfo.CollectionChangedEventArgs.Action;
+            var collection = collectionChangedInfo.OwnerCollection;
+            var @event = collectionChangedInfo.CollectionChangedEventArgs;
+
+            switch (action)
+            {
+                case NotifyCollectionChangedAction.Reset:
+                    ResetDelegate?.Invoke(collection);
+                    break;
+                case NotifyCollectionChangedAction.Add:
+                    // Cast<T> throws InvalidCastException if an item cannot be cast to T.
+                    var addedValues = @event.NewItems
+                                         .Cast<T>()
+                                         .Select((item) => item)
+                                         .ToList();
+                    AddDelegate(collection, addedValues);
+                    break;
+                case NotifyCollectionChangedAction.Remove:
+                    var removedValues = @event.OldItems
+                                            .Cast<T>()
+                                            .Select((item) => item)
+                                            .ToList();
+                    RemoveDelegate(collection, removedValues);
+                    break;
+                case NotifyCollectionChangedAction.Replace:
+                    // Only the first new item is passed; the delegate gets OldStartingIndex, not
+                    // the old item, so it reads the collection itself to locate the slot.
+                    var newReplacedItem = (T) @event.NewItems[0];
+                    ReplaceDelegate.Invoke(collection, @event.OldStartingIndex, newReplacedItem);
+                    break;
+                case NotifyCollectionChangedAction.Move:
+                    MoveDelegate?.Invoke(collection, @event.OldStartingIndex, @event.NewStartingIndex);
+                    break;
+                default:
+                    throw new ArgumentOutOfRangeException(nameof(action));
+            }
+        }
+    }
+}

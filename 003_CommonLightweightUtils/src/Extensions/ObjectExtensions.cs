@@ -1,0 +1,25 @@
+using System.Collections.Generic;
+using System.Linq;
+
+namespace CommonLightweightUtils.Extensions
+{
+    public static class ObjectExtensions
+    {
+        /// <summary>
+        /// Compares with Equals on each argument.
+        /// </summary>
+        public static bool In<T>(this T instance, params T[] args)
+        {
+            return args.Any((arg) => arg.Equals(instance));
+        }
+
+        /// <summary>
+        /// Wraps a single value as a one-item sequence. The value is produced lazily when the
+        /// sequence is enumerated.
+        /// </summary>
+        public static IEnumerable<T> ToEnumerable<T>(this T instance)
+        {
+            yield return instance;
+        }
+    }
+}

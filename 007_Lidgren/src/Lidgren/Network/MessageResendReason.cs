@@ -1,0 +1,8 @@
+namespace Lidgren.Network
+{
+	internal enum MessageResendReason
+	{
+		Delay,
+		HoleInSequence
+	}
+}

@@ -1,0 +1,67 @@
+using System.Collections.Generic;
+using System.Collections.Immutable;
+using UndoRedo.Contracts;
+using System.Linq;
+
+namespace UndoRedo.Core.Actions
+{
+    public class UndoableCompositeAction : IUndoableAction
+    {
+        private readonly IImmutableList<IUndoableAction> _compoisiteUndoableActions;
+
+        /// <summary>
+        /// The array is copied into an immutable list, so later changes to the caller's array have
+        /// no effect.
+        /// </summary>
+        public UndoableCompositeAction(string localizedDescription, params IUndoableAction[] compoisiteUndoableActions)
+            : this(localizedDescription, compoisiteUndoableActions.ToImmutableList())
+        {
+        }
+
+        public UndoableCompositeAction(string localizedDescription, IImmutableList<IUndoableAction> compoisiteUndoableActions)
+        {
+            Description = localizedDescription;
+
+            _compoisiteUndoableActions = compoisiteUndoableActions;
+        }
+
+        public string Description { get; }
+
+        public IEnumerable<IUndoAffectedElement> AffectedElements
+        {
+            // Evaluated lazily on each read, so it reflects the children as they are at that time.
+            get { return _compoisiteUndoableActions.SelectMany(x => x.AffectedElements); }
+        }
+
+        public void Do()
+        {
+            foreach (IUndoableAction specialIfSetAction in _compoisiteUndoableActions)
+            {
+                specialIfSetAction.Do();
+            }
+        }
+
+        /// <summary>
+        /// Children are undone in the same order they were done, not in reverse. Any child that
+        /// depends on an earlier one is affected by this.
+        /// </summary>
+        public void Undo()
+        {
+            foreach (IUndoableAction specialIfSetAction in _compoisiteUndoableActions)
+            {
+                specialIfSetAction.Undo();
+            }
+        }
+
+        /// <summary>
+        /// One child throwing stops the loop and leaves the remaining children undisposed.
+        /// </summary>
+        public void Dispose()
+        {
+            foreach (IUndoableAction specialIfSetAction in _compoisiteUndoableActions)
+            {
+                specialIfSetAction.Dispose();
+            }
+        }
+    }
+}
