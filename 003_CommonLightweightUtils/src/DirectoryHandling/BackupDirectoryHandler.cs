@@ -5,7 +5,7 @@ namespace CommonLightweightUtils.DirectoryHandling
 {
     public static class BackupDirectoryHandler
     {
-        public static void MoveToBackup(IEnumerable<DirectoryBackupDescriptor> backupDescriptors)
+        public static void MoveToBackup(this IEnumerable<DirectoryBackupDescriptor> backupDescriptors)
         {
             foreach (DirectoryBackupDescriptor backupDescriptor in backupDescriptors)
             {
@@ -37,7 +37,7 @@ namespace CommonLightweightUtils.DirectoryHandling
             DirectoryHandler.CopyFullyRecursive(sourceDirectory, targetDirectory);
         }
 
-        public static void RestoreDirectories(IEnumerable<DirectoryBackupDescriptor> backupDescriptors)
+        public static void RestoreDirectories(this IEnumerable<DirectoryBackupDescriptor> backupDescriptors)
         {
             foreach (DirectoryBackupDescriptor backupDescriptor in backupDescriptors)
             {
@@ -60,7 +60,7 @@ namespace CommonLightweightUtils.DirectoryHandling
             DirectoryHandler.DeleteDirectoryIfEmpty(backupDescriptor.BackupPath);
         }
 
-        public static void DeleteBackupDirectories(IEnumerable<DirectoryBackupDescriptor> backupDescriptors)
+        public static void DeleteBackupDirectories(this IEnumerable<DirectoryBackupDescriptor> backupDescriptors)
         {
             foreach (DirectoryBackupDescriptor backupDescriptor in backupDescriptors)
             {

@@ -32,12 +32,12 @@ namespace CommonLightweightUtils.Dispose
 
         public bool TryRefDispose()
         {
-            // With 1 or fewer references left, the inner object is disposed and true is returned;
-            // otherwise one reference is dropped. For example, starting at 3, two calls return
-            // false and the third disposes.
+            // With 1 or fewer references left, the inner object is disposed once (through Dispose,
+            // which zeroes the count) and true is returned; otherwise one reference is dropped.
+            // For example, starting at 3, two calls return false and the third disposes.
             if (_refCount <= 1)
             {
-                _disposable.Dispose();
+                Dispose();
                 return true;
             }
 

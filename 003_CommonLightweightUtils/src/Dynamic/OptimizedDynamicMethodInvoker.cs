@@ -32,8 +32,15 @@ namespace CommonLightweightUtils.Dynamic
             // calls; the call itself is dispatched by name with the given args.
             var methodInfo = _optimizedMethodResolver.ResolveMethod(methodName);
 
-            // Void methods go through InvokeMemberAction and yield a null result. Both branches
-            // return true, and exceptions from the call propagate to the caller.
+            // An unknown method name returns false. Void methods go through InvokeMemberAction and
+            // yield a null result. Both branches return true, and exceptions from the call
+            // propagate to the caller.
+            if (methodInfo == null)
+            {
+                result = null;
+                return false;
+            }
+
             if (methodInfo.ReturnType == typeof(void))
             {
                 ImpromptuInterface.Impromptu.InvokeMemberAction(_instance, methodName, args);

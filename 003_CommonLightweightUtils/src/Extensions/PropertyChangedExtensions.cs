@@ -16,8 +16,8 @@ namespace CommonLightweightUtils.Extensions
     public static class PropertyChangedExtensions
     {
         /// <summary>
-        /// Writes the field and raises only when there are listeners and the value differs; with no
-        /// handler the field is left unchanged and false is returned.
+        /// Writes the field when the value differs and raises only when there are listeners; false
+        /// is returned when nothing changed or nobody listens.
         /// </summary>
         public static bool RaiseIfPropertyChanged<T>(
             [CanBeNull] this PropertyChangedEventHandler propertyChangedEventHandler,
@@ -26,9 +26,6 @@ namespace CommonLightweightUtils.Extensions
             T newValue,
             [CallerMemberName] string propertyName = null)
         {
-            if (propertyChangedEventHandler == null)
-                return false;
-
             var oldValue = backingFieldAccessor.Value;
             // Object.Equals handles nulls on both sides, so null to null counts as no change.
             if (Equals(oldValue, newValue))
@@ -37,6 +34,9 @@ namespace CommonLightweightUtils.Extensions
             // The field is written before raising so handlers reading the property see the new
             // value.
             backingFieldAccessor.Value = newValue;
+            if (propertyChangedEventHandler == null)
+                return false;
+
             // Sending the old and new values lets subscribers skip reading the property back.
             propertyChangedEventHandler(sender, new PropertyValueChangedEventArgs<T>(propertyName, oldValue, newValue));
             return true;

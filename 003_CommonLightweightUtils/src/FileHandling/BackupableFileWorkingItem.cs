@@ -21,7 +21,7 @@ namespace CommonLightweightUtils.FileHandling
     /// </summary>
     public static class BackupFileHandler
     {
-        public static void MoveToBackup(IEnumerable<FileBackupDescriptor> backupDescriptors)
+        public static void MoveToBackup(this IEnumerable<FileBackupDescriptor> backupDescriptors)
         {
             foreach (var backupDescriptor in backupDescriptors)
             {
@@ -52,7 +52,7 @@ namespace CommonLightweightUtils.FileHandling
             System.IO.File.Copy(sourceFullFileName, backupFullfile, true);
         }
 
-        public static void RestoreFiles(IEnumerable<FileBackupDescriptor> backupDescriptors)
+        public static void RestoreFiles(this IEnumerable<FileBackupDescriptor> backupDescriptors)
         {
             foreach (var backupDescriptor in backupDescriptors)
             {
@@ -73,7 +73,7 @@ namespace CommonLightweightUtils.FileHandling
             DirectoryHandler.DeleteDirectoryIfEmpty(backupDescriptor.BackupFilePath);
         }
 
-        public static void SafeDeleteBackupFiles(IEnumerable<FileBackupDescriptor> backupDescriptors)
+        public static void SafeDeleteBackupFiles(this IEnumerable<FileBackupDescriptor> backupDescriptors)
         {
             foreach (var backupDescriptor in backupDescriptors)
             {

@@ -47,10 +47,10 @@ namespace CommonLightweightUtils.Collections.CollectionChanges
                     RemoveDelegate(collection, removedValues);
                     break;
                 case NotifyCollectionChangedAction.Replace:
-                    // Only the first new item is passed; the delegate gets OldStartingIndex, not
-                    // the old item, so it reads the collection itself to locate the slot.
+                    // Only the first replaced item is passed, with the item it replaced: the
+                    // collection already holds the new one at OldStartingIndex.
                     var newReplacedItem = (T) @event.NewItems[0];
-                    ReplaceDelegate.Invoke(collection, @event.OldStartingIndex, newReplacedItem);
+                    ReplaceDelegate.Invoke(collection, @event.OldStartingIndex, (T) @event.OldItems[0], newReplacedItem);
                     break;
                 case NotifyCollectionChangedAction.Move:
                     MoveDelegate?.Invoke(collection, @event.OldStartingIndex, @event.NewStartingIndex);

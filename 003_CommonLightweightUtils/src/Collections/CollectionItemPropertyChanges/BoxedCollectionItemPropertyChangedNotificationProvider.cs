@@ -71,14 +71,14 @@ namespace CommonLightweightUtils.Collections.CollectionItemPropertyChanges
                                         removedItems);
                             })
                             .WithReplaceAction(
-                                    (collection, replacedItemIndex, newItems) =>
+                                    (collection, replacedItemIndex, oldItem, newItems) =>
                                     {
                                         // Runs as the outer collection's CollectionChanged is
                                         // raised, when the new item already sits at the index, so
-                                        // the delegate gets the new item here and its inner
-                                        // provider is looked up by collection and disposed.
+                                        // the inner provider of the old item is looked up by its
+                                        // collection and disposed.
                                         UnSubscribeFromInnerCollectionItemsPropertyChanged
-                                        (collection[replacedItemIndex]
+                                        (oldItem
                                                 .ToEnumerable());
                                         SubscribeToInnerCollectionItemsPropertyChanged(newItems
                                                 .ToEnumerable());

@@ -49,9 +49,12 @@ namespace CommonLightweightUtils.Extensions.Synchronization
                     }
                     else
                     {
+                        // Every item goes to the slot mirrored before the insert, so each pushes
+                        // the previous one behind it and the batch lands reversed.
+                        var mirroredIndex = targetCollection.Count - args.NewStartingIndex;
                         foreach (var item in newItems)
                         {
-                            targetCollection.Insert(targetCollection.Count - args.NewStartingIndex, item);
+                            targetCollection.Insert(mirroredIndex, item);
                         }
                     }
                     break;

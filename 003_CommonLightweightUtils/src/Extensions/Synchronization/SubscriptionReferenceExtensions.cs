@@ -29,11 +29,12 @@ namespace CommonLightweightUtils.Extensions.Synchronization
 
         public static void UnsubscribeWithRefCount<T>(this Dictionary<T, IDisposable> subscriptions, T itemToUnsubscribe)
         {
-            // The entry is removed when it has no ref counter or when TryRefDispose returns false.
+            // A plain entry is one reference: it is disposed and removed. A ref-counted entry drops
+            // one reference and is removed once TryRefDispose has disposed its last one.
             subscriptions.TryRemoveConditionally(itemToUnsubscribe, (key, val) =>
             {
-                var refCount = val as RefCountDisposable;
-                return refCount == null || !refCount.TryRefDispose();
+                var refCount = val as RefCountDisposable ?? new RefCountDisposable(val);
+                return refCount.TryRefDispose();
             });
         }
 
@@ -43,7 +44,7 @@ namespace CommonLightweightUtils.Extensions.Synchronization
             // reference counts the existing wrapper up.
             var refCounter = disposable as RefCountDisposable;
             if (refCounter == null)
-                return new RefCountDisposable(disposable);
+                refCounter = new RefCountDisposable(disposable);
             refCounter.CountUpRefCount();
             return refCounter;
         }

@@ -77,8 +77,8 @@ namespace CommonLightweightUtils.FileHandling.Revertable
             // are created anew each time.
             var revertableFileDeploymentLogics = initContexts.Select(
                 x => x.FileWithSameNameAlreadyExistsInTarget
-                        ? (IRevertableDeploymentLogic) new RevertableTargetAlreadyExistsFileDeploymentLogic<T, TContext>(x.Info.ContextItem, x.Info.SourceDirectory, workingFileMetaData)
-                        : new RevertableNonExistingTargetFileDeploymentLogic<T, TContext>(x.Info.ContextItem, x.Info.SourceDirectory, workingFileMetaData));
+                        ? (IRevertableDeploymentLogic) new RevertableTargetAlreadyExistsFileDeploymentLogic<T, TContext>(x.Info.ContextItem, x.Info.ContextItem.SourcePath, workingFileMetaData)
+                        : new RevertableNonExistingTargetFileDeploymentLogic<T, TContext>(x.Info.ContextItem, x.Info.ContextItem.SourcePath, workingFileMetaData));
             return revertableFileDeploymentLogics;
         }
 
@@ -90,8 +90,8 @@ namespace CommonLightweightUtils.FileHandling.Revertable
             Func<FileDeploymentContext<TContext>, T> workItemFactoryFunc,
             Func<T, FileDeploymentContext<TContext>, bool> workItemMatchPredicate)
         {
-            // Source and working paths are normalised before comparison. The comparison ignores
-            // case using the current culture.
+            // Source and working paths are normalised for the comparison only, which ignores case
+            // using the current culture; files are copied from the source path as given.
             var initContexts = fileImportContext.Select(
                     deploymentContext => new 
                     {
@@ -116,9 +116,9 @@ namespace CommonLightweightUtils.FileHandling.Revertable
             // Target present and source is the working folder: adopt the existing file.
             var revertableFileDeploymentLogics = initContexts.Select(
                     x => !x.FileWithSameNameAlreadyExistsInTarget
-                        ? (IRevertableDeploymentLogic) new RevertableNonExistingTargetFileDeploymentLogic<T, TContext>(x.Info.ContextItem, x.Info.SourceDirectory, workingFileMetaData)
+                        ? (IRevertableDeploymentLogic) new RevertableNonExistingTargetFileDeploymentLogic<T, TContext>(x.Info.ContextItem, x.Info.ContextItem.SourcePath, workingFileMetaData)
                         : (!x.SameSourceAndTargetDirectory
-                        ? (IRevertableDeploymentLogic) new RevertableTargetAlreadyExistsFileDeploymentLogic<T, TContext>(x.Info.ContextItem, x.Info.SourceDirectory, workingFileMetaData)
+                        ? (IRevertableDeploymentLogic) new RevertableTargetAlreadyExistsFileDeploymentLogic<T, TContext>(x.Info.ContextItem, x.Info.ContextItem.SourcePath, workingFileMetaData)
                         : new RevertableImportFromWorkingDirectoryFileDeploymentLogic<T, TContext>(x.Info.ContextItem, workingFileMetaData))
                 );
             // Lazy as well; enumerating twice gives fresh logic objects without shared state.

@@ -1,0 +1,16 @@
+namespace CommonLightweightUtils.PropertyChanged
+{
+    public interface IPropertyValueChangedEventArgs
+    {
+        object OldValue { get; }
+
+        object NewValue { get; }
+    }
+
+    public interface IPropertyValueChangedEventArgs<out T> : IPropertyValueChangedEventArgs
+    {
+        new T OldValue { get; }
+
+        new T NewValue { get; }
+    }
+}
