@@ -12,6 +12,7 @@ namespace Examples
         public static void Main()
         {
             CommonLightweightUtilsExample.Run();
+            TraceExample.Run();
         }
 
         internal static void PrintFolder(string title, string folder)

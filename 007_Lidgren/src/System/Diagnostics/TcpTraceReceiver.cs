@@ -33,13 +33,18 @@ namespace System.Diagnostics
 
 		public delegate void TraceEntryReceivedHandler(IPEndPoint sender, TraceEntry entry);
 
+		/// <summary>
+		/// Keys the encryption of both ends, the Logger's and this one's.
+		/// </summary>
+		internal const string Passphrase = "PLACEHOLDER_PASSPHRASE";
+
 		public TraceEntryReceivedHandler TraceEntryReceived;
 		private readonly NetServer _server;
 		private readonly INetEncryption _encryption;
 
 		private TcpTraceReceiver(int port)
 		{
-			_encryption = new NetXtea(Extensions.Hash64("PLACEHOLDER_PASSPHRASE"));
+			_encryption = new NetXtea(Extensions.Hash64(Passphrase));
 			var config = new NetPeerConfiguration("logger")
 			{
 				MaximumConnections = 500,

@@ -1,0 +1,96 @@
+using System;
+using System.Collections.Concurrent;
+using System.Diagnostics;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using Xunit;
+
+namespace Tests.Lidgren
+{
+    public class LoggerTests
+    {
+        private static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
+        [Fact]
+        public void What_a_process_logs_reaches_the_trace_receiver()
+        {
+            var received = new ConcurrentQueue<TraceEntry>();
+            var port = FreePort();
+            var previousContext = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
+            var receiver = TcpTraceReceiver.Create(port);
+            SynchronizationContext.SetSynchronizationContext(previousContext);
+            receiver.TraceEntryReceived += (sender, entry) => received.Enqueue(entry);
+            var large = new string('x', 20000) + "end";
+
+            Logger.Start(null, port, false);
+            try
+            {
+                Logger.WriteVerbose("verbose {0}", 1);
+                Logger.WriteInfo("info");
+                Logger.WriteWarning("warning {0} {1}", "a", "b");
+                Logger.WriteError("error {not a placeholder}");
+                Logger.WriteError(new InvalidOperationException("failed"));
+                Logger.WriteWarningOnce("once");
+                Logger.WriteWarningOnce("once");
+                Trace.WriteLine("msg", "cat");
+                Logger.WriteLine(large);
+
+                for (var i = 0; i < 200 && received.Count < 8; i++)
+                {
+                    Logger.PushMessage();
+                    Thread.Sleep(50);
+                }
+            }
+            finally
+            {
+                Logger.Stop(null);
+            }
+
+            var entries = received.ToList();
+            Assert.Equal(
+                new[] { "Error error {not a placeholder}", "Info info", "Off cat: msg", "Verbose verbose 1", "Warning once", "Warning warning a b" },
+                entries.Where(e => !e.Value.ToString().StartsWith("System.") && e.Value.ToString() != large).Select(e => $"{e.Level} {e.Value}").OrderBy(text => text, StringComparer.Ordinal));
+            Assert.Contains(entries, e => e.Level == TraceLevel.Error && e.Value.ToString().StartsWith("System.InvalidOperationException: failed"));
+            Assert.Equal(large, Assert.Single(entries, e => e.Value.ToString().Length == large.Length).Value);
+            Assert.All(entries.Where(e => e.Level == TraceLevel.Off), e => Assert.Equal("Trace", e.Category));
+            Assert.All(entries.Where(e => e.Level != TraceLevel.Off), e => Assert.Equal("Tests", e.Category));
+            Assert.Contains("LoggerTests", entries.First(e => e.Level == TraceLevel.Info).CallStack);
+        }
+
+        [Fact]
+        public void Trace_entry_round_trips_through_its_xml_form()
+        {
+            var entry = new TraceEntry("value <&>", TraceLevel.Warning, "Category") { PublicIPAddress = "203.0.113.7", LocalIPAddress = "10.0.0.2" };
+            var xml = new System.IO.MemoryStream();
+            entry.ToStream(xml);
+
+            var read = TraceEntry.FromStream(new System.IO.StringReader(System.Text.Encoding.UTF8.GetString(xml.ToArray())));
+
+            Assert.Equal(
+                (entry.Level, entry.Category, entry.Value, entry.CallStack, entry.PublicIPAddress, entry.LocalIPAddress),
+                (read.Level, read.Category, read.Value, read.CallStack, read.PublicIPAddress, read.LocalIPAddress));
+        }
+
+        [Fact]
+        public void Shared_extensions_add_unique_items_and_compare_strings()
+        {
+            var list = new System.Collections.Generic.List<string> { "a" };
+
+            Assert.False(list.AddUnique("a"));
+            Assert.True(list.AddUnique("b"));
+            Assert.Equal(new[] { "a", "b" }, list);
+            Assert.True("Hello".Contains("hELLO", StringComparison.OrdinalIgnoreCase));
+            Assert.False("Hello".Contains("hELLO", StringComparison.Ordinal));
+        }
+    }
+}
