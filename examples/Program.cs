@@ -13,6 +13,7 @@ namespace Examples
         {
             CommonLightweightUtilsExample.Run();
             TraceExample.Run();
+            UndoRedoExample.Run();
         }
 
         internal static void PrintFolder(string title, string folder)

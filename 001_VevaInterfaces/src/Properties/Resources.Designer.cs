@@ -65,6 +65,12 @@ namespace VevaInterfaces.Properties
 
         public static string MapMode_Aerial => ResourceManager.GetString("MapMode_Aerial", resourceCulture);
 
+        public static string MapMode_GeoAdmin_Aerial => ResourceManager.GetString("MapMode_GeoAdmin_Aerial", resourceCulture);
+
+        public static string MapMode_GeoAdmin_TopoMap => ResourceManager.GetString("MapMode_GeoAdmin_TopoMap", resourceCulture);
+
+        public static string MapMode_Kosmosnimki_Aerial => ResourceManager.GetString("MapMode_Kosmosnimki_Aerial", resourceCulture);
+
         public static string MapMode_AerialWithLabels => ResourceManager.GetString("MapMode_AerialWithLabels", resourceCulture);
 
         public static string MapMode_None => ResourceManager.GetString("MapMode_None", resourceCulture);

@@ -15,7 +15,7 @@ namespace UndoRedo.Core.Actions
         /// <summary>
         /// Plain shortcut with no preview or post steps.
         /// </summary>
-        public static UndoableActionBuilder<T> CreateUndoableActionBuilder<T>(T contextItem, Action<T> doAction, Action<T> undoAction, Action<T> finalizationAction)
+        public static UndoableActionBuilder<T> CreateUndoableActionBuilder<T>(this T contextItem, Action<T> doAction, Action<T> undoAction, Action<T> finalizationAction)
             where T : class
         {
             return new UndoableActionBuilder<T>(contextItem)
@@ -28,11 +28,11 @@ namespace UndoRedo.Core.Actions
         /// Hack: Is needed to ensure that the Disposal of the Scope/Lifecycle Kontext is called during the Undo Stack was executing Redo action and than the Disposal/Finalization Action needs to be delayed and called once anyway 
         /// </summary>
         public static UndoableActionBuilder<T> CreateInUseAwareUndoableActionBuilder<T>(T contextItem, Action<T> doAction, Action<T> undoAction, Action<T> finalizationAction,
-            bool isCurrentlyInUse) where T : class
+            bool usesContextItemsOnDo = false) where T : class
         {
             // Captured local shared by all three closures. Every Do or Undo flips it, so with
-            // isCurrentlyInUse false: after Do it is true, after Undo it is false again.
-            bool isInUse = isCurrentlyInUse;
+            // usesContextItemsOnDo false: after Do it is true, after Undo it is false again.
+            bool isInUse = usesContextItemsOnDo;
             return new UndoableActionBuilder<T>(contextItem).WithDoAction(doScope =>
                 {
                     isInUse = !isInUse;

@@ -42,12 +42,12 @@ namespace UndoRedo.Core.Actions
         }
 
         /// <summary>
-        /// Children are undone in the same order they were done, not in reverse. Any child that
-        /// depends on an earlier one is affected by this.
+        /// Children are undone in reverse order, so a child that depends on an earlier one is
+        /// undone first.
         /// </summary>
         public void Undo()
         {
-            foreach (IUndoableAction specialIfSetAction in _compoisiteUndoableActions)
+            foreach (IUndoableAction specialIfSetAction in _compoisiteUndoableActions.Reverse())
             {
                 specialIfSetAction.Undo();
             }

@@ -85,7 +85,7 @@ namespace UndoRedo.Core.Extensions
 				itemsToAdd,
 				collection.AddRange,
 				collection.RemoveRange,
-				finalizationItems => finalizationItems.FinalizeItem());
+				finalizationItems => finalizationItems.FinalizeItems());
 		}
 
 		/// <summary>
@@ -101,7 +101,7 @@ namespace UndoRedo.Core.Extensions
 				itemsToRemove,
 				collection.RemoveRange,
 				collection.AddRange,
-				finalizationItems => finalizationItems.FinalizeItem(),
+				finalizationItems => finalizationItems.FinalizeItems(),
 				true);
 		}
 
@@ -147,7 +147,7 @@ namespace UndoRedo.Core.Extensions
 				itemsToAdd,
 				collection.AddRange,
 				collection.RemoveRange,
-				finalizationItems => finalizationItems.FinalizeItem());
+				finalizationItems => finalizationItems.FinalizeItems());
 		}
 
 		public static UndoableActionBuilder<IImmutableList<T>> ProvideUndoableRemoveRange<T>(this OptimizedObservableCollection<T> collection, IImmutableList<T> itemsToRemove)
@@ -158,12 +158,13 @@ namespace UndoRedo.Core.Extensions
 				itemsToRemove,
 				collection.RemoveRange,
 				collection.AddRange,
-				finalizationItems => finalizationItems.FinalizeItem(),
+				finalizationItems => finalizationItems.FinalizeItems(),
 				true);
 		}
 
 		/// <summary>
-		/// Item1 holds the items to remove, Item2 the items to add; undo swaps the roles.
+		/// Item1 holds the items to remove, Item2 the items to add; undo swaps the roles. The
+		/// finalization disposes the removed items once the replace can no longer be undone.
 		/// </summary>
 		public static UndoableActionBuilder<Tuple<IImmutableList<T>, IImmutableList<T>>> ProvideUndoableReplace<T>
 			(this OptimizedObservableCollection<T> collection, IImmutableList<T> itemsToRemove, IImmutableList<T> itemsToAdd)
@@ -185,7 +186,7 @@ namespace UndoRedo.Core.Extensions
 					collection.RemoveRange(t.Item2);
 					collection.AddRange(t.Item1);
 				},
-				t => t.Item2.FinalizeItems(),
+				t => t.Item1.FinalizeItems(),
 				true);
 		}
 

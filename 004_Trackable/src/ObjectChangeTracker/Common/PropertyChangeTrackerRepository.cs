@@ -11,7 +11,7 @@ namespace Trackable.ObjectChangeTracker.Common
     /// </summary>
     public class PropertyChangeTrackerRepository : IDisposable
     {
-        private readonly ImmutableHashSet<string> _propertiesToTrack;
+        private ImmutableHashSet<string> _propertiesToTrack;
         private readonly Dictionary<object, PropertyChangeTracker> _changeTrackerRespository;
 
         public PropertyChangeTrackerRepository(IEnumerable<string> propertiesToTrack)
@@ -20,9 +20,13 @@ namespace Trackable.ObjectChangeTracker.Common
             _changeTrackerRespository = new Dictionary<object, PropertyChangeTracker>();
         }
 
+        /// <summary>
+        /// Afterwards nothing is tracked and no change is listed.
+        /// </summary>
         public void Dispose()
         {
-            _propertiesToTrack.Clear();
+            _propertiesToTrack = _propertiesToTrack.Clear();
+            _changeTrackerRespository.Clear();
         }
 
         public bool IsPropertyTrackable(string propertyName) => _propertiesToTrack.Contains(propertyName);

@@ -81,7 +81,7 @@ namespace Trackable.ObjectChangeTracker.EventBased
             var propertyName = e.PropertyName;
 
             // Events for untracked names, including a null or empty name, are ignored.
-            if (!_propertyChangeTracker.TryGetPropertyTrackInfo(propertyName, out PropertyTrackInfo trackInfo))
+            if (propertyName == null || !_propertyChangeTracker.TryGetPropertyTrackInfo(propertyName, out PropertyTrackInfo trackInfo))
                 return;
 
             object newValue;

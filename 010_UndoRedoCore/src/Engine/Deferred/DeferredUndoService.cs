@@ -32,22 +32,23 @@ namespace UndoRedo.Core.Engine.Deferred
         public IUndoTransaction StartTransaction(string title, params IUndoAffectedElement[] affectedItems)
             => new DeferredUndoTransaction(
                 this._decoratedUndoService.StartTransaction(title, affectedItems),
+                () => _deferredUndoableActions.Count > 0,
                 Execute,
                 ExecuteDefferedOnInternalCommitOrRollback,
                 ExecuteDefferedOnInternalCommitOrRollback);
 
         /// <summary>
         /// Hands every collected action to the wrapped service, which appends them to its innermost
-        /// open transaction.
+        /// open transaction without running them again (they ran when executed here), then forgets
+        /// them, so the next transaction does not hand them on again.
         /// </summary>
         private void ExecuteDefferedOnInternalCommitOrRollback()
         {
-            // The collected actions are never cleared here, so the next transaction hands the same
-            // actions on again.
             foreach (var deferredAction in _deferredUndoableActions)
             {
-                this._decoratedUndoService.Execute(deferredAction.Value);
+                this._decoratedUndoService.Push(deferredAction.Value);
             }
+            _deferredUndoableActions.Clear();
         }
 
         public void Execute(IUndoableAction undoableAction)

@@ -10,13 +10,15 @@ namespace UndoRedo.Core.Engine.Deferred
     internal sealed class DeferredUndoTransaction : IUndoTransaction
     {
         private readonly IUndoTransaction _decoratedUndoTransaction;
+        private readonly Func<bool> _hasDeferredActions;
         private readonly Action<IUndoableAction> _handleExecute;
         private readonly Action _handleCommit;
         private readonly Action _handleRollback;
 
-        public DeferredUndoTransaction(IUndoTransaction decoratedUndoTransaction, Action<IUndoableAction> handleExecute, Action handleCommit, Action handleRollback)
+        public DeferredUndoTransaction(IUndoTransaction decoratedUndoTransaction, Func<bool> hasDeferredActions, Action<IUndoableAction> handleExecute, Action handleCommit, Action handleRollback)
         {
             this._decoratedUndoTransaction = decoratedUndoTransaction;
+            this._hasDeferredActions = hasDeferredActions;
             this._handleExecute = handleExecute;
             this._handleCommit = handleCommit;
             this._handleRollback = handleRollback;
@@ -26,7 +28,10 @@ namespace UndoRedo.Core.Engine.Deferred
 
         public bool IsCommited => this._decoratedUndoTransaction.IsCommited;
 
-        public bool IsEmpty => this._decoratedUndoTransaction.IsEmpty;
+        /// <summary>
+        /// Actions still deferred count too: they are handed on when this transaction commits.
+        /// </summary>
+        public bool IsEmpty => this._decoratedUndoTransaction.IsEmpty && !this._hasDeferredActions();
 
         public void Rollback()
         {
