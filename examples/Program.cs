@@ -14,6 +14,7 @@ namespace Examples
             CommonLightweightUtilsExample.Run();
             TraceExample.Run();
             UndoRedoExample.Run();
+            GeometryExample.Run();
         }
 
         internal static void PrintFolder(string title, string folder)

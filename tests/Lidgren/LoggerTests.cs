@@ -45,7 +45,7 @@ namespace Tests.Lidgren
                 Trace.WriteLine("msg", "cat");
                 Logger.WriteLine(large);
 
-                for (var i = 0; i < 200 && received.Count < 8; i++)
+                for (var i = 0; i < 200 && received.Count(e => e.Category == "Tests" || e.Category == "Trace") < 8; i++)
                 {
                     Logger.PushMessage();
                     Thread.Sleep(50);
@@ -56,7 +56,9 @@ namespace Tests.Lidgren
                 Logger.Stop(null);
             }
 
-            var entries = received.ToList();
+            // Other tests run alongside and may log while the Logger is started: only this
+            // assembly's entries and Trace output count.
+            var entries = received.Where(e => e.Category == "Tests" || e.Category == "Trace").ToList();
             Assert.Equal(
                 new[] { "Error error {not a placeholder}", "Info info", "Off cat: msg", "Verbose verbose 1", "Warning once", "Warning warning a b" },
                 entries.Where(e => !e.Value.ToString().StartsWith("System.") && e.Value.ToString() != large).Select(e => $"{e.Level} {e.Value}").OrderBy(text => text, StringComparer.Ordinal));

@@ -181,8 +181,8 @@ namespace MileDex
 
                     foreach ( char invalidPathChar in Path.GetInvalidPathChars() )
                     {
-                        // Each invalid path character becomes (char)20, not the space character.
-                        _applicationDataPath = _applicationDataPath.Replace( invalidPathChar, (char)20 );
+                        // Each invalid path character becomes a space, which RemoveSpaces drops.
+                        _applicationDataPath = _applicationDataPath.Replace( invalidPathChar, ' ' );
                     }
 
                     // +2013-10-08 Folder With Spaces

@@ -78,12 +78,13 @@ namespace MileDex
             {
                 if ((result == null) && (p.ProcessName == processName))
                 {
+                    // The first match is returned, activated or not; the other processes are
+                    // disposed.
+                    result = p;
                     if (activate)
                     {
                         if (titleName == string.Empty)
                             titleName = processName;
-
-                        result = p;
 
                         try
                         {
@@ -96,7 +97,8 @@ namespace MileDex
                         }
                     }
                 }
-                p.Dispose();
+                if (p != result)
+                    p.Dispose();
 
             }
 

@@ -41,8 +41,8 @@ namespace MileDex.DalbelixMath
         }
 
         /// <summary>
-        /// P1 is taken from the direction's components as an absolute point, not as P0 plus
-        /// direction, so for p0 = (5,5) and direction (1,0) the line runs from (5,5) to (1,0).
+        /// P1 is P0 plus the direction, so for p0 = (5,5) and direction (1,0) the line runs from
+        /// (5,5) to (6,5).
         /// </summary>
         public Line(Point p0, Vector direction)
         {
@@ -52,7 +52,7 @@ namespace MileDex.DalbelixMath
             }
 
             P0 = p0;
-            P1 = new Point(direction.X, direction.Y);
+            P1 = p0 + direction;
         }
 
         /// <summary>
@@ -168,17 +168,17 @@ namespace MileDex.DalbelixMath
             // Find the four orientations needed for general and 
             // special cases 
             Polygon p1P2P3 = new Polygon(p1, p2, p3);
-            DalbelixInterfaces.DalbelixTypes.PolygonOrientation o1 = p1P2P3.Orientation();
+            VevaInterfaces.VevaTypes.PolygonOrientation o1 = p1P2P3.Orientation();
 
             // ReSharper disable once SuggestVarOrType_SimpleTypes
             Polygon p1P2P4 = new Polygon(p1, p2, p4);
-            DalbelixInterfaces.DalbelixTypes.PolygonOrientation o2 = p1P2P4.Orientation();
+            VevaInterfaces.VevaTypes.PolygonOrientation o2 = p1P2P4.Orientation();
 
             Polygon p3P4P1 = new Polygon(p3, p4, p1);
-            DalbelixInterfaces.DalbelixTypes.PolygonOrientation o3 = p3P4P1.Orientation();
+            VevaInterfaces.VevaTypes.PolygonOrientation o3 = p3P4P1.Orientation();
 
             Polygon p3P4P2 = new Polygon(p3, p4, p2);
-            DalbelixInterfaces.DalbelixTypes.PolygonOrientation o4 = p3P4P2.Orientation();
+            VevaInterfaces.VevaTypes.PolygonOrientation o4 = p3P4P2.Orientation();
 
             // General case
             if (o1 != o2 && o3 != o4)
@@ -192,25 +192,25 @@ namespace MileDex.DalbelixMath
             Line segment2 = new Line(p3, p4);
             // Special Cases 
             // p1, p2 and p3 are colinear and p3 lies on segment p1p2 
-            if (o1 == DalbelixInterfaces.DalbelixTypes.PolygonOrientation.Colinear && line1.IsOnSegment(p3))
+            if (o1 == VevaInterfaces.VevaTypes.PolygonOrientation.Collinear && line1.IsOnSegment(p3))
             {
                 return true;
             }
 
             // p1, p2 and p4 are colinear and p4 lies on segment p1p2 
-            if (o2 == DalbelixInterfaces.DalbelixTypes.PolygonOrientation.Colinear && line1.IsOnSegment(p4))
+            if (o2 == VevaInterfaces.VevaTypes.PolygonOrientation.Collinear && line1.IsOnSegment(p4))
             {
                 return true;
             }
 
             // p3, p4 and p1 are colinear and p1 lies on segment p3p4 
-            if (o3 == DalbelixInterfaces.DalbelixTypes.PolygonOrientation.Colinear && segment2.IsOnSegment(p1))
+            if (o3 == VevaInterfaces.VevaTypes.PolygonOrientation.Collinear && segment2.IsOnSegment(p1))
             {
                 return true;
             }
 
             // p3, p4 and p2 are colinear and p2 lies on segment p3p4 
-            if (o4 == DalbelixInterfaces.DalbelixTypes.PolygonOrientation.Colinear && segment2.IsOnSegment(p2))
+            if (o4 == VevaInterfaces.VevaTypes.PolygonOrientation.Collinear && segment2.IsOnSegment(p2))
             {
                 return true;
             }

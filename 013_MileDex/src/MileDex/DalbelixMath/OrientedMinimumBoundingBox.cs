@@ -1,6 +1,6 @@
 using System;
 using System.Windows;
-using DalbelixInterfaces;
+using VevaInterfaces;
 
 namespace MileDex.DalbelixMath
 {

@@ -1,4 +1,4 @@
-using DalbelixInterfaces;
+using VevaInterfaces;
 
 namespace MileDex.DalbelixMath
 {

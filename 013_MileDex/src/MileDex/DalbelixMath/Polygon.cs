@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Windows;
-using DalbelixInterfaces;
-using DalbelixInterfaces.DalbelixTypes;
+using VevaInterfaces;
+using VevaInterfaces.VevaTypes;
 using System.Collections;
 
 
@@ -43,13 +43,12 @@ namespace MileDex.DalbelixMath
         }
 
         /// <summary>
-        /// Only fewer than two points are rejected here, so a two-point list is accepted, even
-        /// though the message asks for three.
+        /// Fewer than three points are rejected, as SizeCheck does.
         /// </summary>
         public Polygon(IList<Point> points)
             : base(new List<Point>(points.Count))
         {
-            if (points.Count < 2)
+            if (points.Count < 3)
             {
                 throw new ArgumentException("Polygons must have at least three points!");
             }
@@ -128,10 +127,15 @@ namespace MileDex.DalbelixMath
                     Point a = _points[i];
                     Point b = _points[i + 1];
 
-                    // The loop bound stops at ptCount-2, so the closing edge from the last point
-                    // back to the first is never tested, and that branch cannot be reached.
-                    for (int j = i + 2; j < ptCount - 1; j++)
+                    // The closing edge from the last point back to the first is tested too, except
+                    // against the first edge, which shares its start point.
+                    for (int j = i + 2; j < ptCount; j++)
                     {
+                        if (i == 0 && j == ptCount - 1)
+                        {
+                            continue;
+                        }
+
                         Point c = _points[j];
                         Point d = j == ptCount -1  
                             ? _points[0] //close the poly if the j + 1 = pointCount (out of bounds)
@@ -331,13 +335,12 @@ namespace MileDex.DalbelixMath
 
             var minArea = double.MaxValue;
             IOrientedRect minimumBoundingBox = null;
-            // The edge from the last point back to the first is skipped. It is covered only if the
-            // hull repeats its first point at the end. If the hull has fewer than two points, the
-            // result is null.
-            for (int i = 0; i < convexHull.Count - 1; i++)
+            // The hull does not repeat its first point, so the edge from the last point back to the
+            // first is taken as well.
+            for (int i = 0; i < convexHull.Count; i++)
             {
                 var p1 = convexHull.Points[i];
-                var p2 = convexHull.Points[i + 1];
+                var p2 = convexHull.Points[(i + 1) % convexHull.Count];
 
                 var boundingBox = convexHull.CalcMinBoundingRectFromEdge(p1, p2);
                 var area = boundingBox.Area;
@@ -479,10 +482,10 @@ namespace MileDex.DalbelixMath
 
             foreach (var point in _points)
             {
-                double d = DistanceToLine(p1, p2, point);
-                if (d > dmax)
+                double distanceToEdge = DistanceToLine(p1, p2, point);
+                if (distanceToEdge > dmax)
                 {
-                    dmax = d;
+                    dmax = distanceToEdge;
                     dmaxPoint = point;
                 }
             }
@@ -531,7 +534,7 @@ namespace MileDex.DalbelixMath
                         maxAngleMaxPoint = point;
                     }
                 }
-                else if (oo == PolygonOrientation.CounterClockwise)
+                else if (oo == PolygonOrientation.Counterclockwise)
                 {
                     if (maxAngleMaxPoint == null && distance <= minC)
                     {
@@ -621,12 +624,15 @@ namespace MileDex.DalbelixMath
         {
             double minDistance = Double.MaxValue;
 
-            // Only edges between consecutive points are measured, not the closing edge. Because
-            // the edges are treated as infinite lines, the result can be smaller than the true
-            // distance.
-            for (int i = 1; i < Count; i++)
+            // Every edge, the closing one included, is measured as a segment: to the foot of the
+            // perpendicular when it lies on the edge, else to the nearer end point.
+            foreach (var edge in Edges)
             {
-                minDistance = Math.Min(minDistance, DistanceToLine(_points[i], _points[i - 1], point));
+                var foot = edge.GetPerpendicularPoint(point);
+                var distance = edge.IsOnSegment(foot)
+                    ? point.DistanceTo(foot)
+                    : Math.Min(point.DistanceTo(edge.P0), point.DistanceTo(edge.P1));
+                minDistance = Math.Min(minDistance, distance);
             }
 
             return minDistance;
@@ -644,10 +650,10 @@ namespace MileDex.DalbelixMath
    
             if (val.IsZero())
             {
-                return PolygonOrientation.Colinear;
+                return PolygonOrientation.Collinear;
             }
 
-            return val > 0 ? PolygonOrientation.Clockwise : PolygonOrientation.CounterClockwise;
+            return val > 0 ? PolygonOrientation.Clockwise : PolygonOrientation.Counterclockwise;
         }
 
         /// <summary>

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Windows;
-using DalbelixInterfaces.DalbelixTypes;
+using VevaInterfaces.VevaTypes;
 using System.Linq;
-using DalbelixInterfaces;
+using VevaInterfaces;
 
 namespace MileDex.DalbelixMath
 {

@@ -32,6 +32,11 @@ namespace MileDex.WPF
             InvertedScreenTransform.Freeze();
         }
 
+        /// <summary>
+        /// The window that hosts the element, or null.
+        /// </summary>
+        public static Window GetWindow(this DependencyObject dependencyObject) => Window.GetWindow(dependencyObject);
+
         public static Boolean IsInDesignMode
         {
             get

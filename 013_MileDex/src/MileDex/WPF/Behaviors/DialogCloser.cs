@@ -1,5 +1,4 @@
 using System.Windows;
-using MileDex.WPF.Messages.Dialogs.View;
 
 namespace MileDex.WPF.Behaviors
 {

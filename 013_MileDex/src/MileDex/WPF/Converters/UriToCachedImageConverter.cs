@@ -4,7 +4,7 @@ using System.IO;
 using System.Windows.Data;
 using System.Windows.Markup;
 using System.Windows.Media.Imaging;
-using DalbelixCore.IO;
+using VevaCore.IO;
 
 namespace MileDex.WPF.Converters
 {

@@ -8,7 +8,7 @@ using System.Windows.Data;
 using System.Windows.Markup;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
-using DalbelixInterfaces.DalbelixTypes;
+using VevaInterfaces.VevaTypes;
 
 
 namespace MileDex.WPF.MarkupExtensions {
@@ -48,13 +48,13 @@ namespace MileDex.WPF.MarkupExtensions {
 		/// </summary>
 		private static readonly Dictionary<string, UIElement> UIElementCache = new Dictionary<string, UIElement>();
 
-		private static DalbelixColorTheme _colorTheme = DalbelixColorTheme.Light;
+		private static VevaColorTheme _colorTheme = VevaColorTheme.Light;
 
 		/// <summary>
 		/// Changing the theme clears every cache, because gray and title-bar variants are rendered
 		/// with the current theme and stale bitmaps would keep the old look.
 		/// </summary>
-		public static DalbelixColorTheme ColorTheme {
+		public static VevaColorTheme ColorTheme {
 			private get { return _colorTheme; }
 			set {
 				if (_colorTheme != value) {
@@ -334,11 +334,11 @@ namespace MileDex.WPF.MarkupExtensions {
 				var color = SysUtils.GetWindowTitleAccentColor();
 				if (color != null) {
 					var brightness = GetBrightness(color.Value);
-					if (ColorTheme == DalbelixColorTheme.Light && brightness < 155 || ColorTheme == DalbelixColorTheme.Dark && brightness > 100) {
+					if (ColorTheme == VevaColorTheme.Light && brightness < 155 || ColorTheme == VevaColorTheme.Dark && brightness > 100) {
 						// normal theme color is too similar to title bar accent color, so correct it
-						brush = SysUtils.CreateFrozenSolidColorBrush(ColorTheme == DalbelixColorTheme.Light ? Colors.White : Colors.Black, 0.6);
+						brush = SysUtils.CreateFrozenSolidColorBrush(ColorTheme == VevaColorTheme.Light ? Colors.White : Colors.Black, 0.6);
 					}
-				} else brush = SysUtils.CreateFrozenSolidColorBrush(ColorTheme == DalbelixColorTheme.Light ? Colors.White : Colors.Black, 0.6);
+				} else brush = SysUtils.CreateFrozenSolidColorBrush(ColorTheme == VevaColorTheme.Light ? Colors.White : Colors.Black, 0.6);
 				var visual = new DrawingVisual();
 				using (DrawingContext context = visual.RenderOpen())
 					context.DrawRectangle(brush, null, new Rect(new Point(), new Size(targetSize, targetSize)));

@@ -39,8 +39,8 @@ namespace MileDex.WPF.Toolkit
 
         public static void Execute(Action action)
         {
-            // Uses the field directly; it is null until Current or Initialize has run.
-            if (_uiDispatcher.CheckAccess())
+            // Current binds to the calling thread's dispatcher when nothing has yet.
+            if (Current.CheckAccess())
             {
                 // On the UI thread the action runs at once. From any other thread it is queued and
                 // this method returns without waiting.
@@ -48,7 +48,7 @@ namespace MileDex.WPF.Toolkit
             }
             else
             {
-                _uiDispatcher.BeginInvoke(action);
+                Current.BeginInvoke(action);
             }
         }
 

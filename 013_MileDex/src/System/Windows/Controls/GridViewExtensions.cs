@@ -5,6 +5,7 @@ using System.Globalization;
 using System.Linq;
 using System.Windows.Controls.Primitives;
 using System.Windows.Documents;
+using System.Windows.Media;
 using System.Xml;
 using MileDex.WPF;
 using Logger = System.Diagnostics.Logger;

@@ -17,7 +17,7 @@ namespace System.Windows.Controls
             }
             else
             {
-                Diagnostics.Trace.TraceWarning("Can't set focus to a TextBox that is not enabled and focusable");
+                System.Diagnostics.Trace.TraceWarning("Can't set focus to a TextBox that is not enabled and focusable");
             }
         }
     }

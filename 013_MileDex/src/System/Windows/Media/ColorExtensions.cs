@@ -36,6 +36,14 @@ namespace System.Windows.Media
             return (color.A << 24) | (color.R << 16) | (color.G << 8) | color.B;
         }
 
+        /// <summary>
+        /// The color of a packed ARGB value, the inverse of ToInteger.
+        /// </summary>
+        public static Color ToColor(this int argb)
+        {
+            return Color.FromArgb((byte)(argb >> 24), (byte)(argb >> 16), (byte)(argb >> 8), (byte)argb);
+        }
+
         public static bool IsLight(this Color color)
         {
             return color.ComputeLuminance() > DarkLightThreshHold;
@@ -44,7 +52,7 @@ namespace System.Windows.Media
         /// <summary>
         /// A positive shift is applied only to channels below 255 minus the shift. Channels at or
         /// above that stay as they are rather than being clamped. With shift 40, 200 becomes 240
-        /// and 215 stays 215. Alpha is shifted along with the colour channels.
+        /// and 215 stays 215. A negative shift stops at 0. Alpha is kept.
         /// </summary>
         public static Color ShiftColor(this Color originalColor, int shiftColorValue)
         {
@@ -60,16 +68,13 @@ namespace System.Windows.Media
 
             if (shiftColorValue < 0)
             {
-                a += shiftColorValue;
-                r += shiftColorValue;
-                g += shiftColorValue;
-                b += shiftColorValue;
+                r = Math.Max(0, r + shiftColorValue);
+                g = Math.Max(0, g + shiftColorValue);
+                b = Math.Max(0, b + shiftColorValue);
             }
             else if (shiftColorValue > 0)
             {
                 var maxToShift = (255 - shiftColorValue);
-                if (a < maxToShift)
-                    a += shiftColorValue;
                 if (r < maxToShift)
                     r += shiftColorValue;
                 if (g < maxToShift)

@@ -1,4 +1,4 @@
-using DalbelixInterfaces;
+using VevaInterfaces;
 using MileDex;
 using MileDex.DalbelixMath;
 

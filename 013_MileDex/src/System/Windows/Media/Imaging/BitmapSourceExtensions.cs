@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
-using DalbelixInterfaces.DalbelixTypes;
+using VevaInterfaces.VevaTypes;
 
 namespace System.Windows.Media.Imaging
 {
@@ -106,7 +106,7 @@ namespace System.Windows.Media.Imaging
         /// Requires Pbgra32; any other format is returned unchanged after a warning. The Dark theme
         /// scales the weights by 0.6, so white maps to 255 under Light and 153 under Dark.
         /// </summary>
-        public static BitmapSource ToGrayScale(this BitmapSource source, DalbelixColorTheme colorTheme)
+        public static BitmapSource ToGrayScale(this BitmapSource source, VevaColorTheme colorTheme)
         {
             if (source.Format.BitsPerPixel != 32)
             {
@@ -125,11 +125,11 @@ namespace System.Windows.Media.Imaging
             WriteableBitmap copy = new WriteableBitmap(source); // cloned image to work on
 
             double colorFactor = 1.0;
-	        if (colorTheme == DalbelixColorTheme.Dark)
+	        if (colorTheme == VevaColorTheme.Dark)
 		    {
 				colorFactor = 0.6;
 			}
-			else if (colorTheme == DalbelixColorTheme.Light)
+			else if (colorTheme == VevaColorTheme.Light)
 			{
 				colorFactor = 1.0;
 			}
