@@ -1,4 +1,4 @@
-using Utility;
+using MileDex;
 using System;
 using System.Diagnostics;
 using System.Globalization;
@@ -65,12 +65,15 @@ namespace TraceClient {
             _mutex = new System.Threading.Mutex(false, mutexstr);
             //Mutexの所有権を要求する
             if (_mutex.WaitOne(0, false) == false) {                
-                Utility.SystemUtil.FindProcess(System.Diagnostics.Process.GetCurrentProcess().ProcessName, true, "").Dispose();
+                SysUtils.FindProcess(System.Diagnostics.Process.GetCurrentProcess().ProcessName, true, "")?.Dispose();
                 //すでに起動していると判断して終了
+                // No window is made for this instance, so it neither touches the first
+                // instance's firewall entry nor saves settings over the user's.
+                StartupUri = null;
                 App.Current.Shutdown();
+                return;
             }
-            // Shutdown does not leave this method, so arguments are still read. "local" matches in
-            // any case and position.
+            // "local" matches in any case and position.
             if (e != null && e.Args.Length != 0) {
                 foreach (string x in e.Args) {
                     if (String.Compare(x, "local", true, CultureInfo.InvariantCulture) == 0) {

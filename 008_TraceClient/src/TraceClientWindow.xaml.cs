@@ -25,6 +25,7 @@ using NetFwTypeLib;
 
 using UserControls;
 using TraceClient.Utility;
+using MileDex;
 
 namespace TraceClient
 {
@@ -77,7 +78,7 @@ namespace TraceClient
 
 		private async void UpdateLocalIPAsync()
 		{
-			IPAddress address = await Task.Run(() => WebUtil.GetLocalIP());
+			IPAddress address = await Task.Run(() => TraceEntry.GetLocalIP());
 
 			if (!address.Equals(IPAddress.None))
 			{
@@ -87,7 +88,7 @@ namespace TraceClient
 
 		private async void UpdatePublicIPAsync()
 		{
-			IPAddress address = await Task.Run(() => WebUtil.GetPublicIP());
+			IPAddress address = await Task.Run(() => TraceEntry.GetPublicIP());
 
 			if (!address.Equals(IPAddress.None))
 			{
@@ -203,7 +204,7 @@ namespace TraceClient
 
 			Logger.Start(null, App.TcpPort, false);
 
-			string buildType = SystemUtil.IsDebugBuild ? "Debug" : "Release";
+			string buildType = SysUtils.IsDebugBuild ? "Debug" : "Release";
 			Logger.WriteLine($"TCP TraceClient ({(Environment.Is64BitProcess ? "64" : "32")}bit) started. Listening on port {App.TcpPort}. ({buildType} build)");
 			Logger.WriteLine($@"To change the TCP port edit user.config under \Users\<UserName>\AppData\Local\Example.Vendor\TraceClient...\<Version>\");
 			Trace.WriteLine("Regular .NET Trace output with optional sub-category", "Trace category");
@@ -409,8 +410,6 @@ namespace TraceClient
 					Categories.AddUnique<string>(category);
 				}
 
-				textBoxCount.Text = _listTraceLines.Count.ToString(System.Globalization.CultureInfo.InvariantCulture);
-
 				Paragraph paragraph = new Paragraph
 				{
 					TextAlignment = TextAlignment.Left
@@ -488,6 +487,7 @@ namespace TraceClient
 
 				TraceLine traceLine = new TraceLine(paragraph, _dictClientInfo[ipAddress]);
 				_listTraceLines.Add(traceLine);
+				textBoxCount.Text = _listTraceLines.Count.ToString(System.Globalization.CultureInfo.InvariantCulture);
 				if (_currentIPFilter == "All Addresses" || traceLine.Owner == null || _currentIPFilter == traceLine.Owner.ToString())
 				{
 					flowDocument.Blocks.Add(traceLine.Paragraph);
@@ -620,7 +620,8 @@ namespace TraceClient
 		private TraceLevel GetTraceLevel(string text)
 		{
 			TraceLevel traceLevel;
-			if (text == "Info")
+			// WPF trace sources name the level "Information".
+			if (text == "Info" || text == "Information")
 			{
 				traceLevel = TraceLevel.Info;
 			}

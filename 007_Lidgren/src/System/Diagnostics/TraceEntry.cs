@@ -99,7 +99,7 @@ namespace System.Diagnostics
 
 		#region IP address retrieval
 
-		private static IPAddress GetPublicIP()
+		public static IPAddress GetPublicIP()
 		{
 			string address;
 			WebResponse response = null;
@@ -153,7 +153,7 @@ namespace System.Diagnostics
 			return ipAddress;
 		}
 
-		private static IPAddress GetLocalIP()
+		public static IPAddress GetLocalIP()
 		{
 			var localIp = IPAddress.None;
 
