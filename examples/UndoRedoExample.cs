@@ -1,6 +1,8 @@
 using System;
+using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Reflection;
+using UndoRedo.App.UndoCapableCollections;
 using UndoRedo.Contracts;
 using UndoRedo.Core.Engine;
 using UndoRedo.Core.Extensions;
@@ -16,6 +18,17 @@ namespace Examples
         private sealed class Document : IUndoAffectedElement
         {
             public string Title { get; set; } = "Draft";
+        }
+
+        private sealed class Layer : IUndoAffectedElement, INotifyPropertyChanged
+        {
+            public Layer(string name) => Name = name;
+
+            public string Name { get; }
+
+            public event PropertyChangedEventHandler PropertyChanged;
+
+            public override string ToString() => Name;
         }
 
         public static void Run()
@@ -36,6 +49,23 @@ namespace Examples
             Console.WriteLine($"  undo '{service.Undo()}': {document.Title}");
             Console.WriteLine($"  undo '{service.Undo()}': {document.Title}");
             Console.WriteLine($"  redo '{service.Redo()}': {document.Title}");
+
+            Console.WriteLine("UndoRedo.App: an undo-capable tracker over an observable collection");
+            var layers = new ObservableCollection<Layer>();
+            using (var tracker = new UndoCapableEventBasedObservableCollectionTracker<Layer>(layers, service))
+            {
+                foreach (var name in new[] { "Roads", "Rivers" })
+                {
+                    using (var transaction = service.StartAutoTransaction("Add " + name, tracker))
+                    {
+                        layers.Add(new Layer(name));
+                        transaction.SuggestAutoCommit();
+                    }
+                    Console.WriteLine($"  added:   [{string.Join(", ", layers)}]");
+                }
+            }
+            Console.WriteLine($"  undo '{service.Undo()}': [{string.Join(", ", layers)}]");
+            Console.WriteLine($"  redo '{service.Redo()}': [{string.Join(", ", layers)}]");
 
             var key = typeof(MapMode).GetField(nameof(MapMode.GeoAdminTopoMap)).GetCustomAttribute<DescriptionAttribute>().Description;
             Console.WriteLine($"VevaInterfaces: {nameof(MapMode)}.{nameof(MapMode.GeoAdminTopoMap)} is shown as '{VevaInterfaces.Properties.Resources.ResourceManager.GetString(key)}'");

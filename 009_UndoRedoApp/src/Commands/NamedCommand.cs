@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Threading;
 using System.Windows.Input;
-using CommonLightweightUtils.Semantics;
 
 namespace UndoRedo.App.Commands
 {

@@ -22,7 +22,7 @@ namespace UndoRedo.App.Extensions
         /// <summary>
         /// The collection elements also have to be of the same type.
         /// </summary>       
-        public static bool CreateUndoCapableDefaultSetableObservableCollectionDialog<TDialog, TPayload>(this System.Collections.ObjectModel.ObservableCollection<TPayload> undoAffectedElemCollection, 
+        public static bool CreateUndoCapableDefaultSetableOptimizedObservableCollectionDialog<TDialog, TPayload>(this System.Collections.ObjectModel.ObservableCollection<TPayload> undoAffectedElemCollection, 
             Func<System.Collections.ObjectModel.ObservableCollection<TPayload>, TDialog> dialogFactoryFunc,
             IUndoService undoService,
             IInteractionService interactionService,
@@ -89,7 +89,7 @@ namespace UndoRedo.App.Extensions
         /// <summary>
         /// The collection elements also have to be of the same type.
         /// </summary>       
-        public static bool CreateUndoCapableDefaultSetableOptimizedObservableCollectionDialog<TDialog, TPayload>(this System.Collections.ObjectModel.ObservableCollection<TPayload> undoAffectedElemCollection,
+        public static bool CreateUndoCapableDefaultSetableObservableCollectionDialog<TDialog, TPayload>(this System.Collections.ObjectModel.ObservableCollection<TPayload> undoAffectedElemCollection,
             Func<System.Collections.ObjectModel.ObservableCollection<TPayload>, TDialog> dialogFactoryFunc,
             IUndoService undoService,
             IInteractionService interactionService,

@@ -56,6 +56,9 @@ namespace UndoRedo.App.MouseInteraction
 
         public void Stop()
         {
+            // The wrapped logic finishes its move first, so the recorded end state includes it.
+            _decoratedMoveLogic.Stop();
+
             // Stop without a prior Start, or after Cancel, records nothing.
             if (_initialMemento == null)
             {

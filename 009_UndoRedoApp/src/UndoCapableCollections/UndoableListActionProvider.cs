@@ -69,7 +69,7 @@ namespace UndoRedo.App.UndoCapableCollections
           return new UndoableUnitAction<UndoAffectedElementDecorator<IUniformedCollection<TElemType>>>(
             "Add",
             _uniformUndoAffectedTargetCollection,
-            do_ => do_.Payload.AddRange(args.NewItems.Cast<TElemType>()),
+            do_ => InsertAt(do_.Payload, args.NewStartingIndex, args.NewItems),
             undo => undo.Payload.RemoveRange(args.NewItems.Cast<TElemType>()),
             null);
 
@@ -78,7 +78,7 @@ namespace UndoRedo.App.UndoCapableCollections
             "Remove",
             _uniformUndoAffectedTargetCollection,
            do_ => do_.Payload.RemoveRange(args.OldItems.Cast<TElemType>()),
-           undo => undo.Payload.AddRange(args.OldItems.Cast<TElemType>()),
+           undo => InsertAt(undo.Payload, args.OldStartingIndex, args.OldItems),
            null);
 
         // The copy still holds the item that was replaced at this index, captured before the
@@ -122,6 +122,23 @@ namespace UndoRedo.App.UndoCapableCollections
           {
             throw new ArgumentOutOfRangeException();
           }
+      }
+    }
+
+    /// <summary>
+    /// Puts the items back where the change had them; a change that gave no index appends them.
+    /// </summary>
+    private static void InsertAt(IUniformedCollection<TElemType> collection, int index, System.Collections.IList items)
+    {
+      if (index < 0)
+      {
+        collection.AddRange(items.Cast<TElemType>());
+        return;
+      }
+
+      foreach (TElemType item in items)
+      {
+        collection.Insert(index++, item);
       }
     }
   }

@@ -40,8 +40,9 @@ namespace UndoRedo.App.UndoCapableDynamicDecorator
 
     /// <summary>
     /// The value is not written here. The undo service runs the action, and its setter writes
-    /// through the base class. Returning true reports the set as handled even when the service
-    /// defers or rejects it.
+    /// through the base class and records the value as the tracked current one, so a change after
+    /// an undo or redo starts from the value the object holds. Returning true reports the set as
+    /// handled even when the service defers or rejects it.
     /// </summary>
     protected override bool SetTrackedPropertyOfDecoratedObject(
       string propertyName,
@@ -54,7 +55,11 @@ namespace UndoRedo.App.UndoCapableDynamicDecorator
           this, 
           currentPropertyValue, 
           newPropertyValue, 
-          x => base.SetPropertyOfDecoratedObject(propertyName, x));
+          x =>
+          {
+            PropertyChangeTracker.GetPropertyTrackInfo(propertyName).CurrentPropertyValue = x;
+            base.SetPropertyOfDecoratedObject(propertyName, x);
+          });
 
       return true;
     }

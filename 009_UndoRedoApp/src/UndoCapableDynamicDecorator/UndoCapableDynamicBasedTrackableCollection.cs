@@ -4,6 +4,7 @@ namespace UndoRedo.App.UndoCapableDynamicDecorator
 
   using System;
   using System.Collections.Generic;
+  using System.Linq;
   using System.Reflection;
   using UndoRedo.Contracts;
   using Core.Extensions;
@@ -78,7 +79,7 @@ namespace UndoRedo.App.UndoCapableDynamicDecorator
       }
 
       var undoableAction = new UndoCapableTrackableCollectionInvoke<DynamicBasedTrackableCollection<TElemType>>(
-        this, methodName, args, DoTryInvokeMethod, UndoTryInvokeMethod);
+        this, methodName, args, DoTryInvokeMethod, UndoTryInvokeMethod, ProxyObjectCollection.ToList());
 
       // The service runs Do, so Result and CallSuccessful are only meaningful after this call
       // returns.

@@ -3,6 +3,7 @@ namespace UndoRedo.App.UndoCapableDynamicDecorator
   #region Usings
 
   using System;
+  using System.Collections;
   using System.Collections.Generic;
   using System.Collections.ObjectModel;
   using System.Linq;
@@ -17,22 +18,23 @@ namespace UndoRedo.App.UndoCapableDynamicDecorator
   public class UndoCapableTrackableCollectionInvoke<T> : IUndoableAction where T : class
   {
     /// <summary>
-    /// The opposite call is computed once here, from the original arguments, so undo does not
-    /// depend on the collection's later state.
+    /// The opposite calls are computed once here, from the original arguments and the items the
+    /// collection holds before the call, so undo does not depend on the collection's later state.
     /// </summary>
     public UndoCapableTrackableCollectionInvoke(
       IUndoAffectedElement undoAffectedElement,
       string methodName,
       object[] args,
       Func<string, object[], Tuple<bool, object>> invocationFunc,
-      Func<string, object[], Tuple<bool, object>> undoInvocationFunc)
+      Func<string, object[], Tuple<bool, object>> undoInvocationFunc,
+      IList itemsBeforeCall)
     {
       _undoAffectedElement = undoAffectedElement;
       _methodName = methodName;
       _args = args;
       _invocationFunc = invocationFunc;
       _undoInvocationFunc = undoInvocationFunc;
-      _oppositeMethodCallInfo = GiveOppositeByMethodName(methodName, args);
+      _oppositeMethodCalls = GiveOppositeByMethodName(methodName, args, itemsBeforeCall);
       Uid = Guid.NewGuid().ToString();
     }
 
@@ -59,14 +61,17 @@ namespace UndoRedo.App.UndoCapableDynamicDecorator
     }
 
     /// <summary>
-    /// Runs the precomputed opposite method, for example RemoveAt(2) for Insert(2, x). Result and
-    /// CallSuccessful then describe the undo call, not the original one.
+    /// Runs the precomputed opposite methods, for example RemoveAt(2) for Insert(2, x). Result and
+    /// CallSuccessful then describe the last undo call, not the original one.
     /// </summary>
     public void Undo()
     {
-      Tuple<bool, object> result = _undoInvocationFunc(_oppositeMethodCallInfo.Key, _oppositeMethodCallInfo.Value);
-      CallSuccessful = result.Item1;
-      Result = result.Item2;
+      foreach (KeyValuePair<string, object[]> oppositeMethodCall in _oppositeMethodCalls)
+      {
+        Tuple<bool, object> result = _undoInvocationFunc(oppositeMethodCall.Key, oppositeMethodCall.Value);
+        CallSuccessful = result.Item1;
+        Result = result.Item2;
+      }
     }
 
     #endregion
@@ -78,28 +83,27 @@ namespace UndoRedo.App.UndoCapableDynamicDecorator
     #region Helpers
 
     /// <summary>
-    /// Maps each mutator to the call that reverses it. Move swaps its two index pairs, so (a, b, c,
-    /// d) is undone by (c, d, a, b). An unknown name throws, so the constructor fails for it.
+    /// Maps each mutator to the calls that reverse it: RemoveAt(i) is undone by inserting the item
+    /// that stood at i, Clear by adding back every item, and Move(a, b) by Move(b, a). An unknown
+    /// name throws, so the constructor fails for it.
     /// </summary>
-    private static KeyValuePair<string, object[]> GiveOppositeByMethodName(string method, object[] args)
+    private static IList<KeyValuePair<string, object[]>> GiveOppositeByMethodName(string method, object[] args, IList itemsBeforeCall)
     {
       switch (method)
       {
         case "Add":
-          return new KeyValuePair<string, object[]>("Remove", args);
+          return new[] { new KeyValuePair<string, object[]>("Remove", args) };
         case "Remove":
-          return new KeyValuePair<string, object[]>("Add", args);
+          return new[] { new KeyValuePair<string, object[]>("Add", args) };
         case "Insert":
-          return new KeyValuePair<string, object[]>("RemoveAt", new[] { args.First() });
+          return new[] { new KeyValuePair<string, object[]>("RemoveAt", new[] { args.First() }) };
         case "RemoveAt":
           int index = (int)args.First();
-          return new KeyValuePair<string, object[]>("Insert", new object[] { index, args[index] });
+          return new[] { new KeyValuePair<string, object[]>("Insert", new object[] { index, itemsBeforeCall[index] }) };
         case "Clear":
-          return new KeyValuePair<string, object[]>("AddRange", args);
-        case "AddRange":
-          return new KeyValuePair<string, object[]>("Clear", args);
+          return itemsBeforeCall.Cast<object>().Select(item => new KeyValuePair<string, object[]>("Add", new[] { item })).ToList();
         case "Move":
-          return new KeyValuePair<string, object[]>("Move", new object[] { args[2], args[3], args[0], args[1] });
+          return new[] { new KeyValuePair<string, object[]>("Move", new object[] { args[1], args[0] }) };
         default:
           throw new IndexOutOfRangeException("No opposite mehtod defined for '" + method + "'");
       }
@@ -112,6 +116,6 @@ namespace UndoRedo.App.UndoCapableDynamicDecorator
     private readonly object[] _args;
     private readonly Func<string, object[], Tuple<bool, object>> _invocationFunc;
     private readonly Func<string, object[], Tuple<bool, object>> _undoInvocationFunc;
-    private readonly KeyValuePair<string, object[]> _oppositeMethodCallInfo;
+    private readonly IList<KeyValuePair<string, object[]>> _oppositeMethodCalls;
   }
 }
