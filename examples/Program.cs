@@ -15,6 +15,7 @@ namespace Examples
             TraceExample.Run();
             UndoRedoExample.Run();
             GeometryExample.Run();
+            LocalizationExample.Run();
         }
 
         internal static void PrintFolder(string title, string folder)

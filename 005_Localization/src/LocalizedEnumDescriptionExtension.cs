@@ -53,8 +53,8 @@ namespace Localization
         return Localizer.GetTitle(descriptionAttribute.Description);
       }
 
-      // Use lower case only
-      return Localizer.GetText(descriptionAttribute.Description.ToLower());
+      // Use lower case only: the text is lowered, the key stays as written
+      return Localizer.GetText(descriptionAttribute.Description).ToLower();
     }
 
     public object ConvertBack(

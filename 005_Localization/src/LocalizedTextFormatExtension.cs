@@ -52,7 +52,7 @@ namespace Localization
       }
 
       // The bound value fills {0}; a text with {1} or higher throws FormatException here.
-      return string.Format(Localizer.GetText(localizationKey, IsTitle: IsTitle), value);
+      return string.Format(Localizer.GetText(localizationKey, isTitle: IsTitle), value);
     }
 
     public object ConvertBack(

@@ -112,7 +112,7 @@ namespace Localization
             get { return LocalizerCore.SelectedCulture; }
             set { LocalizerCore.SelectedCulture = value; }
         }
-        private static SourceMode Mode
+        private static LocalizerCore.SourceMode Mode
         {
             get { return LocalizerCore.Mode; }
             set { LocalizerCore.Mode = value; }
@@ -131,7 +131,7 @@ namespace Localization
         /// <param name="sourceMode"></param>
         /// <param name="resourceFilePath"></param>
         /// <param name="cultureNames">string array with CultureNames like "en-US" as first element the one which is 'default'</param>
-        public static bool Initialize(SourceMode sourceMode, string resourceFilePath, string[] cultureNames = null)
+        public static bool Initialize(LocalizerCore.SourceMode sourceMode, string resourceFilePath, string[] cultureNames = null)
         {
             Logger.WriteInfo($"Initializing Localizer for {sourceMode}, {resourceFilePath}");
             var result = LocalizerCore.Initialize(sourceMode, resourceFilePath, cultureNames);
@@ -154,7 +154,7 @@ namespace Localization
             // The handler detaches itself before saving.
             Application.Current.Exit -= SaveXmlOnApplicationExit;
             // eventually save XML to database on exit, to save original texts which are fallback on not translated anguages
-            if (LocalizerCore.Mode == SourceMode.File)
+            if (LocalizerCore.Mode == LocalizerCore.SourceMode.XmlFile)
             {
                 SaveXml();
             }
@@ -184,7 +184,7 @@ namespace Localization
             bool ignoreTimeStamp = true
         )
         {
-            LocalizerCore.SetValue(key, localizedCulture, localizedText, hint, origin, false);
+            LocalizerCore.SetValue(key, localizedCulture, localizedText, hint, origin, ignoreTimeStamp);
         }
 
         public static string GetTitle(string key,

@@ -158,14 +158,14 @@ namespace Localization
         }
       }
 
-      return Localizer.GetText(_key, hyphenate: _hyphenate, IsTitle: _isTitle, keepHyphens: _keepHyphens);
+      return Localizer.GetText(_key, hyphenate: _hyphenate, isTitle: _isTitle, keepHyphens: _keepHyphens);
     }
 
     private void OnLanguageChanged(
       object sender,
       EventArgs e)
     {
-      string newValue = Localizer.GetText(_key, hyphenate: _hyphenate, IsTitle: _isTitle, keepHyphens: _keepHyphens);
+      string newValue = Localizer.GetText(_key, hyphenate: _hyphenate, isTitle: _isTitle, keepHyphens: _keepHyphens);
       // Pushes the retranslated text to the target property.
       UpdateValue(newValue);
     }

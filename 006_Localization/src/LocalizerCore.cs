@@ -349,8 +349,9 @@ namespace Localization {
         LocalizationItems.Add(DummyKey, new LocalizationItem());
       }
 
-      // The first registered culture becomes both the default and the selected culture.
-      var firstCulture = RegisteredCultures.FirstOrDefault();
+      // The first registered culture becomes both the default and the selected culture. Without
+      // any culture the list was never made.
+      var firstCulture = RegisteredCultures?.FirstOrDefault();
       if (firstCulture != null) {
         DefaultCulture = firstCulture;
         _selectedCulture = firstCulture;
@@ -411,16 +412,17 @@ namespace Localization {
 
         string newFile = Path.Combine(callingAssemblyFolder, filenameOnly);
 
-        if (!File.Exists(newFile)) {
-          Logger.WriteWarning($"'{resourceFilePath}' not found.\nCreating new XML in executable folder: '{newFile}'.\nAlways using default language during this session!");
-        }
-
         ResourceFilePath = newFile;
 
-        // SaveXml throws unless initialized, so the flag is raised only for this one call.
-        _isInitialized = true;  // hack to avoid exception from SaveXml
-        SaveXml();
-        _isInitialized = false; // hack
+        // An empty store is written only where no file is yet, so existing translations stay.
+        if (!File.Exists(newFile)) {
+          Logger.WriteWarning($"'{resourceFilePath}' not found.\nCreating new XML in executable folder: '{newFile}'.\nAlways using default language during this session!");
+
+          // SaveXml throws unless initialized, so the flag is raised only for this one call.
+          _isInitialized = true;  // hack to avoid exception from SaveXml
+          SaveXml();
+          _isInitialized = false; // hack
+        }
       }
 
       LocalizationItems.Clear();
@@ -574,6 +576,16 @@ namespace Localization {
         throw new InvalidOperationException("Localizer was not properly initialized!");
       }
 
+      // The key is looked up as GetText and SetValue store it: decoration trimmed, alternate
+      // prefix kept.
+      string alternatePrefix = FindAlternateMeaningPrefix(key);
+      string undecoratedKey = key.Substring(alternatePrefix.Length);
+      int prefixLength = FindPrefix(undecoratedKey).Length;
+      int postfixLength = FindPostFix(undecoratedKey).Length;
+      if (prefixLength + postfixLength < undecoratedKey.Length) {
+        key = alternatePrefix + undecoratedKey.Substring(prefixLength, undecoratedKey.Length - prefixLength - postfixLength);
+      }
+
       LocalizationItems.TryGetValue(key, out LocalizationItem item);
 
       if (item == null) {
@@ -655,9 +667,8 @@ namespace Localization {
         }
       } else {
         if (_isInitialized) {
-          if (!string.IsNullOrEmpty(altPrefix)) {
-            fixedKey = altPrefix + fixedKey;
-          }
+          // The alternate prefix is part of the stored key only; the text shown never has it.
+          string lookupKey = altPrefix + fixedKey;
 
           if (targetCulture == null) {
             targetCulture = _selectedCulture;
@@ -668,7 +679,7 @@ namespace Localization {
           // found. The default culture needs no lookup because the key itself is the text.
           if (cultureNameUpper != DefaultCulture.Name) {
             fallbackMode = true;
-            if (LocalizationItems.TryGetValue(fixedKey, out LocalizationItem item)) {
+            if (LocalizationItems.TryGetValue(lookupKey, out LocalizationItem item)) {
               if (!string.IsNullOrEmpty(hint)) {
                 item.Hint = hint; // update hint if not empty - can extend hint
               }
@@ -680,11 +691,11 @@ namespace Localization {
 
               if (item.CultureTexts.ContainsKey(cultureNameUpper)) {
                 return PostProcessResult($"{keyPrefix}{item.CultureTexts[cultureNameUpper]}{keyPostfix}",
-                                             hyphenate, isTitle, keepHyphens);
+                                             hyphenate, isTitle, keepHyphens, targetCulture: targetCulture);
               }
 
               // The logger formats its message, so braces in the key are swapped out first.
-              string loggerKey = $"[{cultureNameUpper}]: {ValidateLoggerOutputString(fixedKey)}";
+              string loggerKey = $"[{cultureNameUpper}]: {ValidateLoggerOutputString(lookupKey)}";
 
               // using warning once to avoid debug output flooding
               Logger.WriteWarningOnce($"Translation missing: {loggerKey}");
@@ -692,18 +703,15 @@ namespace Localization {
               // An unknown key is recorded with origin "CODE" and no translation, so the next
               // SaveXml writes it out and it can be translated later.
               if (Mode == SourceMode.XmlFile && IsUpdateEnabled) {
-                SetValue(fixedKey, hint: hint, origin: "CODE", ignoreTimeStamp: ignoreTimeStamp);
+                SetValue(lookupKey, hint: hint, origin: "CODE", ignoreTimeStamp: ignoreTimeStamp);
               }
 
-              Logger.WriteWarning($"Providing fallback for missing '{cultureNameUpper.ToUpper()}'-localization, key: '{ValidateLoggerOutputString(fixedKey)}'");
+              Logger.WriteWarning($"Providing fallback for missing '{cultureNameUpper.ToUpper()}'-localization, key: '{ValidateLoggerOutputString(lookupKey)}'");
             }
-          } else if (altPrefix.Length >= 1) {
-            // if culture is default one (like en) we don't need a localizationItem
-            fixedKey = key;
           }
         }
       }
-      return PostProcessResult(keyPrefix + fixedKey + keyPostfix, hyphenate, isTitle, keepHyphens, fallbackMode);
+      return PostProcessResult(keyPrefix + fixedKey + keyPostfix, hyphenate, isTitle, keepHyphens, fallbackMode, targetCulture);
     }
 
     public static bool ContainsIgnoredCharacters(string text) {
@@ -723,7 +731,7 @@ namespace Localization {
       return input.Replace('{', '[').Replace('}', ']');
     }
 
-    private static string PostProcessResult(string text, bool? hyphenate, bool? isTitle, bool keepHyphens, bool fallbackMode = false) {
+    private static string PostProcessResult(string text, bool? hyphenate, bool? isTitle, bool keepHyphens, bool fallbackMode = false, CultureInfo targetCulture = null) {
       if (string.IsNullOrWhiteSpace(text)) { return text; }
 
       CultureInfo culture;
@@ -736,7 +744,10 @@ namespace Localization {
         if (IsInDesignMode && _designCulture != null) {
           culture = _designCulture;
         } else {
-          if (_selectedCulture != null) {
+          // The requested culture's rules apply; without one, the selected culture's.
+          if (targetCulture != null) {
+            culture = targetCulture;
+          } else if (_selectedCulture != null) {
             culture = _selectedCulture;
           } else {
             culture = Thread.CurrentThread.CurrentCulture;
@@ -837,6 +848,9 @@ namespace Localization {
       if (Mode == SourceMode.Resource) { return; }
 
       if (!IsUpdateEnabled) { return; }
+
+      // Before the store exists (e.g. XAML parsed before Initialize) there is nothing to record.
+      if (LocalizationItems == null) { return; }
 
       if (LocalizationItems.TryGetValue(key, out var item)) {
         if (LocalizationItems[key].ArePropertiesEqualTo(localizedCulture, localizedText, hint, origin)) {
