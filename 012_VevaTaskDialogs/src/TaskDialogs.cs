@@ -134,7 +134,7 @@ namespace VevaTaskDialogs
 
             switch (selector)
             {
-                case TaskDialogId.ApplicationFailureWhileStarting:
+                case TaskDialogId.ApplicationFailure:
                     mainIcon = Icon.Warning;
                     mainInstruction = Px.ApplicationError;
                     content = Px.ApplicationNotShutDownProperly;
@@ -148,25 +148,25 @@ namespace VevaTaskDialogs
                     // caller.
                     defaultButtonIndex = 0;
                     break;
-                case TaskDialogId.CreateReadingsLayers:
+                case TaskDialogId.CreateDataLayerOptions:
                     mainInstruction = Px.CreateReadingsLayers;
                     commandButtons.Add(Px.CreateReadingsLayerOptionsButton2);
                     commandButtons.Add(Px.CreateReadingsLayerOptionsButton1);
                     footerIcon = Icon.Information;
                     break;
-                case TaskDialogId.ChangeSingleOrMultipleInstruction:
+                case TaskDialogId.ChangeSingleOrMultiple:
                     mainInstruction = Px.ChangeSingleOrMultipleInstruction;
                     content = Px.ChangeSingleOrMultipleContent;
                     commandButtons.Add(Px.ChangeSingleOrMultipleButton1);
                     commandButtons.Add(Px.ChangeSingleOrMultipleButton2);
                     break;
-                case TaskDialogId.DeleteSingleOrMultipleOfSameTypeInstruction:
+                case TaskDialogId.DeleteSingleOrMultipleOfSameType:
                     mainInstruction = Px.DeleteSingleOrMultipleOfSameTypeInstruction;
                     content = Px.DeleteSingleOrMultipleOfSameTypeContent;
                     commandButtons.Add(Px.DeleteSingleOrMultipleOfSameTypeButton1);
                     commandButtons.Add(Px.DeleteSingleOrMultipleOfSameTypeButton2);
                     break;
-                case TaskDialogId.RawDataFolderExistsInstruction:
+                case TaskDialogId.RawDataFolderExists:
                     mainInstruction = Px.RawDataFolderExistsInstruction;
                     content = Px.RawDataFolderExistsContent;
                     commandButtons.Add(Px.RawDataFolderExistsButton1);
@@ -175,7 +175,7 @@ namespace VevaTaskDialogs
                     commandButtons.Add(Px.RawDataFolderExistsButton4);
                     footer = Px.RawDataFolderExistsFooter;
                     break;
-                case TaskDialogId.ReportRequiresMapInstruction:
+                case TaskDialogId.ReportRequiresMap:
                     mainInstruction = Px.ReportRequiresMapInstruction;
                     content = Px.ReportRequiresMapContent;
                     commandButtons.Add(Px.ReportRequiresMapButton1);
@@ -183,7 +183,7 @@ namespace VevaTaskDialogs
                     commandButtons.Add(Px.ReportRequiresMapButton3);
                     defaultButtonIndex = 0;
                     break;
-                case TaskDialogId.FlipSingleOrAllSelectedTracksInstruction:
+                case TaskDialogId.FlipSingleOrAllSelectedTracks:
                     mainInstruction = Px.FlipSingleOrAllSelectedTracksInstruction;
                     content = Px.FlipSingleOrAllSelectedTracksContent;
                     commandButtons.Add(Px.FlipSingleOrAllSelectedTracksButton1);
@@ -191,7 +191,7 @@ namespace VevaTaskDialogs
                     commandButtons.Add(Px.FlipSingleOrAllSelectedTracksButton3);
                     defaultButtonIndex = 1;
                     break;
-                case TaskDialogId.SplitArrayTrackInstruction:
+                case TaskDialogId.SplitArrayTrack:
                     mainInstruction = Px.SplitArrayTrackInstruction;
                     content = Px.SplitArrayTrackContent;
                     commandButtons.Add(Px.SplitArrayTrackButton1);
@@ -199,20 +199,20 @@ namespace VevaTaskDialogs
                     footer = Px.SplitArrayTrackContentFooter;
                     defaultButtonIndex = 0;
                     break;
-                case TaskDialogId.TrackOrBoreholeEditInstruction:
+                case TaskDialogId.TrackOrBoreholeEdit:
                     mainInstruction = Px.TrackOrBoreholeEditInstruction;
                     content = Px.TrackOrBoreholeEditContent;
                     commandButtons.Add(Px.TrackOrBoreholeEditButton1);
                     commandButtons.Add(Px.TrackOrBoreholeEditButton2);
                     defaultButtonIndex = 0;
                     break;
-                case TaskDialogId.ShapeFileExistsInstruction:
+                case TaskDialogId.ShapeFileExists:
                     mainInstruction = Px.ShapeFileExistsInstruction;
                     commandButtons.Add(Px.ShapeFileExistsButton1);
                     commandButtons.Add(Px.ShapeFileExistsButton2);
                     commandButtons.Add(Px.ShapeFileExistsButton3);
                     break;
-                case TaskDialogId.TargetImportOptionsInstruction:
+                case TaskDialogId.TargetImportOptions:
                     mainInstruction = Px.TargetImportOptionsInstruction;
                     // Only this case keeps caller content as the fallback base; in the other cases
                     // caller content still wins below because of the ?? at line 227.
@@ -225,7 +225,7 @@ namespace VevaTaskDialogs
                     commandButtons.Add(Px.TargetImportOptionsButton3);
                     options.VerificationText = Px.HideVerificationRememberChoice;
                     break;
-                case TaskDialogId.ReadingsLayersActions:
+                case TaskDialogId.ReadingsLayersBehavior:
                     commandButtons.Add(Px.ReadingsLayersCreateNoReading);
                     commandButtons.Add(Px.ReadingsLayersByField);
                     commandButtons.Add(Px.ReadingsLayersSensorAndHeight);
@@ -393,122 +393,122 @@ namespace VevaTaskDialogs
             // Form all dialogs
             switch (selector)
             {
-                case TaskDialogId.AddBoreholePlanFailedInstruction:
+                case TaskDialogId.AddBoreholePlanFailed:
                     mainInstruction = Px.AddBoreholePlanFailedInstruction;
                     content = Px.AddBoreholePlanFailedContent;
                     break;
-                case TaskDialogId.AllowDuplicateTargetIdInstruction:
+                case TaskDialogId.AllowDuplicateTargetId:
                     mainInstruction = Px.AllowDuplicateTargetIdInstruction;
                     content = Px.AllowDuplicateTargetIdContent;
                     commonButtons = Button.YesNoCancel;
                     break;
-                case TaskDialogId.ApplyCrsOnAllMapsInstruction:
+                case TaskDialogId.ApplyCrsOnAllMaps:
                     mainInstruction = Px.ApplyCrsOnAllMapsInstruction;
                     content = Px.ApplyCrsOnAllMapsContent;
                     commonButtons = Button.YesNoCancel;
                     break;
-                case TaskDialogId.BoreholeCurveSelectionRequiredInstruction:
+                case TaskDialogId.BoreholeCurveSelectionRequired:
                     mainInstruction = Px.BoreholeCurveSelectionRequiredInstruction;
                     mainIcon = Icon.Warning;
                     content = Px.BoreholeCurveSelectionRequiredContent;
                     break;
-                case TaskDialogId.BoreholesEvaluationRequiresSameLayerInstruction:
+                case TaskDialogId.BoreholesEvaluationRequiresSameLayer:
                     mainInstruction = Px.BoreholesEvaluationRequiresSameLayerInstruction;
                     mainIcon = Icon.Error;
                     content = Px.BoreholesEvaluationRequiresSameLayerContent;
                     break;
-                case TaskDialogId.CadFileFolderEmptyInstruction:
+                case TaskDialogId.CadFileFolderEmpty:
                     mainInstruction = Px.CadFileFolderEmptyInstruction;
                     content = Px.CadFileFolderEmptyContent;
                     verificationText = Px.HideVerificationDoNotShowAgain;
                     break;
-                case TaskDialogId.CadFileMissingInstruction:
+                case TaskDialogId.CadFileMissing:
                     mainInstruction = Px.CadFileMissingInstruction;
                     content = Px.CadFileMissingContent;
                     verificationText = Px.HideVerificationDoNotShowAgain;
                     break;
-                case TaskDialogId.CannotEvaluateTargetInAreaInstruction:
+                case TaskDialogId.CannotEvaluateTargetInArea:
                     mainInstruction = Px.CannotEvaluateTargetInAreaInstruction;
                     content = Px.CannotEvaluateTargetInAreaContent;
                     mainIcon = Icon.Warning;
                     verificationText = Px.HideVerificationDoNotShowAgain;
                     break;
-                case TaskDialogId.CannotImportRawDataInstruction:
+                case TaskDialogId.CannotImportRawData:
                     mainInstruction = Px.CannotImportRawDataInstruction;
                     content = Px.CannotImportRawDataContent;
                     mainIcon = Icon.Warning;
                     break;
-                case TaskDialogId.CannotFitAreaInstruction:
+                case TaskDialogId.CannotFitArea:
                     mainInstruction = Px.CannotFitAreaInstruction;
                     content = Px.CannotFitAreaContent;
                     mainIcon = Icon.Warning;
                     verificationText = Px.HideVerificationDoNotShowAgain;
                     break;
-                case TaskDialogId.CannotHideColumnInstructions:
+                case TaskDialogId.CannotHideColumn:
                     mainInstruction = Px.CannotHideColumnInstructions;
                     content = Px.CannotHideColumnContent;
                     mainIcon = Icon.Warning;
                     verificationText = Px.HideVerificationDoNotShowAgain;
                     break;
-                case TaskDialogId.CannotMoveLayerInstruction:
+                case TaskDialogId.CannotMoveLayer:
                     mainInstruction = Px.CannotMoveLayerInstruction;
                     content = Px.CannotMoveLayerContent;
                     expandedInfo = Px.CannotMoveLayerInfo;
                     mainIcon = Icon.Warning;
                     verificationText = Px.HideVerificationDoNotShowAgain;
                     break;
-                case TaskDialogId.CannotFlipTracksInstruction:
+                case TaskDialogId.CannotFlipTracks:
                     mainInstruction = Px.CannotFlipTracksInstruction;
                     content = Px.CannotFlipTracksContent;
                     mainIcon = Icon.Warning;
                     break;
-                case TaskDialogId.ColorProfileRequiresSelectedReadingsLayerInstruction:
+                case TaskDialogId.ColorProfileRequiresSelectedDataLayer:
                     mainInstruction = Px.ColorProfileRequiresSelectedReadingsLayerInstruction;
                     content = Px.ColorProfileRequiresSelectedReadingsLayerContent;
                     verificationText = Px.HideVerificationDoNotShowAgain;
                     break;
-                case TaskDialogId.ChangeFieldSensorInfoInstruction:
+                case TaskDialogId.ChangeFieldSensorInfo:
                     mainInstruction = Px.ChangeFieldSensorInfoInstruction;
                     content = Px.ChangeFieldSensorInfoContent;
                     expandedInfo = Px.ChangeFieldSensorInfoInfo;
                     commonButtons = Button.OKCancel;
                     break;
-                case TaskDialogId.DeleteAllBoreholePlansInstruction:
+                case TaskDialogId.DeleteAllBoreholePlans:
                     mainInstruction = Px.DeleteAllBoreholePlansInstruction;
                     content = Px.DeleteAllBoreholePlansContent;
                     commonButtons = Button.YesNo;
                     defaultButtonIndex = 1;
                     break;
-                case TaskDialogId.DeleteAllRawDataInstruction:
+                case TaskDialogId.DeleteAllRawData:
                     mainInstruction = Px.DeleteAllRawDataInstruction;
                     content = Px.DeleteAllRawDataContent;
                     commonButtons = Button.YesNo;
                     defaultButtonIndex = 1;
                     break;
-                case TaskDialogId.DeleteBoreholePlanInstruction:
+                case TaskDialogId.DeleteBoreholePlan:
                     mainInstruction = Px.DeleteBoreholePlanInstruction;
                     content = Px.DeleteBoreholePlanContent;
                     commonButtons = Button.YesNo;
                     defaultButtonIndex = 1;
                     break;
-                case TaskDialogId.DeleteColorProfileInstruction:
+                case TaskDialogId.DeleteColorProfile:
                     mainInstruction = Px.DeleteColorProfileInstruction;
                     content = Px.DeleteColorProfileContent;
                     commonButtons = Button.YesNo;
                     defaultButtonIndex = 1;
                     break;
-                case TaskDialogId.DeleteElementsInstruction:
+                case TaskDialogId.DeleteElements:
                     mainInstruction = Px.DeleteElementsInstruction;
                     content = Px.DeleteElementsContent;
                     commonButtons = Button.YesNo;
                     defaultButtonIndex = 1;
                     break;
-                case TaskDialogId.DeleteEmptyFilterLayerInstruction:
+                case TaskDialogId.DeleteEmptyFilterLayer:
                     mainInstruction = Px.DeleteEmptyFilterLayerInstruction;
                     content = Px.DeleteEmptyFilterLayerContent;
                     verificationText = Px.HideVerificationDoNotShowAgain;
                     break;
-                case TaskDialogId.DeleteMultipleTargetsInstruction:
+                case TaskDialogId.DeleteMultipleTargets:
                     mainInstruction = Px.DeleteMultipleTargetsInstruction;
                     content = Px.DeleteMultipleTargetsContent;
                     commonButtons = Button.YesNo;
@@ -516,199 +516,199 @@ namespace VevaTaskDialogs
                     footerIcon = Icon.Information;
                     footer = Px.DeleteMultipleTargetsFooter;
                     break;
-                case TaskDialogId.DeleteTargetListLayoutInstruction:
+                case TaskDialogId.DeleteTargetListLayout:
                     mainInstruction = Px.DeleteTargetListLayoutInstruction;
                     content = Px.DeleteTargetListLayoutContent;
                     commonButtons = Button.YesNo;
                     defaultButtonIndex = 1;
                     break;
-                case TaskDialogId.DeleteProjectInstruction:
+                case TaskDialogId.DeleteProject:
                     mainInstruction = Px.DeleteProjectInstruction;
                     content = Px.DeleteProjectContent;
                     footer = Px.DeleteProjectFooter;
                     commonButtons = Button.YesNo;
                     defaultButtonIndex = 1;
                     break;
-                case TaskDialogId.DeleteProjectFailedInstruction:
+                case TaskDialogId.DeleteProjectFailed:
                     mainInstruction = Px.DeleteProjectFailedInstruction;
                     content = Px.DeleteProjectFailedContent;
                     footer = Px.DeleteProjectFailedFooter;
                     break;
-                case TaskDialogId.DeleteProjectLayoutInstruction:
+                case TaskDialogId.DeleteProjectLayout:
                     mainInstruction = Px.DeleteProjectLayoutInstruction;
                     content = Px.DeleteProjectLayoutContent;
                     commonButtons = Button.YesNo;
                     defaultButtonIndex = 1;
                     break;
-                case TaskDialogId.DeleteRawDataInstruction:
+                case TaskDialogId.DeleteRawData:
                     mainInstruction = Px.DeleteRawDataInstruction;
                     content = Px.DeleteRawDataContent;
                     footer = Px.DeleteRawDataFooter;
                     commonButtons = Button.YesNo;
                     defaultButtonIndex = 1;
                     break;
-                case TaskDialogId.DeletingAttachedLayersInstruction:
+                case TaskDialogId.DeletingAttachedLayers:
                     mainInstruction = Px.DeletingAttachedLayersInstruction;
                     content = Px.DeletingAttachedLayersContent;
                     footer = Px.DeletingAttachedLayersFooter;
                     verificationText = Px.HideVerificationDoNotShowAgain;
                     break;
-                case TaskDialogId.DeviceDetectedInstruction:
+                case TaskDialogId.DeviceDetected:
                     mainInstruction = Px.DeviceDetectedInstruction;
                     content = Px.DeviceDetectedContent;
                     commonButtons = Button.YesNo;
                     verificationText = Px.HideVerificationRememberChoice;
                     break;
-                case TaskDialogId.DirectoryCopyFailedInstruction:
+                case TaskDialogId.DirectoryCopyFailed:
                     mainInstruction = Px.DirectoryCopyFailedInstruction;
                     mainIcon = Icon.Error;
                     content = Px.DirectoryCopyFailedContent;
                     break;
-                case TaskDialogId.DirectoryCreateFailedInstruction:
+                case TaskDialogId.DirectoryCreateFailed:
                     mainInstruction = Px.DirectoryCreateFailedInstruction;
                     mainIcon = Icon.Error;
                     content = Px.DirectoryCreateFailedContent;
                     break;
-                case TaskDialogId.DirectoryDeleteFailedInstruction:
+                case TaskDialogId.DirectoryDeleteFailed:
                     mainInstruction = Px.DirectoryDeleteFailedInstruction;
                     mainIcon = Icon.Warning;
                     content = Px.DirectoryDeleteFailedContent;
                     break;
-                case TaskDialogId.Environment32BitWarningInstruction:
+                case TaskDialogId.Environment32BitWarning:
                     mainInstruction = Px.Environment32BitWarningInstruction;
                     content = Px.Environment32BitWarningContent;
                     mainIcon = Icon.Warning;
                     verificationText = Px.HideVerificationDoNotShowAgain;
                     break;
-                case TaskDialogId.ExportToMobileFailedInstruction:
+                case TaskDialogId.ExportToMobileFailed:
                     mainInstruction = Px.ExportToMobileFailedInstruction;
                     mainIcon = Icon.Error;
                     content = Px.ExportToMobileFailedContent;
                     break;
-                case TaskDialogId.FieldsAlreadyUsedInLayerInstruction:
+                case TaskDialogId.FieldsAlreadyUsedInLayer:
                     mainInstruction = Px.FieldsAlreadyUsedInLayerInstruction;
                     commonButtons = Button.YesNo;
                     content = Px.FieldsAlreadyUsedInLayerContent;
                     break;
-                case TaskDialogId.FileAlreadyExistsOverwriteInstruction:
+                case TaskDialogId.FileAlreadyExistsOverwrite:
                     mainInstruction = Px.FileAlreadyExistsOverwriteInstruction;
                     commonButtons = Button.YesNoCancel;
                     content = Px.FileAlreadyExistsOverwriteContent;
                     break;
-                case TaskDialogId.FileCopyFailedInstruction:
+                case TaskDialogId.FileCopyFailed:
                     mainInstruction = Px.FileCopyFailedInstruction;
                     mainIcon = Icon.Error;
                     content = Px.FileCopyFailedContent;
                     break;
-                case TaskDialogId.FileDeleteFailedInstruction:
+                case TaskDialogId.FileDeleteFailed:
                     mainInstruction = Px.FileDeleteFailedInstruction;
                     mainIcon = Icon.Warning;
                     content = Px.FileDeleteFailedContent;
                     break;
-                case TaskDialogId.FileExportFailedInstruction:
+                case TaskDialogId.FileExportFailed:
                     mainInstruction = Px.FileExportFailedInstruction;
                     mainIcon = Icon.Error;
                     content = Px.FileExportFailedContent;
                     break;
-                case TaskDialogId.FileFormatUnknownInstruction:
+                case TaskDialogId.FileFormatUnknown:
                     mainInstruction = Px.FileFormatUnknownInstruction;
                     mainIcon = Icon.Warning;
                     content = Px.FileFormatUnknownContent;
                     break;
-                case TaskDialogId.FileNotFoundInstruction:
+                case TaskDialogId.FileNotFound:
                     mainInstruction = Px.FileNotFoundInstruction;
                     mainIcon = Icon.Warning;
                     content = Px.FileNotFoundContent;
                     break;
-                case TaskDialogId.FolderAlreadyExistsInstruction:
+                case TaskDialogId.FolderAlreadyExists:
                     mainInstruction = Px.FolderAlreadyExistsInstruction;
                     mainIcon = Icon.Warning;
                     content = Px.FolderAlreadyExistsContent;
                     break;
-                case TaskDialogId.FolderMoveFailedInstruction:
+                case TaskDialogId.FolderMoveFailed:
                     mainInstruction = Px.FolderMoveFailedInstruction;
                     mainIcon = Icon.Error;
                     content = Px.FolderMoveFailedContent;
                     footer = Px.FolderMoveFailedFooter;
                     break;
-                case TaskDialogId.ForceCloseModifiedProjectInstruction:
+                case TaskDialogId.ForceCloseModifiedProject:
                     mainInstruction = Px.ForceCloseModifiedProjectInstruction;
                     content = Px.ForceCloseModifiedProjectContent;
                     commonButtons = Button.YesNo;
                     break;
-                case TaskDialogId.FoundHiddenGridLayerInstruction:
+                case TaskDialogId.FoundHiddenGridLayer:
                     mainInstruction = Px.FoundHiddenGridLayerInstruction;
                     content = Px.FoundHiddenGridLayerContent;
                     commonButtons = Button.YesNo;
                     break;
-                case TaskDialogId.GeoreferenceMissingWarningInstruction:
+                case TaskDialogId.GeoreferenceMissingWarning:
                     mainInstruction = Px.GeoreferenceMissingWarningInstruction;
                     content = Px.GeoreferenceMissingWarningContent;
                     verificationText = Px.HideVerificationDoNotShowAgain;
                     break;
-                case TaskDialogId.InvalidFolderCharsInstruction:
+                case TaskDialogId.InvalidFolderChars:
                     mainInstruction = Px.InvalidFolderCharsInstruction;
                     mainIcon = Icon.Warning;
                     content = Px.InvalidFolderCharsContent;
                     break;
-                case TaskDialogId.ImportRawDataInstruction:
+                case TaskDialogId.ImportRawData:
                     mainInstruction = Px.ImportRawDataInstruction;
                     content = Px.ImportRawDataContent;
                     footer = Px.ImportRawDataFooter;
                     commonButtons = Button.YesNo;
                     break;
-                case TaskDialogId.IncompatibleFieldSelectionInstruction:
+                case TaskDialogId.IncompatibleFieldSelection:
                     mainInstruction = Px.IncompatibleFieldSelectionInstruction;
                     mainIcon = Icon.Warning;
                     commonButtons = Button.Close;
                     content = Px.IncompatibleFieldSelectionContent;
                     footer = Px.IncompatibleFieldSelectionFooter;
                     break;
-                case TaskDialogId.InvalidImageWarningInstruction:
+                case TaskDialogId.InvalidImageWarning:
                     mainInstruction = Px.InvalidImageWarningInstruction;
                     mainIcon = Icon.Warning;
                     content = Px.InvalidImageWarningContent;
                     break;
-                case TaskDialogId.InvalidShapefileInstruction:
+                case TaskDialogId.InvalidShapefile:
                     mainInstruction = Px.InvalidShapefileInstruction;
                     mainIcon = Icon.Warning;
                     content = Px.InvalidShapefileContent;
                     verificationText = Px.HideVerificationDoNotShowAgain;
                     break;
-                case TaskDialogId.InvalidTargetIdInstruction:
+                case TaskDialogId.InvalidTargetId:
                     mainInstruction = Px.InvalidTargetIdInstruction;
                     content = Px.InvalidTargetIdContent;
                     mainIcon = Icon.Error;
                     break;
-                case TaskDialogId.LayerHasNoEditablePropertiesInstruction:
+                case TaskDialogId.LayerHasNoEditableProperties:
                     mainInstruction = Px.LayerHasNoEditablePropertiesInstruction;
                     content = Px.LayerHasNoEditablePropertiesContent;
                     footer = Px.LayerHasNoEditablePropertiesFooter;
                     mainIcon = Icon.Warning;
                     break;
-                case TaskDialogId.LayerHasNoZoomableContentInstruction:
+                case TaskDialogId.LayerHasNoZoomableContent:
                     mainInstruction = Px.LayerHasNoZoomableContentInstruction;
                     content = Px.LayerHasNoZoomableContentContent;
                     footer = Px.LayerHasNoZoomableContentFooter;
                     mainIcon = Icon.Warning;
                     break;
-                case TaskDialogId.LayoutDeserializationErrorInstruction:
+                case TaskDialogId.LayoutDeserializationError:
                     mainInstruction = Px.LayoutDeserializationErrorInstruction;
                     content = Px.LayoutDeserializationErrorContent;
                     footer = Px.LayoutDeserializationErrorFooter;
                     mainIcon = Icon.Error;
                     break;
-                case TaskDialogId.LayoutMissingProjectWarningInstruction:
+                case TaskDialogId.LayoutMissingProjectWarning:
                     mainInstruction = Px.LayoutMissingProjectWarningInstruction;
                     content = Px.LayoutMissingProjectWarningContent;
                     mainIcon = Icon.Warning;
                     verificationText = Px.HideVerificationDoNotShowAgain;
                     break;
-                case TaskDialogId.MapElementSelectionRequiredInstruction:
+                case TaskDialogId.MapElementSelectionRequired:
                     mainInstruction = Px.MapElementSelectionRequiredInstruction;
                     content = Px.MapElementSelectionRequiredContent;
                     break;
-                case TaskDialogId.MediaCopyInformationInstruction:
+                case TaskDialogId.MediaCopyInformation:
                     mainInstruction = Px.MediaCopyInformationInstruction;
                     content = Px.MediaCopyInformationContent;
                     expandedInfo = Px.MediaCopyInformationInfo;
@@ -717,284 +717,284 @@ namespace VevaTaskDialogs
                     // then on.
                     options.VerificationByDefault = true;
                     break;
-                case TaskDialogId.MediaExifDataOffsetInstruction:
+                case TaskDialogId.MediaExifDataOffset:
                     mainInstruction = Px.MediaExifDataOffsetInstruction;
                     content = Px.MediaExifDataOffsetContent;
                     commonButtons = Button.YesNo;
                     defaultButtonIndex = 1;
                     verificationText = Px.HideVerificationRememberChoice;
                     break;
-                case TaskDialogId.MediaFileMissingInstruction:
+                case TaskDialogId.MediaFileMissing:
                     mainInstruction = Px.MediaFileMissingInstruction;
                     content = Px.MediaFileMissingContent;
                     commonButtons = Button.YesNo;
                     defaultButtonIndex = 0;
                     break;
-                case TaskDialogId.MergeRequiresSingleCompatibleLayerInstruction:
+                case TaskDialogId.MergeRequiresSingleCompatibleLayer:
                     mainInstruction = Px.MergeRequiresSingleCompatibleLayerInstruction;
                     content = Px.MergeRequiresSingleCompatibleLayerContent;
                     break;
-                case TaskDialogId.MergeFieldAlreadyInSameLayerInstruction:
+                case TaskDialogId.MergeFieldAlreadyInSameLayer:
                     mainInstruction = Px.MergeFieldAlreadyInSameLayerInstruction;
                     content = Px.MergeFieldAlreadyInSameLayerContent;
                     break;
-                case TaskDialogId.MergeFieldAlreadyInOtherLayerInstruction:
+                case TaskDialogId.MergeFieldAlreadyInOtherLayer:
                     mainInstruction = Px.MergeFieldAlreadyInOtherLayerInstruction;
                     content = Px.MergeFieldAlreadyInOtherLayerContent;
                     commonButtons = Button.YesNo;
                     defaultButtonIndex = 0;
                     break;
-                case TaskDialogId.NoAttachedRawDataFoundInstruction:
+                case TaskDialogId.NoAttachedRawDataFound:
                     mainInstruction = Px.NoAttachedRawDataFoundInstruction;
                     content = Px.NoAttachedRawDataFoundContent;
                     mainIcon = Icon.Warning;
                     break;
-                case TaskDialogId.NoBoreholesTargetFoundInstruction:
+                case TaskDialogId.NoBoreholesTargetFound:
                     mainInstruction = Px.NoBoreholesTargetFoundInstruction;
                     content = Px.NoBoreholesTargetFoundContent;
                     mainIcon = Icon.Warning;
                     verificationText = Px.HideVerificationDoNotShowAgain;
                     break;
-                case TaskDialogId.NoSurfaceTargetsFoundInstruction:
+                case TaskDialogId.NoSurfaceTargetsFound:
                     mainInstruction = Px.NoSurfaceTargetsFoundInstruction;
                     content = Px.NoSurfaceTargetsFoundContent;
                     mainIcon = Icon.Warning;
                     verificationText = Px.HideVerificationDoNotShowAgain;
                     break;
-                case TaskDialogId.OpenFilesOrContainingFolderInstruction:
+                case TaskDialogId.OpenFilesOrContainingFolder:
                     mainInstruction = Px.OpenFilesOrContainingFolderInstruction;
                     content = Px.OpenFilesOrContainingFolderContent;
                     commonButtons = Button.YesNo;
                     defaultButtonIndex = 0;
                     verificationText = Px.HideVerificationRememberChoice;
                     break;
-                case TaskDialogId.OpenLockedProjectInstruction:
+                case TaskDialogId.OpenLockedProject:
                     mainInstruction = Px.OpenLockedProjectInstruction;
                     content = Px.OpenLockedProjectContent;
                     expandedInfo = Px.OpenLockedProjectInfo;
                     commonButtons = Button.YesNo;
                     defaultButtonIndex = 0;
                     break;
-                case TaskDialogId.OperationOnFieldOutsideMapInstruction:
+                case TaskDialogId.OperationOnFieldOutsideMap:
                     mainInstruction = Px.OperationOnFieldOutsideMapInstruction;
                     content = Px.OperationOnFieldOutsideMapContent;
                     commonButtons = Button.YesNo;
                     break;
-                case TaskDialogId.OperationRunningInstruction:
+                case TaskDialogId.OperationRunning:
                     mainInstruction = Px.OperationRunningInstruction;
                     content = Px.OperationRunningContent;
                     mainIcon = Icon.Warning;
                     break;
-                case TaskDialogId.OperationSelectionRequiredInstruction:
+                case TaskDialogId.OperationSelectionRequired:
                     mainInstruction = Px.OperationSelectionRequiredInstruction;
                     content = Px.OperationSelectionRequiredContent;
                     mainIcon = Icon.Warning;
                     break;
-                case TaskDialogId.OverwriteExistingLayoutInstruction:
+                case TaskDialogId.OverwriteExistingLayout:
                     mainInstruction = Px.OverwriteExistingLayoutInstruction;
                     content = Px.OverwriteExistingLayoutContent;
                     commonButtons = Button.YesNoCancel;
                     break;
-                case TaskDialogId.OverwriteExistingColorProfileInstruction:
+                case TaskDialogId.OverwriteExistingColorProfile:
                     mainInstruction = Px.OverwriteExistingColorProfileInstruction;
                     content = Px.OverwriteExistingColorProfileContent;
                     commonButtons = Button.YesNoCancel;
                     break;
-                case TaskDialogId.ProjectFolderAlreadyExistsInstruction:
+                case TaskDialogId.ProjectFolderAlreadyExists:
                     mainInstruction = Px.ProjectFolderAlreadyExistsInstruction;
                     content = Px.ProjectFolderAlreadyExistsContent;
                     commonButtons = Button.YesNoCancel;
                     defaultButtonIndex = 1;
                     break;
-                case TaskDialogId.ProjectAlreadyOpenInstruction:
+                case TaskDialogId.ProjectAlreadyOpen:
                     mainInstruction = Px.ProjectAlreadyOpenInstruction;
                     content = Px.ProjectAlreadyOpenContent;
                     verificationText = Px.HideVerificationDoNotShowAgain;
                     break;
-                case TaskDialogId.ProjectSelectionRequiredInstruction:
+                case TaskDialogId.ProjectSelectionRequired:
                     mainInstruction = Px.ProjectSelectionRequiredInstruction;
                     content = Px.ProjectSelectionRequiredContent;
                     mainIcon = Icon.Warning;
                     break;
-                case TaskDialogId.RawDataFolderInvalidInstruction:
+                case TaskDialogId.RawDataFolderInvalid:
                     mainInstruction = Px.RawDataFolderInvalidInstruction;
                     content = Px.RawDataFolderInvalidContent;
                     mainIcon = Icon.Error;
                     break;
-                case TaskDialogId.RawDataFolderMissingInstruction:
+                case TaskDialogId.RawDataFolderMissing:
                     mainInstruction = Px.RawDataFolderMissingInstruction;
                     content = Px.RawDataFolderMissingContent;
                     mainIcon = Icon.Error;
                     break;
-                case TaskDialogId.RawDataFolderRenamedInstruction:
+                case TaskDialogId.RawDataFolderRenamed:
                     mainInstruction = Px.RawDataFolderRenamedInstruction;
                     content = Px.RawDataFolderRenamedContent;
                     verificationText = Px.HideVerificationDoNotShowAgain;
                     break;
-                case TaskDialogId.RawDataNoFieldsInstruction:
+                case TaskDialogId.RawDataNoFields:
                     mainInstruction = Px.RawDataNoFieldsInstruction;
                     content = Px.RawDataNoFieldsContent;
                     mainIcon = Icon.Warning;
                     break;
-                case TaskDialogId.ReadingsLayerMissingInstruction:
+                case TaskDialogId.ReadingsLayerMissing:
                     mainInstruction = Px.ReadingsLayerMissingInstruction;
                     content = Px.ReadingsLayerMissingContent;
                     mainIcon = Icon.Warning;
                     break;
-                case TaskDialogId.ReadingsLayerSelectionRequiredInstruction:
+                case TaskDialogId.ReadingsLayerSelectionRequired:
                     mainInstruction = Px.ReadingsLayerSelectionRequiredInstruction;
                     content = Px.ReadingsLayerSelectionRequiredContent;
                     mainIcon = Icon.Warning;
                     break;
-                case TaskDialogId.RemoveCadFileInstruction:
+                case TaskDialogId.RemoveCadFile:
                     mainInstruction = Px.RemoveCadFileInstruction;
                     content = Px.RemoveCadFileContent;
                     commonButtons = Button.YesNo;
                     expandedInfo = Px.RemoveCadFileInfo;
                     defaultButtonIndex = 1;
                     break;
-                case TaskDialogId.RemoveAllCadFilesInstruction:
+                case TaskDialogId.RemoveAllCadFiles:
                     mainInstruction = Px.RemoveAllCadFilesInstruction;
                     content = Px.RemoveAllCadFilesContent;
                     commonButtons = Button.YesNo;
                     defaultButtonIndex = 1;
                     break;
-                case TaskDialogId.RemoveAllCadFilesFailedInstruction:
+                case TaskDialogId.RemoveAllCadFilesFailed:
                     mainInstruction = Px.RemoveAllCadFilesFailedInstruction;
                     content = Px.RemoveAllCadFilesFailedContent;
                     mainIcon = Icon.Error;
                     break;
-                case TaskDialogId.RemoveShapefileInstruction:
+                case TaskDialogId.RemoveShapefile:
                     mainInstruction = Px.RemoveShapefileInstruction;
                     content = Px.RemoveShapefileContent;
                     commonButtons = Button.YesNo;
                     expandedInfo = Px.RemoveShapefileInfo;
                     defaultButtonIndex = 1;
                     break;
-                case TaskDialogId.RemoveAllShapefilesInstruction:
+                case TaskDialogId.RemoveAllShapefiles:
                     mainInstruction = Px.RemoveAllShapefilesInstruction;
                     content = Px.RemoveAllShapefilesContent;
                     commonButtons = Button.YesNo;
                     defaultButtonIndex = 1;
                     break;
-                case TaskDialogId.RemoveAllShapefilesFailedInstruction:
+                case TaskDialogId.RemoveAllShapefilesFailed:
                     mainInstruction = Px.RemoveAllShapefilesFailedInstruction;
                     content = Px.RemoveAllShapefilesFailedContent;
                     mainIcon = Icon.Error;
                     break;
-                case TaskDialogId.RemoveCompensationContextInstruction:
+                case TaskDialogId.RemoveCompensationContext:
                     mainInstruction = Px.RemoveCompensationContextInstruction;
                     content = Px.RemoveCompensationContextContent;
                     footer = Px.RemoveCompensationContextFooter;
                     commonButtons = Button.YesNo;
                     break;
-                case TaskDialogId.RemoveGeoiImageFileInstruction:
+                case TaskDialogId.RemoveGeoiImageFile:
                     mainInstruction = Px.RemoveGeoiImageFileInstruction;
                     content = Px.RemoveGeoiImageFileContent;
                     commonButtons = Button.YesNo;
                     expandedInfo = Px.RemoveGeoiImageFileInfo;
                     defaultButtonIndex = 1;
                     break;
-                case TaskDialogId.RenameFailedInstruction:
+                case TaskDialogId.RenameFailed:
                     mainInstruction = Px.RenameFailedInstruction;
                     content = Px.RenameFailedContent;
                     mainIcon = Icon.Error;
                     break;
-                case TaskDialogId.SaveModifiedProjectInstruction:
+                case TaskDialogId.SaveModifiedProject:
                     mainInstruction = Px.SaveModifiedProjectInstruction;
                     content = Px.SaveModifiedProjectContent;
                     mainIcon = Icon.Warning;
                     commonButtons = Button.YesNoCancel;
                     defaultButtonIndex = 0;
                     break;
-                case TaskDialogId.SelectedTracksRequiredInstruction:
+                case TaskDialogId.SelectedTracksRequired:
                     mainInstruction = Px.SelectedTracksRequiredInstruction;
                     content = Px.SelectedTracksRequiredContent;
                     break;
-                case TaskDialogId.ShapefileFolderEmptyInstruction:
+                case TaskDialogId.ShapefileFolderEmpty:
                     mainInstruction = Px.ShapefileFolderEmptyInstruction;
                     content = Px.ShapefileFolderEmptyContent;
                     verificationText = Px.HideVerificationDoNotShowAgain;
                     break;
-                case TaskDialogId.ShapefileMissingInstruction:
+                case TaskDialogId.ShapefileMissing:
                     mainInstruction = Px.ShapefileMissingInstruction;
                     content = Px.ShapefileMissingContent;
                     verificationText = Px.HideVerificationDoNotShowAgain;
                     break;
-                case TaskDialogId.ShowHiddenFieldTypeInstruction:
+                case TaskDialogId.ShowHiddenFieldType:
                     mainInstruction = Px.ShowHiddenFieldTypeInstruction;
                     content = Px.ShowHiddenFieldTypeContent;
                     commonButtons = Button.YesNo;
                     verificationText = Px.HideVerificationRememberChoice;
                     break;
-                case TaskDialogId.ShowTargetListAfterSearchInstruction:
+                case TaskDialogId.ShowTargetListAfterSearch:
                     mainInstruction = Px.ShowTargetListAfterSearchInstruction;
                     content = Px.ShowTargetListAfterSearchContent;
                     commonButtons = Button.YesNo;
                     verificationText = Px.HideVerificationRememberChoice;
                     break;
-                case TaskDialogId.ShowTargetListAfterSearchSingleInstruction:
+                case TaskDialogId.ShowTargetListAfterSearchSingle:
                     mainInstruction = Px.ShowTargetListAfterSearchSingleInstruction;
                     content = Px.ShowTargetListAfterSearchSingleContent;
                     commonButtons = Button.YesNo;
                     verificationText = Px.HideVerificationRememberChoice;
                     break;
-                case TaskDialogId.TargetFilteredAwayInstruction:
+                case TaskDialogId.TargetFilteredAway:
                     mainInstruction = Px.TargetFilteredAwayInstruction;
                     content = Px.TargetFilteredAwayContent;
                     verificationText = Px.HideVerificationDoNotShowAgain;
                     break;
-                case TaskDialogId.TargetFilterStillActiveInstruction:
+                case TaskDialogId.TargetFilterStillActive:
                     mainInstruction = Px.TargetFilterStillActiveInstruction;
                     content = Px.TargetFilterStillActiveContent;
                     verificationText = Px.HideVerificationDoNotShowAgain;
                     break;
-                case TaskDialogId.TrackCurveSelectionRequiredInstruction:
+                case TaskDialogId.TrackCurveSelectionRequired:
                     mainInstruction = Px.TrackCurveSelectionRequiredInstruction;
                     mainIcon = Icon.Warning;
                     content = Px.TrackCurveSelectionRequiredContent;
                     break;
-                case TaskDialogId.TrackHasOperationsDuringSplitInstruction:
+                case TaskDialogId.TrackHasOperationsDuringSplit:
                     mainInstruction = Px.TrackHasOperationsDuringSplitInstruction;
                     content = Px.TrackHasOperationsDuringSplitContent;
                     expandedInfo = Px.TrackHasOperationsDuringSplitInfo;
                     verificationText = Px.HideVerificationDoNotShowAgain;
                     break;
-                case TaskDialogId.UniqueReadingsLayerNameRequiredInstruction:
+                case TaskDialogId.UniqueDataLayerNameRequired:
                     mainInstruction = Px.UniqueReadingsLayerNameRequiredInstruction;
                     content = Px.UniqueReadingsLayerNameRequiredContent;
                     expandedInfo = Px.UniqueReadingsLayerNameRequiredInfo;
                     mainIcon = Icon.Warning;
                     break;
-                case TaskDialogId.UpdateFailedInstruction:
+                case TaskDialogId.UpdateFailed:
                     mainInstruction = Px.UpdateFailedInstruction;
                     content = Px.UpdateFailedContent;
                     mainIcon = Icon.Warning;
                     break;
-                case TaskDialogId.UsePartialTargetSearchResultSingleInstruction:
+                case TaskDialogId.UsePartialTargetSearchResultSingle:
                     mainInstruction = Px.UsePartialTargetSearchResultSingleInstruction;
                     content = Px.UsePartialTargetSearchResultSingleContent;
                     commonButtons = Button.YesNo;
                     break;
-                case TaskDialogId.UsePartialTargetSearchResultMultipleInstruction:
+                case TaskDialogId.UsePartialTargetSearchResultMultiple:
                     mainInstruction = Px.UsePartialTargetSearchResultMultipleInstruction;
                     content = Px.UsePartialTargetSearchResultMultipleContent;
                     commonButtons = Button.YesNo;
                     break;
-                case TaskDialogId.ViewTitleAlreadyUsedInstruction:
+                case TaskDialogId.ViewTitleAlreadyUsed:
                     mainInstruction = Px.ViewTitleAlreadyUsedInstruction;
                     content = Px.ViewTitleAlreadyUsedContent;
                     footer = Px.ViewTitleAlreadyUsedFooter;
                     mainIcon = Icon.Warning;
                     break;
-                case TaskDialogId.WarnAboutTargetLinesDrawingInstruction:
+                case TaskDialogId.WarnAboutTargetLinesDrawing:
                     mainInstruction = Px.WarnAboutTargetLinesDrawingInstruction;
                     content = Px.WarnAboutTargetLinesDrawingContent;
                     footer = Px.WarnAboutTargetLinesDrawingFooter;
                     mainIcon = Icon.Warning;
                     verificationText = Px.HideVerificationDoNotShowAgain;
                     break;
-                case TaskDialogId.AddSingleBorehole:
+                case TaskDialogId.AddSingleBoreholeWithDialog:
                     mainInstruction = Px.AddSingleBorehole;
                     content = Px.ShowDialogAddSingleBorehole;
                     commonButtons = Button.YesNo;
@@ -1139,8 +1139,7 @@ namespace VevaTaskDialogs
             switch (button)
             {
                 case MessageBoxButton.OK:
-                    // OK is shown as a Close button, so it reports Close rather than Ok and is
-                    // returned as None.
+                    // OK is shown as a Close button, whose Close is returned as OK below.
                     options.CommonButtons = Button.Close;
                     break;
                 case MessageBoxButton.OKCancel:
@@ -1166,6 +1165,8 @@ namespace VevaTaskDialogs
                     return MessageBoxResult.Yes;
                 case Result.No:
                     return MessageBoxResult.No;
+                case Result.Close when button == MessageBoxButton.OK:
+                    return MessageBoxResult.OK;
                 default:
                     return MessageBoxResult.None;
             }
