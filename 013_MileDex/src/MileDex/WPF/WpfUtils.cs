@@ -108,24 +108,6 @@ namespace MileDex.WPF
             return false;
         }
 
-        /// <summary>
-        /// The text box is found by its template part name, so this returns null when the template
-        /// has no part of that name or the lookup throws.
-        /// </summary>
-        public static TextBox GetTextBox(this ComboBox comboBox)
-        {
-            TextBox textBox = null;
-            try
-            {
-                textBox = comboBox.Template.FindName("PART_EditableTextBox", comboBox) as TextBox;
-            }
-            catch (Exception ex)
-            {
-                Logger.WriteWarning($"ComboBox.GetTextBox extension failed\n{ex}");
-            }
-            return textBox;
-        }
-
         // https://stackoverflow.com/questions/1431030/wpf-textbox-selectall
         // GotFocus="OnGotFocusSelectAll"
         public static void OnGotFocusSelectAll(object sender, RoutedEventArgs e)

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Windows.Controls;
 using System.Windows.Media.Imaging;
@@ -18,7 +19,7 @@ namespace MileDex.WPF.Behaviors
     {
         private readonly ControlBase _associatedObject;
         private readonly IDisposable _eventSubscription;
-        private IDisposable _executeInformationSubscription;
+        private readonly Dictionary<IReasonProvidableCommand, IDisposable> _executeInformationSubscriptions = new Dictionary<IReasonProvidableCommand, IDisposable>();
 
         public CompositeCommandCanExecuteReasonLogicProvider(CompositeCommand compositeCommand, ControlBase associatedObject)
         {
@@ -41,12 +42,19 @@ namespace MileDex.WPF.Behaviors
             {
                 case NotifyCommandRegistrationAction.Registered:
                     // Only registration events are handled, so commands registered before
-                    // construction are never subscribed.
-                    _executeInformationSubscription = command.CanExecuteInfos.SubscribeForCollectionChanges(OnCanExecuteInformationChanged);
+                    // construction are never subscribed. Each command keeps its own subscription.
+                    if (!_executeInformationSubscriptions.ContainsKey(command))
+                    {
+                        _executeInformationSubscriptions.Add(command, command.CanExecuteInfos.SubscribeForCollectionChanges(OnCanExecuteInformationChanged));
+                    }
                     break;
 
                 case NotifyCommandRegistrationAction.Unregistered:
-                    _executeInformationSubscription.Dispose();
+                    if (_executeInformationSubscriptions.TryGetValue(command, out var subscription))
+                    {
+                        subscription.Dispose();
+                        _executeInformationSubscriptions.Remove(command);
+                    }
                     break;
 
                 default:
@@ -113,7 +121,11 @@ namespace MileDex.WPF.Behaviors
         public void Dispose()
         {
             _eventSubscription?.Dispose();
-            _executeInformationSubscription?.Dispose();
+            foreach (var subscription in _executeInformationSubscriptions.Values)
+            {
+                subscription.Dispose();
+            }
+            _executeInformationSubscriptions.Clear();
         }
     }
 }

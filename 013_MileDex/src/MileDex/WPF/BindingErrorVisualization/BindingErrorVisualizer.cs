@@ -43,8 +43,39 @@ namespace MileDex.WPF.BindingErrorVisualization
                                                 typeof(BindingErrorVisualizer),
                                                 new PropertyMetadata(false));
 
+        /// <summary>
+        /// The one listener on WPF's data-binding trace source, registered when a window first
+        /// asks for binding errors.
+        /// </summary>
+        private static BindingErrorVisualizer _listener;
+
+        /// <summary>
+        /// True starts collecting binding errors and shows them once the window has rendered; false
+        /// stops watching the window.
+        /// </summary>
         private static void OnShowBindingErrorsPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
+            if (!(d is Window window))
+            {
+                return;
+            }
+
+            window.ContentRendered -= OnContentRendered;
+            window.RemoveHandler(FrameworkElement.UnloadedEvent, new RoutedEventHandler(OnUnloaded));
+            if (!(bool)e.NewValue)
+            {
+                return;
+            }
+
+            if (_listener == null)
+            {
+                _listener = new BindingErrorVisualizer();
+                PresentationTraceSources.Refresh();
+                PresentationTraceSources.DataBindingSource.Listeners.Add(_listener);
+                PresentationTraceSources.DataBindingSource.Switch.Level = SourceLevels.Warning;
+            }
+            window.ContentRendered += OnContentRendered;
+            window.AddHandler(FrameworkElement.UnloadedEvent, new RoutedEventHandler(OnUnloaded));
         }
 
         #region Attached Properties

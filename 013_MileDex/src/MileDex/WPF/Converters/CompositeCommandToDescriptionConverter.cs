@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Globalization;
+using System.Linq;
 using System.Windows;
 using System.Windows.Data;
 using System.Windows.Input;
@@ -22,13 +23,24 @@ namespace MileDex.WPF.Converters {
 
 			/// <summary>
 			/// Anything other than a command collection yields UnsetValue, so the binding uses its
-			/// fallback value. A collection yields an empty string.
+			/// fallback value. A collection yields the descriptions of its commands.
 			/// </summary>
 			public object Convert(object value, Type targetType, object parameter, CultureInfo culture) {
-				if (!(value is IEnumerable<ICommand>)) {
+				if (!(value is IEnumerable<ICommand> commands)) {
 					return DependencyProperty.UnsetValue;
 				}
-				return string.Empty;
+				return Describe(commands);
+			}
+
+			/// <summary>
+			/// The distinct names of the commands, joined by ", ": a routed UI command's text, a
+			/// routed command's name, else the command's own text.
+			/// </summary>
+			private static string Describe(IEnumerable<ICommand> commands) {
+				return string.Join(", ", commands
+					.Select(command => command is RoutedUICommand uiCommand ? uiCommand.Text : command is RoutedCommand routedCommand ? routedCommand.Name : command.ToString())
+					.Where(description => !string.IsNullOrEmpty(description))
+					.Distinct());
 			}
 
 			public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture) {
@@ -46,10 +58,10 @@ namespace MileDex.WPF.Converters {
 			/// element.
 			/// </summary>
 			public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture) {
-				if (!(values[0] is IEnumerable<ICommand>)) {
+				if (!(values[0] is IEnumerable<ICommand> commands)) {
 					return DependencyProperty.UnsetValue;
 				}
-				return string.Empty;
+				return Describe(commands);
 			}
 
 			/// <summary>

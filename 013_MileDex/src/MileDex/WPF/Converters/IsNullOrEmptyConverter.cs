@@ -37,7 +37,11 @@ namespace MileDex.WPF.Converters
             bool notNullOrEmpty;
 
             string stringValue = value as string;
-            if (stringValue != null)
+            if (value is bool boolValue)
+            {
+                notNullOrEmpty = boolValue;
+            }
+            else if (stringValue != null)
             {
                 notNullOrEmpty = (!string.IsNullOrWhiteSpace(stringValue));
             }

@@ -37,9 +37,8 @@ namespace MileDex.WPF.Converters
             {
                 return DependencyProperty.UnsetValue;
             }
-            // Visibility? passes this check but matches neither return branch below, so it ends in
-            // the final NotSupportedException.
-            if ((targetType != typeof(bool)) && (targetType != typeof(bool)) && (targetType != typeof(Visibility)) && (targetType != typeof(Visibility?)))
+            // Nullable targets are served like their plain types.
+            if ((targetType != typeof(bool)) && (targetType != typeof(bool?)) && (targetType != typeof(Visibility)) && (targetType != typeof(Visibility?)))
             {
                 throw new ArgumentException("bool or Visibility as target type required");
             }
@@ -73,10 +72,8 @@ namespace MileDex.WPF.Converters
                 {
                     throw new InvalidOperationException("NOT requires exactly two input values");
                 }
-                // NOT means "the two values differ". This compares references, so two boxed bools
-                // with the same value can compare unequal; results are false only when both are
-                // the same object.
-                eval = values[0] == values[1];
+                // NOT means "the two values differ", compared by value.
+                eval = !Equals(values[0], values[1]);
             }
             else // and, or, eor...
             {
@@ -143,13 +140,13 @@ namespace MileDex.WPF.Converters
             }
 
             // return eval for bool targetType
-            if (targetType == typeof(bool))
+            if (targetType == typeof(bool) || targetType == typeof(bool?))
             {
                 return eval;
             }
 
             // return Visibility for Visibility targetType
-            if (targetType == typeof(Visibility))
+            if (targetType == typeof(Visibility) || targetType == typeof(Visibility?))
             {
                 return eval ? Visibility.Visible : Visibility.Collapsed;
             }

@@ -126,7 +126,7 @@ namespace MileDex.WPF.MarkupExtensions {
 		/// instance, so the extension can also serve as a binding converter.
 		/// </summary>
 		public sealed override object ProvideValue(IServiceProvider serviceProvider) {
-			return Source != null ? GetBitmap(Source, DefaultSize, UnscaledImage, Scale, IgnoreCache, GrayScale) : UnscaledImage != null ? UnscaledImage : this;
+			return Source != null ? GetBitmap(Source, DefaultSize, UnscaledImage, Scale, IgnoreCache, GrayScale, NeutralThemeUse) : UnscaledImage != null ? UnscaledImage : this;
 		}
 
 		#region STATIC
@@ -226,7 +226,7 @@ namespace MileDex.WPF.MarkupExtensions {
 					if (resource is string && (string)resource != FallbackImageString) {
 						if (SysUtils.IsDebugBuild)
 							Logger.WriteWarningOnce($"Missing vector image resource: '{resource}'");
-						return GetBitmap(FallbackImageString, defaultSize, unscaledImage, scale, ignoreCache, grayScale);
+						return GetBitmap(FallbackImageString, defaultSize, unscaledImage, scale, ignoreCache, grayScale, neutralThemeUse);
 					}
 				}
 				throw new InvalidOperationException($"Missing vector image resource (Canvas, DrawingBrush): '{resource}'");

@@ -134,9 +134,10 @@ namespace System.Windows.Media.Imaging
 				colorFactor = 1.0;
 			}
 
-            double blueColorFaktor = 0.30 * colorFactor;
+            // Luminance weights: red 0.30, green 0.59, blue 0.11.
+            double blueColorFaktor = 0.11 * colorFactor;
             double greenColorFaktor = 0.59 * colorFactor;
-            double redColorFaktor = 0.11 * colorFactor;
+            double redColorFaktor = 0.30 * colorFactor;
 
             unsafe //allows direkt access to memory addresses
             {
