@@ -7,7 +7,7 @@ using System.Reactive.Linq;
 using System.Windows;
 using CommonLightweightUtils.Dispose;
 using CommonLightweightUtils.Extensions;
-using CommonLightweightUtils.Math;
+using MileDex.DalbelixMath;
 using CommonLightweightUtils.Memento;
 using UndoRedo.Contracts;
 using UndoRedo.Core.Actions;
@@ -186,9 +186,9 @@ namespace BriroNo.Adorners
             var mousePosition = _mapService.GetMousePosition();
             var mapCoordinate = _mapService.ViewportToProject(mousePosition);
 
-            // The new corner goes in at this button's index, at the mouse position rather than at
-            // the midpoint.
-            var fieldPointIndex = _addButtons[addButton];
+            // The button sits on the edge from its corner to the next one, so the new corner goes
+            // in after its corner, at the mouse position rather than at the midpoint.
+            var fieldPointIndex = _addButtons[addButton] + 1;
 
             _masterFieldViewModel.InsertPointAt(fieldPointIndex, mapCoordinate);
             // Rebuilds the extensions, so the buttons and index maps are recreated for the new
@@ -261,7 +261,7 @@ namespace BriroNo.Adorners
         private static Vector CalculateControlOffset(IExtensible adornedExtensible, double mapAngle, Point viewportCenterPoint, Point viewPortThumbCoordinate)
         {
             var difference = viewPortThumbCoordinate - viewportCenterPoint;
-            var angle = (adornedExtensible.IsAligned ? -adornedExtensible.Angle : -adornedExtensible.Angle - mapAngle) * GeometricHelpers.DegToRadFactor;
+            var angle = (adornedExtensible.IsAligned ? -adornedExtensible.Angle : -adornedExtensible.Angle - mapAngle) * MathUtils.DegToRad;
 
             var cos = Math.Cos(angle);
             var sin = Math.Sin(angle);
@@ -279,7 +279,7 @@ namespace BriroNo.Adorners
         private static Vector CalculateMinusControlOffset(IExtensible adornedExtensible, double mapAngle, Point viewportCenterPoint, Point viewPortThumbCoordinate)
         {
             var difference = viewPortThumbCoordinate - viewportCenterPoint;
-            var angle = (adornedExtensible.IsAligned ? -adornedExtensible.Angle : -adornedExtensible.Angle - mapAngle) * GeometricHelpers.DegToRadFactor;
+            var angle = (adornedExtensible.IsAligned ? -adornedExtensible.Angle : -adornedExtensible.Angle - mapAngle) * MathUtils.DegToRad;
 
             var cos = Math.Cos(angle);
             var sin = Math.Sin(angle);

@@ -4,8 +4,8 @@ using System.Reactive.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using BriroNo.Section;
-using DalbelixViewModels.Domain.BoreholeCurve;
-using DalbelixViewModels.Views;
+using VevaViewModels.Domain.BoreholeCurve;
+using VevaViewModels.Views;
 
 namespace BriroNo.BoreholeCurve
 {

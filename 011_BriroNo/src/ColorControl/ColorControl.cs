@@ -104,6 +104,8 @@ namespace BriroNo.ColorControl
             // below attach without null checks, but that part has no visible effect.
             _colorEditBox = EnforceInstance<ColorEditBox>("PART_ColorEdit");
             _colorEditBox.ValueChanged += OnColorEditBoxValueChanged;
+            _colorEditBox.PopupOpened += OnColorSpectrumOpened;
+            _colorEditBox.PopupClosed += OnColorSpectrumClosed;
 
             var colorPicker = EnforceInstance<ColorPickerGallery>("PART_ColorPicker");
             colorPicker.SelectedItemChanged += OnGalleryItemSelected;
@@ -219,6 +221,9 @@ namespace BriroNo.ColorControl
         private void OnReset(object sender, RoutedEventArgs e)
         {
             Update(_initialBrush);
+            // Color is restored as well, so both properties show the reset value.
+            if (_initialBrush != null)
+                Color = _initialBrush.Color;
         }
 
         private void Update(SolidColorBrush brush)

@@ -3,6 +3,7 @@
 using System;
 using System.Globalization;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -143,15 +144,18 @@ namespace BriroNo.Coordinates {
 
         private bool TryParse(string input, out double value) {
             var trimmedInput = input.Trim();
-            // A plain number uses the current culture and keeps its own sign. It skips the
-            // hemisphere letter and the degree range check below.
+            // A plain number uses the current culture and keeps its own sign. Without a
+            // hemisphere letter, its size must stay below 180 for a longitude and 90 otherwise.
             if(double.TryParse(trimmedInput, out value)) {
                 // Allow degrees to be typed in as one number
-                return true;
+                return Math.Abs(value) < (Mode == GeoCoordinateMode.Longitude ? 180 : 90);
             }
 
-            // Sanitize the input
-            trimmedInput = trimmedInput.ReplaceAny(new[] { '°', '\'', '"', 'd', 'm', 's', '*', '“', '‘' }, ' ');
+            // Sanitize the input. Typed text is upper-cased, so the unit letters are D, M and S;
+            // an S is taken as seconds only right after a digit and not at the end, where it is
+            // the South letter.
+            trimmedInput = trimmedInput.ReplaceAny(new[] { '°', '\'', '"', 'd', 'm', 's', 'D', 'M', '*', '“', '‘' }, ' ');
+            trimmedInput = Regex.Replace(trimmedInput, @"(?<=\d)S(?!\s*$)", " ");
             // Collapsing the spaces lets Split(' ') yield no empty parts.
             while(trimmedInput.Contains("  ")) {
                 // Replace multiple spaces

@@ -52,7 +52,7 @@ namespace BriroNo.EditableTextBlock
         /// ---------------------------------------------------------------------------------------------------
         public bool IsEditable
         {
-            get { return (bool)GetValue(property: IsEditableProperty); }
+            get { return (bool)GetValue(IsEditableProperty); }
             set
             {
                 SetValue(dp: IsEditableProperty, value: value);
@@ -85,7 +85,7 @@ namespace BriroNo.EditableTextBlock
         /// ---------------------------------------------------------------------------------------------------
         public string Text
         {
-            get { return (string)GetValue(property: TextProperty); }
+            get { return (string)GetValue(TextProperty); }
             set { SetValue(dp: TextProperty, value: value); }
         }
 

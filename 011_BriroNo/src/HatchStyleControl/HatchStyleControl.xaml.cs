@@ -1,7 +1,7 @@
 using ActiproSoftware.Windows;
 using ActiproSoftware.Windows.Controls;
 using ActiproSoftware.Windows.Controls.Ribbon.Controls;
-using DalbelixInterfaces.DalbelixTypes;
+using VevaInterfaces.VevaTypes;
 using MileDex;
 using MileDex.WPF.Converters;
 using System;
@@ -20,26 +20,26 @@ namespace BriroNo.HatchStyleControl
         /// The first value the property receives, kept as the target for Reset; null until the
         /// property first changes.
         /// </summary>
-        private DalbelixHatchStyle? _initialHatchStyle = null;
+        private VevaHatchStyle? _initialHatchStyle = null;
 
         /// <summary>
         /// Theme-adjusted black, used as both outline and hatch colour in the gallery and in the
         /// button icon.
         /// </summary>
-        private readonly SolidColorBrush _drawBrush = ThemeInvertedConverter.GetConvertedBrush(Brushes.Black, isRequestForFrozenBrush: false);
+        private readonly SolidColorBrush _drawBrush = ThemeInvertedConverter.GetConvertedBrush(Brushes.Black, freeze: false);
 
         /// <summary>
-        /// list of all <see cref="DalbelixHatchStyle" />s
+        /// list of all <see cref="VevaHatchStyle" />s
         /// </summary>
-        public Array HatchStyles => Enum.GetValues(typeof(DalbelixHatchStyle));
+        public Array HatchStyles => Enum.GetValues(typeof(VevaHatchStyle));
 
         /// <summary>
         /// gets or sets the hatch style. Dependency property which can be bound.
         /// </summary>
         public static readonly DependencyProperty HatchStyleProperty
             = DependencyProperty.Register(SysUtils.GetDependencyPropertyShortName(nameof(HatchStyleProperty)),
-                typeof(DalbelixHatchStyle), typeof(HatchStyleControl),
-                new FrameworkPropertyMetadata(DalbelixHatchStyle.Invalid, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault,
+                typeof(VevaHatchStyle), typeof(HatchStyleControl),
+                new FrameworkPropertyMetadata(VevaHatchStyle.None, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault,
                     OnHatchStyleChanged));
 
         private static void OnHatchStyleChanged(DependencyObject dObj, DependencyPropertyChangedEventArgs e)
@@ -48,21 +48,24 @@ namespace BriroNo.HatchStyleControl
             if (c is null)
                 return;
 
-            var newValue = (DalbelixHatchStyle)e.NewValue;
+            var newValue = (VevaHatchStyle)e.NewValue;
             // Records only the first change; later assignments, including ones made by Reset,
             // never replace the reset target.
             if (c._initialHatchStyle is null)
             {
                 c._initialHatchStyle = newValue;
             }
+
+            // A change by binding or Reset shows in the button's icon too.
+            c.RedrawPopupButtonImageSource();
         }
 
         /// <summary>
         /// gets or sets the hatch style
         /// </summary>
-        public DalbelixHatchStyle HatchStyle
+        public VevaHatchStyle HatchStyle
         {
-            get { return (DalbelixHatchStyle)GetValue(HatchStyleProperty); }
+            get { return (VevaHatchStyle)GetValue(HatchStyleProperty); }
             set { SetValue(HatchStyleProperty, value); }
         }
 
@@ -106,13 +109,13 @@ namespace BriroNo.HatchStyleControl
         /// <param name="e"></param>
         private void OnCustomDrawHatchStyleGalleryItem(object sender, CustomDrawElementCustomDrawEventArgs e)
         {
-            var dalbelixHatchStyle = (DalbelixHatchStyle)e.Element.DataContext;
+            var dalbelixHatchStyle = (VevaHatchStyle)e.Element.DataContext;
 
             var borderThickness = 1;
             var borderPen = new Pen(_drawBrush, borderThickness);
 
             // Invalid is drawn as an outlined, unfilled rectangle.
-            var brush = dalbelixHatchStyle == DalbelixHatchStyle.Invalid ? null : SysUtils.CreateFrozenHatchBrush(dalbelixHatchStyle, _drawBrush.Color);
+            var brush = dalbelixHatchStyle == VevaHatchStyle.None ? null : SysUtils.CreateFrozenHatchBrush(dalbelixHatchStyle, _drawBrush.Color);
 
             // Matches the MinWidth and MinHeight of the CustomDrawElement in the gallery template.
             var size = new Size(95, 21);
@@ -129,12 +132,12 @@ namespace BriroNo.HatchStyleControl
         private void OnReset(object sender, ExecuteRoutedEventArgs e)
         {
             // With no recorded initial value, reset falls back to Invalid.
-            HatchStyle = _initialHatchStyle ?? DalbelixHatchStyle.Invalid;
+            HatchStyle = _initialHatchStyle ?? VevaHatchStyle.None;
         }
 
         private void OnItemChanged(object sender, ObjectPropertyChangedRoutedEventArgs e)
         {
-            var newHatchStyle = (DalbelixHatchStyle)e.NewValue;
+            var newHatchStyle = (VevaHatchStyle)e.NewValue;
 
             // Writes back only on a real change, since the gallery's SelectedItem is bound one-way
             // and the two-way bound HatchStyle would otherwise be set again needlessly.
@@ -153,7 +156,7 @@ namespace BriroNo.HatchStyleControl
             var borderThickness = 1;
             var borderPen = new Pen(_drawBrush, borderThickness);
 
-            var fillBrush = HatchStyle == DalbelixHatchStyle.Invalid ? null : SysUtils.CreateFrozenHatchBrush(HatchStyle, _drawBrush.Color);
+            var fillBrush = HatchStyle == VevaHatchStyle.None ? null : SysUtils.CreateFrozenHatchBrush(HatchStyle, _drawBrush.Color);
 
             var size = new Size(16, 16);
             var rect = new Rect(new Point(0, 0), size);

@@ -2,7 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;
-using DalbelixInterfaces.DalbelixTypes;
+using VevaInterfaces.VevaTypes;
 using MileDex;
 using MileDex.WPF;
 using MileDex.WPF.AttachableAnimations;
@@ -209,8 +209,9 @@ namespace BriroNo.MessageBar
                 _optionalButton.Visibility = Visibility.Visible;
             }
 
-            // Subscribed on every Show and removed once per Hide, so a repeated Show without Hide
-            // attaches the handler more than once.
+            // Removed first, so a repeated Show without Hide still leaves one handler, which Hide
+            // removes.
+            _mainWindow.SizeChanged -= OnMainWindowSizeChanged;
             _mainWindow.SizeChanged += OnMainWindowSizeChanged;
 
             // for the width depending on the button width

@@ -3,7 +3,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Windows;
 using System.Windows.Input;
 using VevaInterfaces.Services;
-using CommonLightweightUtils.ExtensionMethods;
 
 namespace BriroNo.MouseGestures
 {
@@ -39,11 +38,12 @@ namespace BriroNo.MouseGestures
                 throw new InvalidOperationException("Gesture was already started");
             }
 
-            // Set before capturing so that Stop in the failure branch passes its guard and runs
+            MapControl = mapControl ?? throw new ArgumentNullException(nameof(mapControl));
+
+            // Set after the argument check, so a failed start leaves the gesture startable, and
+            // before capturing so that Stop in the failure branch passes its guard and runs
             // OnStopped.
             IsStarted = true;
-
-            MapControl = mapControl ?? throw new ArgumentNullException(nameof(mapControl));
 
             // Capture keeps move and up events coming even outside the control. If capture fails,
             // the gesture stops at once.
@@ -68,11 +68,18 @@ namespace BriroNo.MouseGestures
             MapControl.LostMouseCapture += OnLostMouseCapture;
             MapControl.MouseMove += OnMouseMove;
             MapControl.MouseUp += OnMouseUp;
+            MapControl.DragEnter += OnDragEnter;
             MapControl.DragOver += OnDragOver;
             MapControl.Drop += OnDrop;
             MapControl.DragLeave += OnDragLeave;
         }
         #region Drag
+        private void OnDragEnter(object sender, DragEventArgs e)
+        {
+            // Each re-enter after a DragLeave runs OnDragEntered again.
+            OnDragEntered(e.GetPosition(MapControl));
+        }
+
         protected virtual void OnDragLeave(object sender, DragEventArgs e)
         {
         }
@@ -92,6 +99,7 @@ namespace BriroNo.MouseGestures
             MapControl.LostMouseCapture -= OnLostMouseCapture;
             MapControl.MouseMove -= OnMouseMove;
             MapControl.MouseUp -= OnMouseUp;
+            MapControl.DragEnter -= OnDragEnter;
             MapControl.DragOver -= OnDragOver;
             MapControl.Drop -= OnDrop;
             MapControl.DragLeave -= OnDragLeave;

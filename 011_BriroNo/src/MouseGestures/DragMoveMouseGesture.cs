@@ -12,8 +12,6 @@ namespace BriroNo.MouseGestures
     public sealed class DragMoveMouseGesture : DragMouseGesture
     {
         private readonly IMoveLogic _moveLogic;
-        [SuppressMessage("ReSharper", "RedundantDelegateCreation")]
-        private Action _handleFinishedTransaction;
 
         public DragMoveMouseGesture(IMoveLogic moveLogic, IInputElement referencElement)
         {
@@ -44,7 +42,13 @@ namespace BriroNo.MouseGestures
 
         protected override void OnStopped()
         {
-            _handleFinishedTransaction();
+            // A move that really started ends as one step of the move logic's history.
+            if (HasDragStarted)
+            {
+                _moveLogic.Stop();
+            }
+
+            base.OnStopped();
         }
 
         #endregion

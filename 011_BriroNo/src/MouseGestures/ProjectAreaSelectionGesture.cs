@@ -3,7 +3,7 @@ using System.Windows;
 using System.Windows.Input;
 using VevaInterfaces;
 using VevaInterfaces.Services;
-using MileDex.VevaMath;
+using MileDex.DalbelixMath;
 
 namespace BriroNo.MouseGestures
 {

@@ -40,9 +40,9 @@ namespace BriroNo.OpacityControl
 
         /// <summary>
         /// Value captured when the popup opens. Escape and Reset return to it, and closing the
-        /// popup compares against it.
+        /// popup compares against it. NaN until the popup first opens.
         /// </summary>
-        private double _initialOpacityValue;
+        private double _initialOpacityValue = double.NaN;
 
         [System.ComponentModel.Description(
              "Raised if the OpacityValue property is changed either programmatically or through the user interface.")]
@@ -157,8 +157,9 @@ namespace BriroNo.OpacityControl
         private void OnReset(object sender, RoutedEventArgs e)
         {
             // Reset goes back to the value captured at the last popup opening, not to the 0.5
-            // default. Before any opening, that field holds 0.0.
-            Update(_initialOpacityValue);
+            // default. Before any opening there is nothing to go back to.
+            if (!double.IsNaN(_initialOpacityValue))
+                Update(_initialOpacityValue);
         }
 
         private void Update(double opacity)

@@ -36,6 +36,9 @@ namespace System
         /// Inclusive at both ends.
         /// </summary>
         public static bool IsBetween(this double value, double min, double max) => value >= min && value <= max;
+
+        /// <summary>True when the value has no fractional part, within <see cref="Epsilon"/>.</summary>
+        public static bool IsInteger(this double value) => Math.Abs(value - Math.Round(value)) < Epsilon;
     }
 
     public static class StringExtensions

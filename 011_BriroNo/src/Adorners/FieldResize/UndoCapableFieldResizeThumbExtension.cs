@@ -15,11 +15,11 @@ using System.Windows.Input;
 using UndoRedo.Contracts;
 using UndoRedo.Core.Actions;
 using UndoRedo.Core.Extensions;
-using DalbelixInterfaces;
-using DalbelixInterfaces.Services;
+using VevaInterfaces;
+using VevaInterfaces.Services;
 using MileDex;
 using MileDex.WPF;
-using DalbelixViewModels.Domain;
+using VevaViewModels.Domain;
 using Cursors = System.Windows.Input.Cursors;
 
 namespace BriroNo.Adorners.FieldResize

@@ -2,11 +2,11 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using DalbelixInterfaces;
-using DalbelixInterfaces.Services;
+using VevaInterfaces;
+using VevaInterfaces.Services;
 using MileDex;
 using MileDex.Properties;
-using DalbelixViewModels.Domain;
+using VevaViewModels.Domain;
 
 namespace BriroNo.Adorners.PlacemarkEdit
 {
@@ -40,6 +40,11 @@ namespace BriroNo.Adorners.PlacemarkEdit
             if (adornedElement is null) throw new ArgumentNullException(nameof(adornedElement));
             MapService = adornedElement.MapService ?? throw new ArgumentNullException(nameof(MapService));
             _adornedElement = adornedElement;
+        }
+
+        public Rect GetOutputRectangle()
+        {
+            return AdornedElement.GetOutputRectangle(MapService.Heading, MapService.CenterScale, MapService.ProjectToViewport);
         }
 
         public void AddChild(UIElement child)

@@ -1,6 +1,6 @@
 using UndoRedo.Contracts;
-using DalbelixInterfaces;
-using DalbelixViewModels.Domain;
+using VevaInterfaces;
+using VevaViewModels.Domain;
 
 namespace BriroNo.Adorners.PlacemarkEdit
 {

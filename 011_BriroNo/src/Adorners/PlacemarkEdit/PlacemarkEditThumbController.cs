@@ -3,8 +3,8 @@ using System.Windows.Input;
 using UndoRedo.Contracts;
 using UndoRedo.Core.Actions;
 using BriroNo.UserTextControl;
-using DalbelixInterfaces;
-using DalbelixViewModels.Domain;
+using VevaInterfaces;
+using VevaViewModels.Domain;
 
 namespace BriroNo.Adorners.PlacemarkEdit
 {
@@ -89,16 +89,19 @@ namespace BriroNo.Adorners.PlacemarkEdit
             var hasChanged = _initialText != _placemarkTextEditViewModel.PlacemarkText;
             if (hasChanged)
             {
+                // Both texts are copied, so do and undo keep this edit's texts after later edits.
+                var initialText = _initialText;
+                var newText = _placemarkTextEditViewModel.PlacemarkText;
                 _openedTransaction.Execute(new UndoableUnitAction<PlacemarkViewModel>
                 (
-                    "Changed text from " + _initialText + " to " + _placemarkTextEditViewModel.PlacemarkText,
+                    "Changed text from " + initialText + " to " + newText,
                     _placemarkViewModel,
                     x =>
                     {
-                        x.Text = _placemarkTextEditViewModel.PlacemarkText;
+                        x.Text = newText;
                     }, x =>
                     {
-                        x.Text = _initialText;
+                        x.Text = initialText;
                     }));
                 // Adorners are updated before the commit so they match the new text.
                 _placemarkViewModel.MapService.UpdateAdornersForElement(_placemarkViewModel, true);

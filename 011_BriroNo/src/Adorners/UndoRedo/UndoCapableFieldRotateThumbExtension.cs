@@ -15,6 +15,7 @@ using UndoRedo.Core.Extensions;
 using BriroNo.Properties;
 using VevaInterfaces;
 using VevaInterfaces.Services;
+using MileDex.DalbelixMath;
 using MileDex.WPF;
 using VevaViewModels.Base;
 using VevaViewModels.Domain;
@@ -133,8 +134,8 @@ namespace BriroNo.Adorners.UndoRedo
             _startVector = Point.Subtract(currentMousePos, CenterPointView);
             _initialAngle = _masterField.Angle;
             _initialMemento = GetMemento();
-            // Map layer updates for this field are paused during the drag. They resume only when
-            // the drag completes, and an aborted drag does not resume them.
+            // Map layer updates for this field are paused during the drag. They resume when the
+            // drag completes or is aborted.
             _masterField.ProjectViewModel.SuspendMapDataLayerUpdates(true, LayerType.MasterFields, _masterField);
         }
 
@@ -205,6 +206,15 @@ namespace BriroNo.Adorners.UndoRedo
 
         protected void OnDragAborted(DragListener<RotateThumb> drag)
         {
+            if (_initialMemento == null)
+            {
+                return;
+            }
+
+            // The field goes back to its angle from drag start, so nothing is left to undo.
+            RestoreFromMemento(_initialMemento);
+            _masterField.ProjectViewModel.SuspendMapDataLayerUpdates(false, LayerType.MasterFields, _masterField);
+            UpdateAccordingElementAdorner();
             _initialMemento = null;
         }
 
@@ -238,7 +248,7 @@ namespace BriroNo.Adorners.UndoRedo
         private static Vector CalculateThumbOffset(IExtensible adornedExtensible, double mapAngle, Point viewportCenterPoint, Point viewPortThumbCoordinate)
         {
             var difference = viewPortThumbCoordinate - viewportCenterPoint;
-            var angle = (adornedExtensible.IsAligned ? -adornedExtensible.Angle : -adornedExtensible.Angle - mapAngle) * GeometricHelpers.DegToRadFactor;
+            var angle = (adornedExtensible.IsAligned ? -adornedExtensible.Angle : -adornedExtensible.Angle - mapAngle) * MathUtils.DegToRad;
 
             var cos = Math.Cos(angle);
             var sin = Math.Sin(angle);

@@ -5,7 +5,7 @@ using UndoRedo.Core.Actions;
 using UndoRedo.Core.Additional;
 using UndoRedo.Core.Extensions;
 using BriroNo.AdditionalThumbs;
-using DalbelixInterfaces;
+using VevaInterfaces;
 using MileDex;
 using MileDex.Properties;
 using MileDex.WPF;

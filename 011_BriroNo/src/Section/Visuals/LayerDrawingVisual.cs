@@ -4,13 +4,7 @@ namespace BriroNo.Section.Visuals
     using System.Windows.Input;
     using System.Windows.Media;
     using System.ComponentModel;
-    using BriroNo.Section.LayerData;
-    using BriroNo.Section.LayerControl;
-    using BriroNo.Section.ViewModels;
-    using BriroNo.Section.ViewModels.Tracks;
-    using BriroNo.Section.LayerControl.LayerMarkerData;
-    using BriroNo.Section.LayerControl.DeviceData;
-    using DalbelixCore;
+    using VevaCore;
 
     public class LayerDrawingVisual : DrawingVisual, INotifyPropertyChanged
     {

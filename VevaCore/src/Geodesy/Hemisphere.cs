@@ -1,0 +1,10 @@
+namespace VevaCore.Geodesy
+{
+    public enum Hemisphere
+    {
+        North,
+        East,
+        South,
+        West
+    }
+}
