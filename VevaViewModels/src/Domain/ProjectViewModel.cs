@@ -13,11 +13,10 @@ namespace VevaViewModels.Domain
 
         public void SuspendMapDataLayerUpdates(bool suspend, LayerType layerType, MasterFieldViewModel element)
         {
-            var changed = suspend
-                ? _suspendedLayerUpdates.Add((layerType, element))
-                : _suspendedLayerUpdates.Remove((layerType, element));
-            if (changed)
-                RaisePropertyChanged(nameof(IsMapDataLayerUpdateSuspended));
+            if (suspend)
+                _suspendedLayerUpdates.Add((layerType, element));
+            else
+                _suspendedLayerUpdates.Remove((layerType, element));
         }
 
         public bool IsMapDataLayerUpdateSuspended(LayerType layerType, object element) =>
