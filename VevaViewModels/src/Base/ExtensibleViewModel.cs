@@ -72,7 +72,7 @@ namespace VevaViewModels.Base
             set => SetProperty(ref _isVisible, value);
         }
 
-        public Rect GetOutputRectangle(double rotation, double zoomFactor, Func<Point, Point> projectToViewport)
+        public virtual Rect GetOutputRectangle(double rotation, double zoomFactor, Func<Point, Point> projectToViewport)
         {
             return GetOutputRectangle(projectToViewport(Location), rotation, zoomFactor, projectToViewport);
         }

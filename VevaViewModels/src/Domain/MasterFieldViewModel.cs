@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Windows;
 using MileDex.DalbelixMath;
@@ -58,6 +59,14 @@ namespace VevaViewModels.Domain
                 base.Angle = value;
                 RaisePropertyChanged(nameof(Contour));
             }
+        }
+
+        /// <summary>
+        /// The field's adorners are placed about the centre of its outline.
+        /// </summary>
+        public override Rect GetOutputRectangle(double rotation, double zoomFactor, Func<Point, Point> projectToViewport)
+        {
+            return GetOutputRectangle(projectToViewport(Contour.GetCenterPoint()), rotation, zoomFactor, projectToViewport);
         }
 
         public void ModifyContour(int pointIndex, Point projectPoint)
