@@ -13,7 +13,7 @@ namespace BriroNo.Adorners
     public class ResizeThumbExtension : ExtensionBase
     {
         private Point _startMouse;
-        private ResizeInfo _start;
+        private ResizeSizeMemento _start;
 
         public ResizeThumbExtension(IExtensible extendedItem) : base(extendedItem)
         {
@@ -64,13 +64,13 @@ namespace BriroNo.Adorners
         protected void InitializeStartConditions()
         {
             _startMouse = ExtendedItem.MapService.GetMousePosition();
-            _start = new ResizeInfo(ExtendedItem.Location, ExtendedItem.Width, ExtendedItem.Height);
+            _start = new ResizeSizeMemento(ExtendedItem.Location, ExtendedItem.Height, ExtendedItem.Width);
         }
 
         /// <summary>
         /// The element's new location (its centre) and size for the mouse's current position.
         /// </summary>
-        protected ResizeInfo CalculateResizeinfo(DragListener<ResizeThumb> drag)
+        protected ResizeSizeMemento CalculateResizeinfo(DragListener<ResizeThumb> drag)
         {
             var map = ExtendedItem.MapService;
             var angle = ExtendedItem.IsAligned ? ExtendedItem.Angle : ExtendedItem.Angle + map.Heading;
@@ -88,10 +88,10 @@ namespace BriroNo.Adorners
             var centerShift = new Vector(horizontalSign * (width - _start.Width) / 2, verticalSign * (height - _start.Height) / 2) * map.CenterScale;
             toElement.Invert();
             var location = map.ViewportToProject(map.ProjectToViewport(_start.Location) + toElement.Transform(centerShift));
-            return new ResizeInfo(location, width, height);
+            return new ResizeSizeMemento(location, height, width);
         }
 
-        protected void Resize(IExtensible item, ResizeInfo info)
+        protected void Resize(IExtensible item, ResizeSizeMemento info)
         {
             item.Location = info.Location;
             item.Width = info.Width;
@@ -106,19 +106,5 @@ namespace BriroNo.Adorners
 
         // Left/top handles grow the element against the axis, right/bottom ones with it.
         private static int Sign(int alignment) => alignment == 0 ? -1 : alignment == 2 ? 1 : 0;
-
-        protected struct ResizeInfo
-        {
-            public ResizeInfo(Point location, double width, double height)
-            {
-                Location = location;
-                Width = width;
-                Height = height;
-            }
-
-            public Point Location { get; }
-            public double Width { get; }
-            public double Height { get; }
-        }
     }
 }
