@@ -65,7 +65,8 @@ namespace TraceClient {
             _mutex = new System.Threading.Mutex(false, mutexstr);
             //Mutexの所有権を要求する
             if (_mutex.WaitOne(0, false) == false) {                
-                SysUtils.FindProcess(System.Diagnostics.Process.GetCurrentProcess().ProcessName, true, "")?.Dispose();
+                // The first instance's window title starts with "Trace Client" (TraceClientWindow.TitleText).
+                SysUtils.FindProcess(System.Diagnostics.Process.GetCurrentProcess().ProcessName, true, "Trace Client")?.Dispose();
                 //すでに起動していると判断して終了
                 // No window is made for this instance, so it neither touches the first
                 // instance's firewall entry nor saves settings over the user's.

@@ -571,6 +571,7 @@ namespace TraceClient
 		{
 			_listTraceLines.Clear();
 			richTextBox.Document.Blocks.Clear();
+			textBoxCount.Text = _listTraceLines.Count.ToString(System.Globalization.CultureInfo.InvariantCulture);
 
 			GC.Collect();
 			GC.WaitForPendingFinalizers();

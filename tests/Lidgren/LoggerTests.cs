@@ -69,6 +69,68 @@ namespace Tests.Lidgren
             Assert.Contains("LoggerTests", entries.First(e => e.Level == TraceLevel.Info).CallStack);
         }
 
+        /// <summary>
+        /// TraceClient keys its clients by the sender's addresses. A fresh domain starts the address
+        /// lookup anew, and a proxy that answers late keeps it running while the first entries are
+        /// written and sent: every entry still carries the same, known addresses.
+        /// </summary>
+        [Fact]
+        public void Entries_written_before_the_address_lookup_ends_carry_the_addresses()
+        {
+            var proxy = new TcpListener(IPAddress.Loopback, 0);
+            proxy.Start();
+            var slowProxy = new Thread(() =>
+            {
+                try
+                {
+                    while (true)
+                        using (proxy.AcceptTcpClient())
+                            Thread.Sleep(500);
+                }
+                catch (SocketException)
+                {
+                }
+            }) { IsBackground = true };
+            slowProxy.Start();
+            var domain = AppDomain.CreateDomain("sender", null, AppDomain.CurrentDomain.SetupInformation);
+            try
+            {
+                domain.SetData("proxy", ((IPEndPoint)proxy.LocalEndpoint).Port);
+                domain.SetData("port", FreePort());
+                domain.DoCallBack(WriteAtOnceAfterStart);
+                var addresses = (string[])domain.GetData("addresses");
+
+                Assert.Equal(3, addresses.Length);
+                Assert.DoesNotContain("", Assert.Single(addresses.Distinct()).Split(' '));
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+                proxy.Stop();
+            }
+        }
+
+        private static void WriteAtOnceAfterStart()
+        {
+            var current = AppDomain.CurrentDomain;
+            WebRequest.DefaultWebProxy = new WebProxy("127.0.0.1", (int)current.GetData("proxy"));
+            var received = new ConcurrentQueue<TraceEntry>();
+            var port = (int)current.GetData("port");
+            SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
+            TcpTraceReceiver.Create(port).TraceEntryReceived += (sender, entry) => received.Enqueue(entry);
+            Logger.Start(null, port, false);
+            Logger.WriteInfo("first");
+            Logger.WriteInfo("second");
+            Logger.WriteInfo("third");
+            for (var i = 0; i < 400 && received.Count < 3; i++)
+            {
+                Logger.PushMessage();
+                Thread.Sleep(50);
+            }
+            Logger.Stop(null);
+            current.SetData("addresses", received.Select(e => $"{e.PublicIPAddress} {e.LocalIPAddress}").ToArray());
+        }
+
         [Fact]
         public void Trace_entry_round_trips_through_its_xml_form()
         {

@@ -54,16 +54,27 @@ namespace System.Diagnostics
 			_port = port;
 			_client = new NetClient(new NetPeerConfiguration("logger"));
 			_client.Connect(_host, _port);
-			Trace.Listeners.Add(Listener);
 			try
 			{
+				// Refresh turns WPF's tracing on, but drops every listener added in code: it comes
+				// before this Logger's own, and those already on the binding source (the binding-error
+				// visualiser's) are added back.
+				var bindingListeners = new TraceListener[PresentationTraceSources.DataBindingSource.Listeners.Count];
+				PresentationTraceSources.DataBindingSource.Listeners.CopyTo(bindingListeners, 0);
+				PresentationTraceSources.Refresh();
+				foreach (var listener in bindingListeners)
+				{
+					if (!(listener is DefaultTraceListener) && !PresentationTraceSources.DataBindingSource.Listeners.Contains(listener))
+						PresentationTraceSources.DataBindingSource.Listeners.Add(listener);
+				}
 				PresentationTraceSources.DataBindingSource.Listeners.Add(Listener);
 				PresentationTraceSources.DataBindingSource.Switch.Level = SourceLevels.Warning;
 			}
 			catch (Exception)
 			{
-				// WPF's trace sources are missing where WPF is (Mono)
+				// WPF's trace sources throw where WPF is missing (Mono)
 			}
+			Trace.Listeners.Add(Listener);
 
 			IsStarted = true;
 			if (pushPeriodically)
@@ -203,7 +214,9 @@ namespace System.Diagnostics
 
 		private static void SendQueued()
 		{
-			while (_client.Status == NetPeerStatus.Running && Entries.TryPeek(out var entry))
+			// Nothing is sent before the address lookup has ended, so every entry carries this
+			// process's addresses.
+			while (TraceEntry.AddressLookup.IsCompleted && _client.Status == NetPeerStatus.Running && Entries.TryPeek(out var entry))
 			{
 				var message = _client.CreateMessage();
 				message.Write(Serialize(entry));

@@ -32,9 +32,12 @@ namespace System.Diagnostics
 		public string PublicIPAddress { get; set; }
 		public string LocalIPAddress { get; set; }
 
+		[NonSerialized]
+		internal static readonly System.Threading.Tasks.Task AddressLookup;
+
 		static TraceEntry()
 		{
-			System.Threading.Tasks.Task.Run(() => System.Threading.Tasks.Parallel.Invoke(
+			AddressLookup = System.Threading.Tasks.Task.Run(() => System.Threading.Tasks.Parallel.Invoke(
 				() => { _publicIPAddress = GetPublicIP().ToString(); },
 				() => { _localIPAddress = GetLocalIP().ToString(); }
 				));
@@ -71,6 +74,9 @@ namespace System.Diagnostics
 
 		internal void ToStream(Stream xmlStream)
 		{
+			// Entries made before the address lookup ended get this process's addresses now.
+			PublicIPAddress = PublicIPAddress ?? _publicIPAddress;
+			LocalIPAddress = LocalIPAddress ?? _localIPAddress;
 			if (_xmlSerializer == null)
 			{
 				// keep serializer alive for performance

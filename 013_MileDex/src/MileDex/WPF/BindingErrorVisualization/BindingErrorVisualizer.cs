@@ -70,7 +70,10 @@ namespace MileDex.WPF.BindingErrorVisualization
             if (_listener == null)
             {
                 _listener = new BindingErrorVisualizer();
-                PresentationTraceSources.Refresh();
+                // A started Logger has refreshed WPF's tracing already, and a second Refresh would
+                // drop the listeners it added.
+                if (!Logger.IsStarted)
+                    PresentationTraceSources.Refresh();
                 PresentationTraceSources.DataBindingSource.Listeners.Add(_listener);
                 PresentationTraceSources.DataBindingSource.Switch.Level = SourceLevels.Warning;
             }
