@@ -59,6 +59,28 @@ namespace Tests.CommonLightweightUtils
         }
 
         [Fact]
+        public void Zip_deployment_replaces_a_file_in_the_working_folder_and_restores_it_on_revert()
+        {
+            var unpacked = Folder("unpacked");
+            var working = Folder("working");
+            File.WriteAllText(Path.Combine(unpacked, "same.txt"), "replacement");
+            File.WriteAllText(Path.Combine(working, "same.txt"), "original");
+            var logic = RevertableFileDeploymentLogicFactory.CreateRevertableDeploymentLogicsZip(
+                new[] { new FileDeploymentContext<string>(unpacked, "same.txt", "same.txt") },
+                Path.Combine(_root, "backup"),
+                working,
+                new Collection<string>(),
+                context => context.FullFilePathAndName,
+                (item, context) => Path.GetFileName(item) == context.FileName).Single();
+
+            logic.PerformInitialDeployment();
+            Assert.Equal("replacement", File.ReadAllText(Path.Combine(working, "same.txt")));
+            logic.RevertDeployment();
+
+            Assert.Equal("original", File.ReadAllText(Path.Combine(working, "same.txt")));
+        }
+
+        [Fact]
         public void Revertable_file_deployment_copies_from_a_mixed_case_source_folder()
         {
             var source = Folder("MixedCase Source");

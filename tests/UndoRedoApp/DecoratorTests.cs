@@ -65,12 +65,16 @@ namespace Tests.UndoRedoApp
         }
 
         [Fact]
-        public void RemoveAt_and_Clear_are_undone_with_the_removed_items()
+        public void Removals_are_undone_with_the_removed_items_in_place()
         {
             var service = new UndoService();
             Shape a = new Shape(), b = new Shape(), c = new Shape();
             var shapes = new List<IShape> { a, b, c };
             var list = (IList<IShape>)UndoCapableDynamicBasedTrackableCollection<IShape>.CreateFor(shapes, service);
+
+            InTransaction(service, () => list.Remove(list[1]));
+            service.Undo();
+            Assert.Equal(new IShape[] { a, b, c }, shapes);
 
             InTransaction(service, () => list.RemoveAt(1));
             InTransaction(service, () => list.Clear());

@@ -60,6 +60,41 @@ namespace Tests.UndoRedoCore
             Assert.Equal(4, element.Value);
             Assert.False(inner.IsEmpty);
             Assert.True(outer.IsEmpty);
+
+            // The refused commit left the outer transaction open.
+            inner.Commit();
+            outer.Commit();
+            service.Undo();
+            Assert.Equal(0, element.Value);
+        }
+
+        [Fact]
+        public void Nested_commit_joins_the_enclosing_transaction()
+        {
+            var service = new UndoService();
+            var element = new Element();
+            var changes = 0;
+            service.UndoRedoStackChanged += (sender, e) => changes++;
+            var outer = service.StartTransaction("outer", element);
+            service.ExecuteUndoableAction("Value", element, 0, 1, v => element.Value = v);
+            Set(service, element, 2, "inner");
+            Assert.Equal((0, false), (changes, service.CanUndo));
+            outer.Commit();
+
+            Assert.Equal(1, changes);
+            Assert.Equal(new[] { "outer" }, service.UndoActions);
+            service.Undo();
+            Assert.Equal(0, element.Value);
+            service.Redo();
+            Assert.Equal(2, element.Value);
+
+            var rolledBack = service.StartTransaction("rolled back", element);
+            Set(service, element, 3, "inner of rolled back");
+            rolledBack.Rollback();
+            Assert.Equal(2, element.Value);
+            Assert.Equal(new[] { "outer" }, service.UndoActions);
+            service.Undo();
+            Assert.Equal(0, element.Value);
         }
 
         [Fact]

@@ -7,6 +7,8 @@ namespace UndoRedo.App.UndoCapableDynamicDecorator
   using System.Collections.Generic;
   using System.Collections.ObjectModel;
   using System.Linq;
+  using CommonLightweightUtils.Extensions;
+  using CommonLightweightUtils.Payload;
   using UndoRedo.Contracts;
 
   #endregion
@@ -83,9 +85,9 @@ namespace UndoRedo.App.UndoCapableDynamicDecorator
     #region Helpers
 
     /// <summary>
-    /// Maps each mutator to the calls that reverse it: RemoveAt(i) is undone by inserting the item
-    /// that stood at i, Clear by adding back every item, and Move(a, b) by Move(b, a). An unknown
-    /// name throws, so the constructor fails for it.
+    /// Maps each mutator to the calls that reverse it: RemoveAt(i) and Remove(x) are undone by
+    /// inserting the item at its former index, Clear by adding back every item, and Move(a, b) by
+    /// Move(b, a). An unknown name throws, so the constructor fails for it.
     /// </summary>
     private static IList<KeyValuePair<string, object[]>> GiveOppositeByMethodName(string method, object[] args, IList itemsBeforeCall)
     {
@@ -94,7 +96,11 @@ namespace UndoRedo.App.UndoCapableDynamicDecorator
         case "Add":
           return new[] { new KeyValuePair<string, object[]>("Remove", args) };
         case "Remove":
-          return new[] { new KeyValuePair<string, object[]>("Add", args) };
+          // The item goes back where it stood; the list holds proxies, the argument may be either.
+          int removedAt = itemsBeforeCall.Cast<object>().Select(Unwrap).ToList().IndexOf(Unwrap(args.First()));
+          return removedAt < 0
+            ? new KeyValuePair<string, object[]>[0]
+            : new[] { new KeyValuePair<string, object[]>("Insert", new object[] { removedAt, args.First() }) };
         case "Insert":
           return new[] { new KeyValuePair<string, object[]>("RemoveAt", new[] { args.First() }) };
         case "RemoveAt":
@@ -108,6 +114,9 @@ namespace UndoRedo.App.UndoCapableDynamicDecorator
           throw new IndexOutOfRangeException("No opposite mehtod defined for '" + method + "'");
       }
     }
+
+    private static object Unwrap(object item)
+      => item.InferUnderlyingInstance<object, IHavePayload<object>>()?.Payload ?? item;
 
     #endregion
 

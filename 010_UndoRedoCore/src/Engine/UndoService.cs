@@ -254,6 +254,9 @@ namespace UndoRedo.Core.Engine
         {
             if (!ReferenceEquals(undoTransaction, _transactionStack.Peek()))
             {
+                // A refused commit leaves the transaction open, to be committed once the inner
+                // ones have finished.
+                undoTransaction.State = TransactionState.Open;
                 throw new InvalidOperationException("Invalid transaction finished, nested transactions must finish first!");
             }
 
@@ -264,6 +267,14 @@ namespace UndoRedo.Core.Engine
             if (transaction.IsEmpty)
             {
                 throw new InvalidOperationException("Cannot commit transaction because it is empty!");
+            }
+
+            // A commit inside an open transaction joins it as one action, so that it is undone,
+            // redone, rolled back and disposed with it; only the outermost commit is history.
+            if (_transactionStack.Any())
+            {
+                _transactionStack.Peek().AddUndoableAction(transaction);
+                return;
             }
 
             // Do does nothing here because Commit already set Completed; the actions ran when they

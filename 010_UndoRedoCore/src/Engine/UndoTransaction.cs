@@ -9,7 +9,7 @@ namespace UndoRedo.Core.Engine
     /// Holds one unit of work as an ordered list of actions, with states Open, Completed, Undone,
     /// Failed and Disposed.
     /// </summary>
-    internal class UndoTransaction : IUndoTransaction, IEquatable<UndoTransaction>
+    internal class UndoTransaction : IUndoTransaction, IUndoableAction, IEquatable<UndoTransaction>
     {
         private readonly Action<UndoTransaction> _commitAction;
         private readonly Action<UndoTransaction> _rollbackAction;
@@ -36,7 +36,7 @@ namespace UndoRedo.Core.Engine
         public string Uid { get; }
         public string Description { get; }
         public IEnumerable<IUndoAffectedElement> AffectedElements { get; }
-        public TransactionState State { get; private set; }
+        public TransactionState State { get; internal set; }
 
         /// <inheritdoc />
         public bool IsEmpty => !this._items.Any();
@@ -96,6 +96,11 @@ namespace UndoRedo.Core.Engine
             this.State = TransactionState.Undone;
             this.InternalRollback();
         }
+
+        /// <summary>
+        /// A transaction committed inside another one is one of its actions.
+        /// </summary>
+        void IUndoableAction.Undo() => this.Undo();
 
         internal void Redo()
         {

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Collections.Specialized;
+using System.Runtime.CompilerServices;
 using System.Windows;
 using CommonLightweightUtils.Collections.OptimizedObservableCollection;
 using CommonLightweightUtils.Dispose;
@@ -8,6 +10,12 @@ namespace CommonLightweightUtils.Extensions.Synchronization
 {
     public static class OptimizedObservableCollectionExtensions
     {
+        /// <summary>
+        /// WeakEventManager holds a handler's target weakly, and nothing else refers to the weak
+        /// handlers' closures: each is kept here for as long as its target copy lives.
+        /// </summary>
+        private static readonly ConditionalWeakTable<object, List<Delegate>> WeakHandlersByTarget = new ConditionalWeakTable<object, List<Delegate>>();
+
         /// <summary>
         /// Disposing the returned subscription stops the copy from following later changes.
         /// </summary>
@@ -43,10 +51,12 @@ namespace CommonLightweightUtils.Extensions.Synchronization
         /// </summary>
         public static void WeaklySynchronizeReversedTo<T>(this OptimizedObservableCollection<T> sourceCollection, OptimizedObservableCollection<T> targetCollection)
         {
+            EventHandler<NotifyCollectionChangedEventArgs> handler = (sender, args) => args.SynchronizeReversedTo(targetCollection);
+            WeakHandlersByTarget.GetOrCreateValue(targetCollection).Add(handler);
             WeakEventManager<OptimizedObservableCollection<T>, NotifyCollectionChangedEventArgs>.AddHandler(
                 sourceCollection,
                 "CollectionChanged",
-                (sender, args) => args.SynchronizeReversedTo(targetCollection));
+                handler);
         }
     }
 }

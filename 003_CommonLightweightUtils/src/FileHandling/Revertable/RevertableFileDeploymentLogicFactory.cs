@@ -51,13 +51,11 @@ namespace CommonLightweightUtils.FileHandling.Revertable
             Func<FileDeploymentContext<TContext>, T> workItemFactoryFunc,
             Func<T, FileDeploymentContext<TContext>, bool> workItemMatchPredicate)
         {
-            // Here TargetFullFilename is the bare FileName, so File.Exists checks it against the
-            // process current directory, not the working directory.
             var initContexts = fileImportContext.Select(
                     deploymentContext => new
                     {
                         SourceDirectory = DirectoryHandler.TryGetNormalizedPath(deploymentContext.SourcePath),
-                        TargetFullFilename = deploymentContext.FileName,
+                        TargetFullFilename = System.IO.Path.Combine(workingDirectory, deploymentContext.FileName),
                         BackupDirectory = backupDirectory,
                         ContextItem = deploymentContext
                     })
