@@ -91,6 +91,8 @@ namespace Tests.MileDex
             Assert.Equal(3, square.DistanceToPolygon(new Point(1, 5)), 9);
             Assert.Equal(5, square.DistanceToPolygon(new Point(1, -5)), 9);
             Assert.Equal(Math.Sqrt(18), square.DistanceToPolygon(new Point(-3, 5)), 9);
+            var closedRing = new Polygon(new Point(0, 0), new Point(4, 0), new Point(4, 4), new Point(0, 0));
+            Assert.Equal(2, closedRing.DistanceToPolygon(new Point(4, 6)), 9);
         }
 
         [Fact]

@@ -328,9 +328,16 @@ namespace MileDex.DalbelixMath
         {
             if (convexHull == null)
             {
-                // A tiny inflation means collinear or point-like input still produces a hull with
-                // area.
                 convexHull = GetConvexHull(0.0001);
+            }
+
+            if (convexHull == null)
+            {
+                // Points without area (a line, a point) have no hull, inflated or not: the box runs
+                // along their two farthest points, as OrientedRect.FromPoints gives it for two.
+                var end = _points.OrderByDescending(point => point.DistanceTo(_points[0])).First();
+                var otherEnd = _points.OrderByDescending(point => point.DistanceTo(end)).First();
+                return new OrientedRect(end, end, otherEnd, otherEnd);
             }
 
             var minArea = double.MaxValue;
@@ -628,6 +635,14 @@ namespace MileDex.DalbelixMath
             // perpendicular when it lies on the edge, else to the nearer end point.
             foreach (var edge in Edges)
             {
+                if (edge.P0 == edge.P1)
+                {
+                    // A point repeated back to back (a ring closed on its first point) gives an
+                    // edge of no length.
+                    minDistance = Math.Min(minDistance, point.DistanceTo(edge.P0));
+                    continue;
+                }
+
                 var foot = edge.GetPerpendicularPoint(point);
                 var distance = edge.IsOnSegment(foot)
                     ? point.DistanceTo(foot)

@@ -57,7 +57,7 @@ namespace MileDex.WPF.AttachableAnimations
             storyboard = storyboard.Clone();
             if (AnimationBehavior.GetDirection(element) == AnimationDirection.Left)
             {
-                foreach (var slide in storyboard.Children.OfType<DoubleAnimation>().Where(a => Storyboard.GetTargetProperty(a).Path.EndsWith("(TranslateTransform.X)")))
+                foreach (var slide in storyboard.Children.OfType<DoubleAnimation>().Where(a => Equals(Storyboard.GetTargetProperty(a).PathParameters.LastOrDefault(), TranslateTransform.XProperty)))
                 {
                     slide.From = -slide.From;
                     slide.To = -slide.To;
@@ -69,9 +69,19 @@ namespace MileDex.WPF.AttachableAnimations
             element.RenderTransformOrigin = new Point(0.5, 0.5);
 
             if (StartOnLoad && !element.IsLoaded)
-                element.Loaded += (sender, e) => storyboard.Begin(element);
+                element.Loaded += (sender, e) => Begin(element, storyboard);
             else
-                storyboard.Begin(element);
+                Begin(element, storyboard);
+        }
+
+        /// <summary>
+        /// A slide-out holds Visibility at Collapsed, which outranks the local value: the held
+        /// animation is cleared first, so the element shows again after it.
+        /// </summary>
+        private static void Begin(FrameworkElement element, Storyboard storyboard)
+        {
+            element.BeginAnimation(UIElement.VisibilityProperty, null);
+            storyboard.Begin(element);
         }
     }
 
