@@ -101,27 +101,36 @@ namespace Tests.BriroNo
         }
 
         [Fact]
-        public void Field_outline_change_is_one_undo_step()
+        public void Outline_drags_and_corner_edits_are_undo_steps_and_unchanged_outlines_none()
         {
             var field = Square();
             var service = new UndoService();
             var originator = new FieldOriginator(field);
-            var initial = originator.GetMemento();
-            field.ModifyContour(2, new Point(5, 5));
-            var last = originator.GetMemento();
+            var rebuilds = 0;
+            Point[] Edit(System.Action edit)
+            {
+                var before = originator.GetMemento();
+                edit();
+                originator.RecordOutlineStep(before, "Resize field", service, () => rebuilds++);
+                return field.Contour.Points.ToArray();
+            }
 
-            originator.CreateUndoableActionBuilder(
-                    doAction => doAction.RestoreFromMemento(last),
-                    undoContext => undoContext.RestoreFromMemento(initial),
-                    _ => { })
-                .WithDescription("Resize field {0}".ShortenFormat(field.FieldName, 40))
-                .Build()
-                .ExecuteOn(service);
+            var start = field.Contour.Points.ToArray();
+            var dragged = Edit(() => field.ModifyContour(1, new Point(3, 0)));
+            var added = Edit(() => field.InsertPointAt(2, new Point(3, 1)));
+            // A drag on a locked field moves nothing.
+            Edit(() => { });
+            Assert.Equal(2, service.UndoActions.Count);
 
-            Assert.Equal("Resize field Field", service.Undo());
-            Assert.Equal(new Point(2, 2), field.Contour[2]);
+            service.Undo();
+            Assert.Equal(dragged, field.Contour.Points);
+            service.Undo();
+            Assert.Equal(start, field.Contour.Points);
             service.Redo();
-            Assert.Equal(new Point(5, 5), field.Contour[2]);
+            Assert.Equal(dragged, field.Contour.Points);
+            service.Redo();
+            Assert.Equal(added, field.Contour.Points);
+            Assert.Equal(6, rebuilds);
         }
 
         [Fact]

@@ -190,10 +190,20 @@ namespace BriroNo.Adorners
             // in after its corner, at the mouse position rather than at the midpoint.
             var fieldPointIndex = _addButtons[addButton] + 1;
 
+            var before = GetMemento();
             _masterFieldViewModel.InsertPointAt(fieldPointIndex, mapCoordinate);
-            // Rebuilds the extensions, so the buttons and index maps are recreated for the new
-            // corner count.
-            _masterFieldViewModel.ReapplyExtensionServer();
+            RecordCornerStep(before);
+        }
+
+        /// <summary>
+        /// Adding or removing a corner is one undo step. It, its undo and its redo rebuild the
+        /// extensions, so the buttons and index maps are recreated for the new corner count and
+        /// the 3-corner minimum is checked again.
+        /// </summary>
+        private void RecordCornerStep(ResizeFieldMemento before)
+        {
+            var actionDescription = Resources.ResizeField.ShortenFormat(_masterFieldViewModel.FieldName, 40);
+            this.RecordOutlineStep(before, actionDescription, _undoService, _masterFieldViewModel.ReapplyExtensionServer);
         }
 
         private IDisposable CreateRemoveFieldPointThumbs()
@@ -246,10 +256,9 @@ namespace BriroNo.Adorners
             var removeButton = (MinusButton)sender;
             var pointIndex = _removeButtons[removeButton];
 
+            var before = GetMemento();
             _masterFieldViewModel.RemovePointAt(pointIndex);
-            // Rebuilding the extensions is needed so that the stored indexes match the shortened
-            // outline and the 3-corner minimum is checked again.
-            _masterFieldViewModel.ReapplyExtensionServer();
+            RecordCornerStep(before);
         }
 
         /// <summary>

@@ -12,6 +12,8 @@ namespace BriroNo.BulkSelectListBox
         {
             // Multiple selection allows the hover handler to select a whole leading range at once.
             SelectionMode = SelectionMode.Multiple;
+            // Every item keeps its container, which the hover handler looks up.
+            VirtualizingPanel.SetIsVirtualizing(this, false);
         }
 
         #endregion

@@ -26,7 +26,7 @@ namespace BriroNo.ColorControl
         private SolidColorBrush     _initialBrush;
         private PopupButton         _popupColorButton;
         private ColorEditBox        _colorEditBox;
-        private Color               _initColor;
+        private Color?              _initColor;
 
         public static readonly DependencyProperty ColorBrushProperty = DependencyProperty.Register(
             nameof(ColorBrush), typeof(SolidColorBrush),
@@ -142,8 +142,11 @@ namespace BriroNo.ColorControl
         {
             // Opacities count as equal only when their difference is below double.Epsilon, which
             // in practice means exactly equal.
-            if (initColor.Color == newColorBrush.Color 
-                && Math.Abs(initColor.Opacity - newColorBrush.Opacity) < double.Epsilon)
+            // Without a brush on either side, only a brush set or cleared is a change.
+            if (initColor is null || newColorBrush is null
+                    ? ReferenceEquals(initColor, newColorBrush)
+                    : initColor.Color == newColorBrush.Color
+                      && Math.Abs(initColor.Opacity - newColorBrush.Opacity) < double.Epsilon)
                 return;
 
             var args = new ValueChangedEventArgs<SolidColorBrush>(
@@ -161,9 +164,10 @@ namespace BriroNo.ColorControl
                 case Key.Return:
                     break;
                 case Key.Escape:
-                    // Escape restores the color the popup opened with; the brush is rebuilt by
-                    // ColorChanged.
-                    Color = _initColor;
+                    // Escape restores the color the popup opened with, once it has opened; the
+                    // brush is rebuilt by ColorChanged.
+                    if (_initColor.HasValue)
+                        Color = _initColor.Value;
                     break;
             }
         }
@@ -220,10 +224,14 @@ namespace BriroNo.ColorControl
 
         private void OnReset(object sender, RoutedEventArgs e)
         {
-            Update(_initialBrush);
-            // Color is restored as well, so both properties show the reset value.
+            // Color is restored first, so both properties show the reset value: setting it rebuilds
+            // the brush at full opacity, which the start brush, opacity and all, then replaces.
             if (_initialBrush != null)
+            {
                 Color = _initialBrush.Color;
+                ColorBrush = _initialBrush;
+            }
+            Update(_initialBrush);
         }
 
         private void Update(SolidColorBrush brush)

@@ -121,9 +121,10 @@ namespace BriroNo.OpacityControl
                 case Key.Return:
                     break;
                 case Key.Escape:
-                    // Escape puts back the opening value. A close that follows then finds no
-                    // difference and submits nothing.
-                    OpacityValue = _initialOpacityValue;
+                    // Escape puts back the opening value, once one was taken. A close that follows
+                    // then finds no difference and submits nothing.
+                    if (!double.IsNaN(_initialOpacityValue))
+                        OpacityValue = _initialOpacityValue;
                     break;
                 default:
                     break;

@@ -56,9 +56,11 @@ namespace BriroNo.Section
         {
             if (area is not Rect rect || rect.Width <= 0 || rect.Height <= 0 || ActualWidth <= 0 || ActualHeight <= 0)
                 return;
+            // The layout transform is this control's own, so its actual size is the size on
+            // screen divided by the scale in use.
             if (horizontally)
-                _scale.ScaleX = ActualWidth / rect.Width;
-            _scale.ScaleY = ActualHeight / rect.Height;
+                _scale.ScaleX = ActualWidth * _scale.ScaleX / rect.Width;
+            _scale.ScaleY = ActualHeight * _scale.ScaleY / rect.Height;
         }
     }
 }

@@ -269,23 +269,14 @@ namespace BriroNo.Adorners.FieldResize
             if (_initialMemento is null) return;
 
             var initialMemento = _initialMemento;
-            var lastMemento = GetMemento();
 
             // The field name in the caption is shortened to at most 40 characters.
             var actionCaption = Properties.Resources.ResizeField.ShortenFormat(
                 _masterFieldViewModel.FieldName,
                 40);
 
-            this.CreateUndoableActionBuilder(
-                    doAction => { doAction.RestoreFromMemento(lastMemento); },
-                    undoContext => { undoContext.RestoreFromMemento(initialMemento); },
-                    finalizationContext => { }
-                )
-                .WithDescription(actionCaption)
-                .WithPostDoAction(_ => { RefreshElementPresenter(); })
-                .WithPostUndoAction(_ => { RefreshElementPresenter(); })
-                .Build()
-                .ExecuteOn(_undoService);
+            // A locked or aligned field keeps its outline, and then no step is recorded.
+            this.RecordOutlineStep(initialMemento, actionCaption, _undoService, RefreshElementPresenter);
             _initialMemento = null;
         }
 

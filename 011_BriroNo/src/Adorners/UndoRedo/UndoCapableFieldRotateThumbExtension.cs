@@ -167,6 +167,13 @@ namespace BriroNo.Adorners.UndoRedo
             var mf = ExtendedItem as MasterFieldViewModel;
             mf?.ProjectViewModel.SuspendMapDataLayerUpdates(false, LayerType.MasterFields, mf);
 
+            // A click on the handle without turning records no step.
+            if (newAngle.Equals(_initialAngle))
+            {
+                _initialMemento = null;
+                return;
+            }
+
             var actionDescription = Resources.RotateElement;
 
             // The action runs inside an auto transaction, so the drag counts as one committed undo
