@@ -576,6 +576,11 @@ namespace Localization {
         throw new InvalidOperationException("Localizer was not properly initialized!");
       }
 
+      // A null key, as HasTranslationExtension passes for values that are no text, has no value.
+      if (key == null) {
+        return false;
+      }
+
       // The key is looked up as GetText and SetValue store it: decoration trimmed, alternate
       // prefix kept.
       string alternatePrefix = FindAlternateMeaningPrefix(key);
@@ -625,9 +630,9 @@ namespace Localization {
       int preLen = keyPrefix.Length;
       int postLen = keyPostfix.Length;
 
-      // Input made only of ignored characters is returned unchanged. For example, "..." has prefix
-      // "..." and postfix "...", and 3 + 3 > 3.
-      if (preLen + postLen > key.Length) { // input string is too short - returning as is
+      // Input made only of ignored characters is returned unchanged, by the same test as SetValue's.
+      // For example, "..." has prefix "..." and postfix "...", and 3 + 3 >= 3.
+      if (preLen + postLen >= key.Length) { // input string is too short - returning as is
         return PostProcessResult(key, hyphenate, isTitle, keepHyphens);
       }
 
@@ -647,13 +652,12 @@ namespace Localization {
         if (_designCulture != null) {
           // if in design mode account for alternative key
           if (_designLocalizationItems != null) {
-            if (!string.IsNullOrEmpty(altPrefix)) {
-              fixedKey = altPrefix + fixedKey;
-            }
+            // The prefix is part of the looked-up key only; a missing key is shown without it.
+            string designKey = altPrefix + fixedKey;
 
             string designCulture = _designCulture.Name;
 
-            if (_designLocalizationItems.TryGetValue(fixedKey, out LocalizationItem item)) {
+            if (_designLocalizationItems.TryGetValue(designKey, out LocalizationItem item)) {
               if (item.CultureTexts.ContainsKey(designCulture)) {
                 key = keyPrefix + item.CultureTexts[designCulture] + keyPostfix;
                 return PostProcessResult(key, hyphenate, isTitle, keepHyphens);
@@ -849,8 +853,9 @@ namespace Localization {
 
       if (!IsUpdateEnabled) { return; }
 
-      // Before the store exists (e.g. XAML parsed before Initialize) there is nothing to record.
-      if (LocalizationItems == null) { return; }
+      // Before the store exists or has cultures (e.g. XAML parsed before Initialize, or after a
+      // Reset or a failed Initialize) there is nothing to record.
+      if (LocalizationItems == null || RegisteredCultures == null) { return; }
 
       if (LocalizationItems.TryGetValue(key, out var item)) {
         if (LocalizationItems[key].ArePropertiesEqualTo(localizedCulture, localizedText, hint, origin)) {

@@ -80,8 +80,9 @@ namespace TaskDialogInterop
         public static bool ForceEmulationMode { get; set; }
 
         /// <summary>
-        /// Shows the dialog modally and returns what the user chose. Closing the window counts as
-        /// Cancel (Close when that is the only button).
+        /// Shows the dialog modally and returns what the user chose. Where the options allow
+        /// cancellation, closing the window counts as Cancel (Close when that is the only button);
+        /// otherwise closing it without a choice is refused.
         /// </summary>
         public static TaskDialogResult Show(TaskDialogOptions options)
         {
@@ -98,6 +99,8 @@ namespace TaskDialogInterop
                 ResizeMode = ResizeMode.NoResize,
                 WindowStartupLocation = options.Owner != null ? WindowStartupLocation.CenterOwner : WindowStartupLocation.CenterScreen
             };
+            var chosen = false;
+            window.Closing += (sender, e) => e.Cancel = !chosen && !options.AllowDialogCancellation;
             var panel = new StackPanel { Margin = new Thickness(12) };
             AddText(panel, options.MainInstruction, 16, FontWeights.SemiBold);
             AddText(panel, options.Content, 12, FontWeights.Normal);
@@ -108,7 +111,11 @@ namespace TaskDialogInterop
             {
                 var buttonIndex = index;
                 var button = new Button { Content = commandButtons[index], Margin = new Thickness(0, 4, 0, 0), HorizontalContentAlignment = HorizontalAlignment.Left, IsDefault = options.DefaultButtonIndex == index };
-                button.Click += (sender, e) => Close(window, result, TaskDialogSimpleResult.None, buttonIndex);
+                button.Click += (sender, e) =>
+                {
+                    chosen = true;
+                    Close(window, result, TaskDialogSimpleResult.None, buttonIndex);
+                };
                 panel.Children.Add(button);
             }
 
@@ -120,10 +127,16 @@ namespace TaskDialogInterop
             }
 
             var commonButtons = new StackPanel { Orientation = Orientation.Horizontal, HorizontalAlignment = HorizontalAlignment.Right, Margin = new Thickness(0, 12, 0, 0) };
+            // The default button index counts the command buttons first, then the common ones.
+            var defaultButtonIndex = commandButtons.Length;
             foreach (var (text, choice) in CommonButtonsOf(options.CommonButtons))
             {
-                var button = new Button { Content = text, MinWidth = 75, Margin = new Thickness(6, 0, 0, 0), IsCancel = choice == TaskDialogSimpleResult.Cancel };
-                button.Click += (sender, e) => Close(window, result, choice, null);
+                var button = new Button { Content = text, MinWidth = 75, Margin = new Thickness(6, 0, 0, 0), IsCancel = choice == TaskDialogSimpleResult.Cancel, IsDefault = options.DefaultButtonIndex == defaultButtonIndex++ };
+                button.Click += (sender, e) =>
+                {
+                    chosen = true;
+                    Close(window, result, choice, null);
+                };
                 commonButtons.Children.Add(button);
             }
             panel.Children.Add(commonButtons);

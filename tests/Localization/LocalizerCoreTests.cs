@@ -181,14 +181,32 @@ namespace Tests.Localization
         }
 
         [Fact]
-        public void SetValue_before_Initialize_records_nothing_and_does_not_throw()
+        public void Lookups_with_nothing_to_find_return_quietly()
         {
             LocalizerCore.Reset();
+            LocalizerCore.SetValue("After reset", German, "Nach dem Zurücksetzen");
+            Assert.Empty(LocalizerCore.LocalizationItems);
             typeof(LocalizerCore).GetProperty(nameof(LocalizerCore.LocalizationItems)).SetValue(null, null);
-
             LocalizerCore.SetValue("Early", German, "Früh");
-
             Assert.Null(LocalizerCore.LocalizationItems);
+
+            Start("en", "de");
+            Assert.Equal("_", LocalizerCore.GetText("_", German));
+            Assert.False(LocalizerCore.HasValue(null));
+
+            var design = Path.Combine(_folder, "design.xml");
+            File.WriteAllText(design, "<?xml version=\"1.0\"?><dictionary />");
+            LocalizerCore.DesignPath = design;
+            LocalizerCore.DesignLanguage = "de";
+            LocalizerCore.IsInDesignMode = true;
+            try
+            {
+                Assert.Equal("Foo", LocalizerCore.GetText("#4#Foo"));
+            }
+            finally
+            {
+                LocalizerCore.IsInDesignMode = false;
+            }
         }
     }
 }
