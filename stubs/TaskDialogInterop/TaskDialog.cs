@@ -99,8 +99,8 @@ namespace TaskDialogInterop
                 ResizeMode = ResizeMode.NoResize,
                 WindowStartupLocation = options.Owner != null ? WindowStartupLocation.CenterOwner : WindowStartupLocation.CenterScreen
             };
-            var chosen = false;
-            window.Closing += (sender, e) => e.Cancel = !chosen && !options.AllowDialogCancellation;
+            // A choice sets DialogResult; only then may the window close without cancellation.
+            window.Closing += (sender, e) => e.Cancel = window.DialogResult != true && !options.AllowDialogCancellation;
             var panel = new StackPanel { Margin = new Thickness(12) };
             AddText(panel, options.MainInstruction, 16, FontWeights.SemiBold);
             AddText(panel, options.Content, 12, FontWeights.Normal);
@@ -111,11 +111,7 @@ namespace TaskDialogInterop
             {
                 var buttonIndex = index;
                 var button = new Button { Content = commandButtons[index], Margin = new Thickness(0, 4, 0, 0), HorizontalContentAlignment = HorizontalAlignment.Left, IsDefault = options.DefaultButtonIndex == index };
-                button.Click += (sender, e) =>
-                {
-                    chosen = true;
-                    Close(window, result, TaskDialogSimpleResult.None, buttonIndex);
-                };
+                button.Click += (sender, e) => Close(window, result, TaskDialogSimpleResult.None, buttonIndex);
                 panel.Children.Add(button);
             }
 
@@ -132,11 +128,7 @@ namespace TaskDialogInterop
             foreach (var (text, choice) in CommonButtonsOf(options.CommonButtons))
             {
                 var button = new Button { Content = text, MinWidth = 75, Margin = new Thickness(6, 0, 0, 0), IsCancel = choice == TaskDialogSimpleResult.Cancel, IsDefault = options.DefaultButtonIndex == defaultButtonIndex++ };
-                button.Click += (sender, e) =>
-                {
-                    chosen = true;
-                    Close(window, result, choice, null);
-                };
+                button.Click += (sender, e) => Close(window, result, choice, null);
                 commonButtons.Children.Add(button);
             }
             panel.Children.Add(commonButtons);
@@ -158,7 +150,8 @@ namespace TaskDialogInterop
         {
             result.Result = choice;
             result.CommandButtonResult = commandButtonIndex;
-            window.Close();
+            // Closes the modal window, marked as closed by a choice.
+            window.DialogResult = true;
         }
 
         private static (string text, TaskDialogSimpleResult choice)[] CommonButtonsOf(TaskDialogCommonButtons buttons)
