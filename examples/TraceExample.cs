@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
+using System.Threading.Tasks;
 
 namespace Examples
 {
@@ -22,7 +23,7 @@ namespace Examples
             listener.Stop();
 
             // The receiver posts each message to the SynchronizationContext it was created on.
-            SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
+            SynchronizationContext.SetSynchronizationContext(new InOrderContext());
             var received = new BlockingCollection<TraceEntry>();
             TcpTraceReceiver.Create(port).TraceEntryReceived += (sender, entry) => received.Add(entry);
 
@@ -43,6 +44,20 @@ namespace Examples
 
             foreach (var entry in received)
                 Console.WriteLine($"  {entry.Level,-7} [{entry.Category}] {entry.Value}");
+        }
+
+        /// <summary>
+        /// Runs posted callbacks one after another, in the order posted, as the program's dispatcher does.
+        /// </summary>
+        private sealed class InOrderContext : SynchronizationContext
+        {
+            private Task _last = Task.CompletedTask;
+
+            public override void Post(SendOrPostCallback d, object state)
+            {
+                lock (this)
+                    _last = _last.ContinueWith(_ => d(state));
+            }
         }
     }
 }

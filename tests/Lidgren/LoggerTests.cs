@@ -70,65 +70,86 @@ namespace Tests.Lidgren
         }
 
         /// <summary>
-        /// TraceClient keys its clients by the sender's addresses. A fresh domain starts the address
-        /// lookup anew, and a proxy that answers late keeps it running while the first entries are
-        /// written and sent: every entry still carries the same, known addresses.
+        /// A fresh domain starts the address lookup anew, and a proxy that holds its connections
+        /// keeps it running. Stop sends what is queued without waiting for it. Entries written while
+        /// it runs and sent after it ends carry the same, known addresses (TraceClient keys its
+        /// clients by them).
         /// </summary>
         [Fact]
-        public void Entries_written_before_the_address_lookup_ends_carry_the_addresses()
+        public void Stop_sends_while_the_address_lookup_runs_and_later_entries_carry_the_addresses()
         {
             var proxy = new TcpListener(IPAddress.Loopback, 0);
             proxy.Start();
-            var slowProxy = new Thread(() =>
+            var released = new ManualResetEvent(false);
+            var holdingProxy = new Thread(() =>
             {
                 try
                 {
                     while (true)
                         using (proxy.AcceptTcpClient())
-                            Thread.Sleep(500);
+                            released.WaitOne();
                 }
                 catch (SocketException)
                 {
                 }
             }) { IsBackground = true };
-            slowProxy.Start();
+            holdingProxy.Start();
             var domain = AppDomain.CreateDomain("sender", null, AppDomain.CurrentDomain.SetupInformation);
             try
             {
                 domain.SetData("proxy", ((IPEndPoint)proxy.LocalEndpoint).Port);
                 domain.SetData("port", FreePort());
-                domain.DoCallBack(WriteAtOnceAfterStart);
+                domain.DoCallBack(StopAndWriteWhileTheLookupIsHeld);
+                released.Set();
+                domain.DoCallBack(SendAfterTheLookup);
                 var addresses = (string[])domain.GetData("addresses");
 
-                Assert.Equal(3, addresses.Length);
+                Assert.Equal(new[] { "first" }, (string[])domain.GetData("sentAtStop"));
+                Assert.Equal(new[] { "first", "second", "third" }, ((string[])domain.GetData("values")).OrderBy(value => value));
+                Assert.Equal(2, addresses.Length);
                 Assert.DoesNotContain("", Assert.Single(addresses.Distinct()).Split(' '));
             }
             finally
             {
+                released.Set();
                 AppDomain.Unload(domain);
                 proxy.Stop();
             }
         }
 
-        private static void WriteAtOnceAfterStart()
+        private static void StopAndWriteWhileTheLookupIsHeld()
         {
             var current = AppDomain.CurrentDomain;
             WebRequest.DefaultWebProxy = new WebProxy("127.0.0.1", (int)current.GetData("proxy"));
             var received = new ConcurrentQueue<TraceEntry>();
+            current.SetData("received", received);
             var port = (int)current.GetData("port");
             SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
             TcpTraceReceiver.Create(port).TraceEntryReceived += (sender, entry) => received.Enqueue(entry);
             Logger.Start(null, port, false);
             Logger.WriteInfo("first");
+            Thread.Sleep(1000);
+            Logger.Stop(null);
+            for (var i = 0; i < 100 && received.IsEmpty; i++)
+                Thread.Sleep(50);
+            current.SetData("sentAtStop", received.Select(e => e.Value.ToString()).ToArray());
+            Logger.Start(null, port, false);
             Logger.WriteInfo("second");
             Logger.WriteInfo("third");
+        }
+
+        private static void SendAfterTheLookup()
+        {
+            var current = AppDomain.CurrentDomain;
+            var received = (ConcurrentQueue<TraceEntry>)current.GetData("received");
             for (var i = 0; i < 400 && received.Count < 3; i++)
             {
                 Logger.PushMessage();
                 Thread.Sleep(50);
             }
             Logger.Stop(null);
-            current.SetData("addresses", received.Select(e => $"{e.PublicIPAddress} {e.LocalIPAddress}").ToArray());
+            current.SetData("values", received.Select(e => e.Value.ToString()).ToArray());
+            current.SetData("addresses", received.Skip(1).Select(e => $"{e.PublicIPAddress} {e.LocalIPAddress}").ToArray());
         }
 
         [Fact]

@@ -24,6 +24,7 @@ namespace System.Diagnostics
 		private static readonly ConcurrentDictionary<string, bool> WrittenOnce = new ConcurrentDictionary<string, bool>();
 		private static readonly INetEncryption Encryption = new NetXtea(Extensions.Hash64(TcpTraceReceiver.Passphrase));
 		private static readonly LoggerTraceListener Listener = new LoggerTraceListener();
+		private static readonly object SendLock = new object();
 		private static NetClient _client;
 		private static string _host;
 		private static int _port;
@@ -102,7 +103,7 @@ namespace System.Diagnostics
 			}
 
 			Listener.Flush();
-			SendQueued();
+			SendQueued(false);
 			_client.Shutdown("logger stopped");
 		}
 
@@ -116,7 +117,7 @@ namespace System.Diagnostics
 
 			if (_client.Status == NetPeerStatus.NotRunning)
 				_client.Connect(_host, _port);
-			SendQueued();
+			SendQueued(true);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -212,18 +213,24 @@ namespace System.Diagnostics
 			return false;
 		}
 
-		private static void SendQueued()
+		/// <summary>
+		/// Sends the queued entries, one caller at a time so each goes out once. Waiting for the
+		/// address lookup, nothing is sent before it has ended, so every entry carries this process's
+		/// addresses; Stop does not wait, and its entries carry the addresses known by then.
+		/// </summary>
+		private static void SendQueued(bool waitForAddresses)
 		{
-			// Nothing is sent before the address lookup has ended, so every entry carries this
-			// process's addresses.
-			while (TraceEntry.AddressLookup.IsCompleted && _client.Status == NetPeerStatus.Running && Entries.TryPeek(out var entry))
+			lock (SendLock)
 			{
-				var message = _client.CreateMessage();
-				message.Write(Serialize(entry));
-				message.Encrypt(Encryption);
-				if (_client.SendMessage(message) == NetSendResult.FailedNotConnected)
-					return;
-				Entries.TryDequeue(out _);
+				while ((!waitForAddresses || TraceEntry.AddressLookup.IsCompleted) && _client.Status == NetPeerStatus.Running && Entries.TryPeek(out var entry))
+				{
+					var message = _client.CreateMessage();
+					message.Write(Serialize(entry));
+					message.Encrypt(Encryption);
+					if (_client.SendMessage(message) == NetSendResult.FailedNotConnected)
+						return;
+					Entries.TryDequeue(out _);
+				}
 			}
 		}
 
