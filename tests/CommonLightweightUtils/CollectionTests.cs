@@ -48,8 +48,11 @@ namespace Tests.CommonLightweightUtils
             var plain = new List<string>();
             var values = new List<CollectionItemPropertyValueChangedInfo<TestItem>>();
             using (collection.SubscribeForCollectionItemChanges(info => plain.Add(info.PropertyChangedEventArgs.PropertyName)))
-            using (collection.SubscribeForCollectionItemValueChanges(values.Add))
+            using (var valueProvider = new CollectionItemPropertyValueChangedNotificationProvider<TestItem>(collection))
             {
+                IDisposable oneShot = null;
+                oneShot = valueProvider.SubscribeForCollectionItemValueChanges(info => oneShot.Dispose());
+                valueProvider.SubscribeForCollectionItemValueChanges(values.Add);
                 var added = new TestItem();
                 collection.Add(added);
                 collection.Remove(removed);
@@ -82,6 +85,23 @@ namespace Tests.CommonLightweightUtils
             addedOuter.Children[0].Name = "b";
 
             Assert.Equal(new[] { inner, addedOuter.Children[0] }, changed);
+        }
+
+        [Fact]
+        public void Boxed_provider_keeps_a_shared_inner_collection_and_lets_go_on_dispose()
+        {
+            var inner = new ObservableCollection<TestItem> { new TestItem() };
+            var outer = new ObservableCollection<TestItem> { new TestItem(), new TestItem() };
+            var provider = outer.ProvideBoxedCollectionItemPropertyChangedNotification<TestItem, TestItem>(item => inner);
+            var changes = 0;
+            provider.SubscribeForInnerCollectionItemPropertyChanges(info => changes++);
+
+            outer.RemoveAt(0);
+            inner[0].Name = "kept";
+            provider.Dispose();
+            inner[0].Name = "after dispose";
+
+            Assert.Equal(1, changes);
         }
 
         [Fact]
@@ -141,6 +161,9 @@ namespace Tests.CommonLightweightUtils
             inner.Add(1);
             subscriptions.UnsubscribeWithRefCount<object>(inner);
             inner.Add(2);
+            subscriptions.SubscribeWithRefCount(inner, (args, collection) => calls++);
+            subscriptions.UnsubscribeWithRefCount<object>(inner);
+            inner.Add(3);
 
             Assert.Equal(1, calls);
             Assert.Empty(subscriptions);

@@ -124,6 +124,7 @@ namespace Tests.CommonLightweightUtils
             Assert.Equal("y", new[] { "x", "y" }.SingleOrDefaultIfMultiple(s => s == "y"));
             Assert.Equal(new[] { 1, 2 }, new[] { 1, 2, 3 }.SkipLast(1));
             Assert.True(2.In(1, 2));
+            Assert.True("b".In(null, "b"));
             Assert.Equal(new[] { 4 }, 4.ToEnumerable());
         }
     }

@@ -6,11 +6,11 @@ namespace CommonLightweightUtils.Extensions
     public static class ObjectExtensions
     {
         /// <summary>
-        /// Compares with Equals on each argument.
+        /// Compares with Equals on each argument; null equals only null.
         /// </summary>
         public static bool In<T>(this T instance, params T[] args)
         {
-            return args.Any((arg) => arg.Equals(instance));
+            return args.Any((arg) => Equals(arg, instance));
         }
 
         /// <summary>

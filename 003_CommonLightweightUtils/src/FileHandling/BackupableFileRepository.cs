@@ -28,13 +28,12 @@ namespace CommonLightweightUtils.FileHandling
         }
 
         /// <summary>
-        /// SingleOrDefault throws when more than one item matches the context. A found item that
-        /// equals default(T) counts as not found.
+        /// SingleOrDefault throws when more than one item matches the context.
         /// </summary>
         private T TryGetWorkingListItem(FileDeploymentContext<TContext> context, out bool found)
         {
             var foundItem = _workingItemCollection.SingleOrDefault(item => _workItemMatchPredicate(item, context));
-            found = foundItem != null;
+            found = _workingItemCollection.Any(item => _workItemMatchPredicate(item, context));
             return foundItem;
         }
 

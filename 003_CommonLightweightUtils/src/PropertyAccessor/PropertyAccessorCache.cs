@@ -6,13 +6,13 @@ using System.Reflection;
 namespace CommonLightweightUtils.PropertyAccessor
 {
     /// <summary>
-    /// Caches compiled getters and setters per property name, once for each TType.
+    /// Caches compiled getters and setters per selector, once for each TType.
     /// </summary>
     public static class PropertyAccessorCache<TType>
     {
         /// <summary>
-        /// Keyed by name only, so the first TProperty cached under a name wins. A later lookup of
-        /// the same name with a different TProperty fails at the cast.
+        /// Keyed by the selector's text, so a nested path and a direct property of the same name,
+        /// or one name read as another TProperty, each get their own entry.
         /// </summary>
         private static readonly ConcurrentDictionary<string, Delegate> GetCache = new ConcurrentDictionary<string, Delegate>();
         private static readonly ConcurrentDictionary<string, Delegate> SetCache = new ConcurrentDictionary<string, Delegate>();
@@ -22,7 +22,7 @@ namespace CommonLightweightUtils.PropertyAccessor
             propertyName = GetPropertyName(propertySelector);
             // GetOrAdd may run the factory more than once under contention; only one result is
             // kept, so an extra compile is harmless.
-            return (Func<TType, TProperty>) GetCache.GetOrAdd(propertyName, _ => propertySelector.Compile());
+            return (Func<TType, TProperty>) GetCache.GetOrAdd(propertySelector.ToString(), _ => propertySelector.Compile());
         }
 
         /// <summary>
@@ -45,7 +45,7 @@ namespace CommonLightweightUtils.PropertyAccessor
         public static Action<TType, TProperty> LookupPropertySetters<TProperty>(Expression<Func<TType, TProperty>> propertySelector, out string propertyName)
         {
             propertyName = GetPropertyName(propertySelector);
-            return (Action<TType, TProperty>) SetCache.GetOrAdd(propertyName, _ => CreateSetAccessor(propertySelector));
+            return (Action<TType, TProperty>) SetCache.GetOrAdd(propertySelector.ToString(), _ => CreateSetAccessor(propertySelector));
         }
 
         /// <summary>

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
+using System.Linq;
 using CommonLightweightUtils.Dispose;
 
 namespace CommonLightweightUtils.Collections.CollectionChanges
@@ -54,9 +55,9 @@ namespace CommonLightweightUtils.Collections.CollectionChanges
         private void NotifyCollectionChangedSubscribers(
                 CollectionChangedInfo<T> collectionChangedPayload)
         {
-            // A callback that subscribes or disposes its own handle during notification changes
-            // this list mid-enumeration and throws.
-            foreach (var callbackDelegate in _callbackCollectionChangedActions)
+            // A copy is enumerated, so a callback may subscribe or dispose its own handle during
+            // notification.
+            foreach (var callbackDelegate in _callbackCollectionChangedActions.ToList())
             {
                 callbackDelegate.Invoke(collectionChangedPayload);
             }

@@ -85,18 +85,21 @@ namespace CommonLightweightUtils.Collections.CollectionItemPropertyChanges
                                     })
                             .Build();
 
-            _outerCollectionSubscriptions =
+            // The provider itself is disposed too, which detaches its CollectionChanged handler.
+            _outerCollectionSubscriptions = new CompositeDisposable(
                     collectionChangedNotificationProvider
                             .SubscribeForCollectionChanges(
-                                    collectionChangedAction.Execute);
+                                    collectionChangedAction.Execute),
+                    collectionChangedNotificationProvider);
         }
 
         public void Dispose()
         {
-            // Clears stored callbacks so later-added inner collections are not wired to them;
-            // providers already created keep their own callback lists.
+            // Clears stored callbacks, detaches from the outer collection and disposes every inner
+            // provider with its collection and item handlers.
             _callbackCollectionItemChangedActions.Clear();
             _outerCollectionSubscriptions.Dispose();
+            UnsubscribeAllInnerItemSubscriptions();
         }
 
         public ObservableCollection<TOuter> OuterCollection { get; }
@@ -151,10 +154,10 @@ namespace CommonLightweightUtils.Collections.CollectionItemPropertyChanges
                     GetInitializedInnerObservableCollections(
                             outerItemsToUnsubscribe))
             {
-                // Single throws when no provider, or more than one, wraps this inner collection,
-                // for instance when two outer items share one inner collection.
+                // Outer items sharing one inner collection have one provider each, so one of them
+                // goes with each removed item; a collection that has none is skipped.
                 var provider = _innerCollectionItemChangedNotificationProviders
-                                       .Single((innerItem) => innerItem.UnderlyingCollection == innerObservableCollection);
+                                       .FirstOrDefault((innerItem) => innerItem.UnderlyingCollection == innerObservableCollection);
                 using (provider)
                 {
                     _innerCollectionItemChangedNotificationProviders.Remove(provider);

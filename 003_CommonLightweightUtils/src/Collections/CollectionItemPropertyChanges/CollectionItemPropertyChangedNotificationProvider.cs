@@ -114,9 +114,8 @@ namespace CommonLightweightUtils.Collections.CollectionItemPropertyChanges
 
         private void NotifyCommonCollectionItemChangedSubscribers(CollectionItemPropertyChangedInfo<T> info)
         {
-            // Subscribing or disposing from inside a callback alters this list during the foreach
-            // and throws.
-            foreach (var callbackDelegate in _callbackCollectionItemChangedActions)
+            // A copy is enumerated, so a callback may subscribe or dispose its own handle.
+            foreach (var callbackDelegate in _callbackCollectionItemChangedActions.ToList())
             {
                 callbackDelegate(info);
             }

@@ -142,9 +142,9 @@ namespace CommonLightweightUtils.Collections.CollectionItemPropertyValueChanges
 
         private void NotifyCommonCollectionItemChangedSubscribers(CollectionItemPropertyValueChangedInfo<T> info)
         {
-            // A callback that subscribes or disposes its own handle while being notified changes
-            // this list mid-enumeration, and the foreach then throws InvalidOperationException.
-            foreach (var action in _callbackCollectionItemChangedActions)
+            // A copy is enumerated, so a callback may subscribe or dispose its own handle while
+            // being notified.
+            foreach (var action in _callbackCollectionItemChangedActions.ToList())
             {
                 action(info);
             }
