@@ -22,11 +22,11 @@ namespace Localization
       object parameter,
       CultureInfo culture)
     {
-      // Non-string sources are treated like null and rejected.
+      // A null or non-string source, as while a binding is still being set up, shows nothing.
       var key = value as string;
       if (key == null)
       {
-        throw new ArgumentNullException("value", "Source value must not be null");
+        return null;
       }
 
       string result = Localizer.GetText(key);

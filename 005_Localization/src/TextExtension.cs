@@ -60,12 +60,12 @@ namespace Localization
     {
       set
       {
-        // The value is passed both as the hint argument and as the origin.
+        // Records the origin only; the hint is left as it is.
         Localizer.SetValue(
           _key,
           null,
           null,
-          value,
+          null,
           value,
           true);
       }
@@ -134,8 +134,8 @@ namespace Localization
 
     protected override object ProvideValueInternal(IServiceProvider serviceProvider)
     {
-      // Subscribes once per extension instance; the flag is cleared on Unloaded so a reload can
-      // subscribe again.
+      // Subscribes once per extension instance; Unloaded suspends the subscription and the next
+      // Loaded of the same element resumes it.
       if (!_subscribedForLanguageChange)
       {
         var rootObjectProvider =
@@ -177,11 +177,28 @@ namespace Localization
       var element = sender as FrameworkElement;
       if (element != null)
       {
-        // Both handlers are removed together, leaving the instance ready to subscribe again on its
-        // next ProvideValue.
+        // Both handlers are removed together until the element is loaded again, which need not
+        // parse the markup again (a tab switched back to, say).
         element.Unloaded -= OnParentControlUnloaded;
         WeakEventManager<Localizer, EventArgs>.RemoveHandler(Localizer.Instance, "LanguageChanged", OnLanguageChanged);
         _subscribedForLanguageChange = false;
+        element.Loaded += OnParentControlLoaded;
+      }
+    }
+
+    private void OnParentControlLoaded(
+      object sender,
+      RoutedEventArgs e)
+    {
+      var element = (FrameworkElement)sender;
+      element.Loaded -= OnParentControlLoaded;
+      if (!_subscribedForLanguageChange)
+      {
+        element.Unloaded += OnParentControlUnloaded;
+        WeakEventManager<Localizer, EventArgs>.AddHandler(Localizer.Instance, "LanguageChanged", OnLanguageChanged);
+        _subscribedForLanguageChange = true;
+        // The language may have changed while the element was unloaded.
+        OnLanguageChanged(sender, e);
       }
     }
 
