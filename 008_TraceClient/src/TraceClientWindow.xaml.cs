@@ -466,7 +466,7 @@ namespace TraceClient
 
 				if (checkBoxCallStack.IsChecked == true && !wpfTrace)
 				{
-					paragraph.Inlines.Add(run);
+					// The message run is in the paragraph already; the stack's frames each begin on a new line.
 					run = new Run(entry.CallStack)
 					{
 						Foreground = Brushes.DarkGray
