@@ -77,6 +77,7 @@ namespace Tests.UndoRedoApp
 
             service.Undo();
             service.Undo();
+            Assert.Equal(new[] { a, b, c }, collection);
             service.Redo();
             service.Redo();
 
