@@ -42,6 +42,26 @@ namespace Tests.UndoRedoCore
         }
 
         [Fact]
+        public void A_failed_redo_undoes_only_the_actions_it_redid()
+        {
+            var service = new UndoService();
+            var element = new Element();
+            var log = new List<string>();
+            var failOnRedo = false;
+            var transaction = service.StartTransaction("three steps", element);
+            service.Execute(new LoggingAction("a", log));
+            service.ExecuteUndoableAction("Value", element, 0, 1, v => element.Value = failOnRedo && v == 1 ? throw new InvalidOperationException() : v);
+            service.Execute(new LoggingAction("c", log));
+            transaction.Commit();
+            service.Undo();
+            log.Clear();
+            failOnRedo = true;
+
+            Assert.Throws<InvalidOperationException>(() => service.Redo());
+            Assert.Equal(new[] { "do a", "undo a" }, log);
+        }
+
+        [Fact]
         public void Transactions_roll_back_and_nest_innermost_first()
         {
             var service = new UndoService();

@@ -105,19 +105,22 @@ namespace UndoRedo.Core.Engine
         internal void Redo()
         {
             this.AssertState(TransactionState.Undone);
+            var doneCount = 0;
             try
             {
                 foreach (var undoableAction in this._items)
                 {
                     undoableAction.Do();
+                    doneCount++;
                 }
 
                 this.State = TransactionState.Completed;
             }
             catch
             {
+                // Only the actions redone before the failing one are undone again.
                 this.State = TransactionState.Failed;
-                this.InternalRollback();
+                this.InternalRollback(doneCount);
                 throw;
             }
         }
@@ -150,12 +153,12 @@ namespace UndoRedo.Core.Engine
             }
         }
 
-        private void InternalRollback()
+        private void InternalRollback(int doneCount = int.MaxValue)
         {
             try
             {
-                // roll back from the end
-                for (var i = this._items.Count - 1; i >= 0; i--)
+                // roll back from the end of what was done
+                for (var i = Math.Min(doneCount, this._items.Count) - 1; i >= 0; i--)
                 {
                     this._items[i].Undo();
                 }
