@@ -70,7 +70,7 @@ namespace BriroNo.WrappingTextBlock
                     }
                     else
                     {
-                        throw new InvalidOperationException("WrappingTextBlock does not handle this parent type: " + this.Parent.GetType().Name);
+                        throw new InvalidOperationException("WrappingTextBlock does not handle this parent type: " + this.Parent?.GetType().Name);
                     }
                 }
             }
