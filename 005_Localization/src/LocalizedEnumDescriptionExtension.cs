@@ -31,9 +31,8 @@ namespace Localization
 
       if (parameter != null)
       {
-        // The parameter must be a boxed bool; a string such as "False" from XAML throws
-        // InvalidCastException.
-        isTitle = (bool)parameter;
+        // A boxed bool, or a string such as "False" as XAML passes it.
+        isTitle = System.Convert.ToBoolean(parameter, CultureInfo.InvariantCulture);
       }
 
       // Only the first member matching the name is read; flag combinations that are not a single

@@ -117,6 +117,7 @@ namespace Tests.MileDex
             Assert.Equal(new Point(0, 1), new Polyline(new Point(-5, 1), new Point(2, 1)).FirstIntersect(new Rect(0, 0, 4, 4)));
             Assert.False(polyline.IsEnclosedBy(new Rect(-1, -1, 11, 9)));
             Assert.Throws<InvalidOperationException>(() => new Polyline(new List<Point> { new Point(0, 0) }));
+            Assert.Equal(2, new Polyline(new Point(0, 0), new Point(1, 0), new Point(1, 1), new Point(0, 0)).SimplifyLineEvenly(5, 360).Count);
         }
 
         [Fact]
@@ -126,6 +127,7 @@ namespace Tests.MileDex
 
             Assert.Equal((0d, 100d, 10d), (axis.NiceMin, axis.NiceMax, axis.Interval));
             Assert.Equal("50", axis.Labels[5]);
+            Assert.Equal("0.001", new AxisCalculation(0, 0.009, 10).Labels[1]);
             Assert.Equal(3, MathUtils.LimitRange(7, 0, 3));
             Assert.Equal(-2, MathUtils.Min(4, -2, 9));
             Assert.Equal(1, MathUtils.Sin((float)MathUtils.HalfPi), 3);

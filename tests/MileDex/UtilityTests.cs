@@ -95,6 +95,9 @@ namespace Tests.MileDex
             Assert.True(FolderUtils.UnzipToFolder(archive, target));
             Assert.True(File.Exists(Path.Combine(target, "img", "photo.txt")));
             Assert.False(File.Exists(archive));
+            parser.Parse(Path.Combine(_root, "e4x notes", "a.txt"));
+            Assert.Null(parser.ProjectIsArchive);
+            Assert.True(ProjectPathParser.IsPathToArchive("SURVEY.E4X"));
         }
 
         [Fact]

@@ -363,7 +363,7 @@ namespace MileDex
             if (myEnum == null) return null;
             bool toUpper = true;
             if (parameter != null)
-                toUpper = (bool)parameter;
+                toUpper = System.Convert.ToBoolean(parameter, System.Globalization.CultureInfo.InvariantCulture);
             var converted = myEnum.GetLocalizedEnumDescription();
             if (toUpper == false)
                 return converted.ToLower();

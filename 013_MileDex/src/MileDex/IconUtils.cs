@@ -17,8 +17,8 @@ namespace MileDex
 
         private static readonly MemoryCache SmallIconCache;
         /// <summary>
-        /// Both caches are keyed by extension only, so all files with one extension share an icon
-        /// and the link overlay flag is not part of the key.
+        /// Both caches are keyed by extension and link overlay, so all files with one extension
+        /// share an icon with the overlay and one without.
         /// </summary>
         private static readonly MemoryCache LargeIconCache;
         
@@ -63,9 +63,10 @@ namespace MileDex
             }
 
             MemoryCache cache = large ? LargeIconCache : SmallIconCache;
+            string cacheKey = linkOverlay ? extension + " link" : extension;
 
             //try cache
-            if (cache.Get(extension) is ImageSource source)
+            if (cache.Get(cacheKey) is ImageSource source)
                 return source;
 
 
@@ -74,7 +75,7 @@ namespace MileDex
 
 
             // Entries never expire by time; only memory pressure on the MemoryCache removes them.
-            cache.Set(extension, source, DateTimeOffset.MaxValue); //MAX
+            cache.Set(cacheKey, source, DateTimeOffset.MaxValue); //MAX
             Logger.WriteVerbose("Added icon ImageSource for '*{0}' to {1}IconImageCache. Count={2}",
                 extension,
                 large ? "Large" : "Small",

@@ -1,4 +1,5 @@
 using System;
+using System.Text.RegularExpressions;
 
 namespace MileDex
 {
@@ -22,8 +23,8 @@ namespace MileDex
         {
             if (string.IsNullOrEmpty(path)) return false;
 
-            // Case sensitive, so ".E4X" is not treated as an archive here.
-            return path.EndsWith(".e4x");
+            // Any case, so ".E4X" is an archive too.
+            return path.EndsWith("." + PRJ_EXT_E4X, StringComparison.OrdinalIgnoreCase);
         }
 
         public const string PRJ_EXT_E4X = "e4x";
@@ -40,10 +41,11 @@ namespace MileDex
             if (string.IsNullOrEmpty(path)) return;
 
             //Check format - e4x - explicit bit for only supporting e4x (rather than doc, info etc!)
-            int e4x = path.IndexOf(PRJ_EXT_E4X);
-            if (e4x >= 0)
+            // Only the extension itself counts, in any case, at the end of a path part.
+            var e4x = Regex.Match(path, @"\." + PRJ_EXT_E4X + @"(?=$|[\\/])", RegexOptions.IgnoreCase);
+            if (e4x.Success)
             {
-                int offset = e4x + PRJ_EXT_E4X.Length;
+                int offset = e4x.Index + e4x.Length;
                 ProjectIsArchive = true;
                 // Split right after the first match, e.g. "C:\p.e4x\img\a.png" gives "C:\p.e4x"
                 // and "\img\a.png".

@@ -904,7 +904,9 @@ namespace MileDex
             var foregroundBrush = CreateFrozenSolidColorBrush(foregroundColor, opacity);
             var foregroundPen = CreateFrozenPen(foregroundBrush, 1);
 
-            var overlayBrush = CreateFrozenSolidColorBrush(Colors.Red, opacity);
+            // The overlay lies under the background and only keeps the tile's extent: it is never
+            // seen, whether the background covers it or is transparent.
+            var overlayBrush = CreateFrozenSolidColorBrush(Colors.Transparent, opacity);
             var overlayPen = CreateFrozenPen(overlayBrush, 1);
 
             GeometryDrawing foregroundDrawing;

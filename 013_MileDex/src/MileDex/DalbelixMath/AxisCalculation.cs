@@ -80,13 +80,15 @@ namespace MileDex.DalbelixMath
         /// If interval is already a whole number, display without any digits after comma
         /// </summary>
         private string DetermineNumberFormat(double value) {
-            // The tolerance absorbs floating-point noise, so an interval such as 10 or 1e-7 gets
-            // labels with no decimals.
-            if ((value - (int)value) <= 0.000001) {
+            // The tolerance absorbs floating-point noise, so an interval such as 10 gets labels
+            // with no decimals.
+            if (value >= 1 && (value - (int)value) <= 0.000001) {
                 return FormatString;
             }
 
-            return FormatStringWithDigits;
+            // An interval below 0.01 gets as many decimals as its first digit needs, 0.001 three.
+            int digits = (int)Math.Ceiling(-Math.Log10(value) - 0.000001);
+            return digits > 2 ? "0." + new string('0', digits) : FormatStringWithDigits;
         }
 
 

@@ -234,8 +234,9 @@ namespace MileDex.DalbelixMath
             double y123 = b2 - b1;
             double d    = x123 * y112 - y123 * x112;
             // Near-parallel lines would make t blow up, so the intersection is left unchanged
-            // below this threshold.
-            if (Math.Abs(d) > 0.0001){
+            // below this threshold, taken on the sine of their angle whatever the lengths of the
+            // direction vectors.
+            if (Math.Abs(d) > 0.0001 * Math.Sqrt((x112 * x112 + y112 * y112) * (x123 * x123 + y123 * y123))){
                 // t is the parameter along the first line, measured from (x1, y1), where it meets
                 // the second line.
                 t = (x123 * (y1 - b1) + y123 * (a1 - x1)) / (y123 * x112 - x123 * y112);

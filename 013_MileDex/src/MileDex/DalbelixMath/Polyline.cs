@@ -150,8 +150,9 @@ namespace MileDex.DalbelixMath
                 points.Add(_points[end]);
             }
 
-            //there are some points remaining after the last group, add them
-            if (_points[count - 1] != points.Last())
+            //there are some points remaining after the last group, add them (by index, since a
+            //closed polyline ends on a point equal to its first)
+            if (i * samplingStep < count - 1)
             {
                 int start = i * samplingStep;
                 int end = Count - 1;

@@ -258,9 +258,9 @@ namespace MileDex.WPF
             element.UpdateLayout();
             Double actualHeight = element.ActualHeight;
             Double actualWidth = element.ActualWidth;
-            // Scales the element by actual over target. The DPI passed below uses the inverse
-            // ratio, so the image comes out targetWidth by targetHeight pixels.
-            element.LayoutTransform = new ScaleTransform(actualWidth / targetWidth, actualHeight / targetHeight);
+            // Scales the element by target over actual, so at the 96 DPI passed below it fills the
+            // image of targetWidth by targetHeight pixels.
+            element.LayoutTransform = new ScaleTransform(targetWidth / actualWidth, targetHeight / actualHeight);
             element.UpdateLayout();
 
             // A white rectangle is rendered first so transparent areas do not stay transparent on
@@ -273,7 +273,7 @@ namespace MileDex.WPF
             }
 
             // The casts truncate the target size, so a width of 99.7 gives 99 pixels.
-            RenderTargetBitmap renderBitmap = new RenderTargetBitmap((Int32)targetWidth, (Int32)targetHeight, 96 * targetWidth / actualWidth, 96 * targetHeight / actualHeight, PixelFormats.Default);
+            RenderTargetBitmap renderBitmap = new RenderTargetBitmap((Int32)targetWidth, (Int32)targetHeight, 96, 96, PixelFormats.Default);
             renderBitmap.Render(background);
             renderBitmap.Render(element);
             Clipboard.Clear();

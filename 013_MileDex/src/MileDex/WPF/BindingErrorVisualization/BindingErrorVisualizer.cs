@@ -168,6 +168,9 @@ namespace MileDex.WPF.BindingErrorVisualization
             {
                 Bindings.Remove(window);
             }
+
+            // The closed window's errors go with it, so the window is not kept alive here.
+            Errors.Remove(window);
         }
 
         /// <summary> Connects and visualizes all errors of <param name="window"></param> </summary>

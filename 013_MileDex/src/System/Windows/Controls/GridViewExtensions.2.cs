@@ -41,7 +41,7 @@ namespace System.Windows.Controls
 			var propertyName = binding.Path.Path; // Bound property with e.g. Binding="{Binding RateCode}"
 			var item = row.Item;
 			var propertyDescriptors = ComponentModel.TypeDescriptor.GetProperties(item);
-			return propertyDescriptors[propertyName].GetValue(item);
+			return propertyDescriptors[propertyName]?.GetValue(item);
 		}
 	}
 
@@ -107,7 +107,9 @@ namespace System.Windows.Controls
 					var sortDirection = (ListSortDirection) Enum.Parse(typeof (ListSortDirection), sortDirectionText);
 					var frozenColumnCount = int.Parse(docElement.GetElementsByTagName("FrozenColumnCount")[0].InnerText);
 					var columns = docElement.GetElementsByTagName("Column");
-					var totalColumnCount = columns.Count;
+					// Stored display indexes count the grid's columns without a sort path too, so
+					// they run up to the grid's column count.
+					var totalColumnCount = dataGrid.Columns.Count;
 					// Applies columns in ascending stored DisplayIndex, e.g. 0,1,2, so each
 					// assignment lands on a slot already settled; a missing index is simply
 					// skipped.

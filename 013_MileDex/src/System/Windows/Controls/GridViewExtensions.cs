@@ -183,11 +183,11 @@ namespace System.Windows.Controls
                         // false, so the sort is kept and replayed on Loaded.
                         if (!listView.IsLoaded)
                         {
-                            // Postpone sort since items are just loaded
+                            // Postpone sort since items are just loaded; deserialized twice before
+                            // loading, the ListView keeps one handler and the latest sort.
+                            listView.Loaded -= OnListViewLoaded;
                             listView.Loaded += OnListViewLoaded;
-                            // Add throws if the same ListView is deserialized twice before
-                            // loading; the catch below then only logs it.
-                            DictSortDescriptions.Add(listView, new SortDescription(sortKey, sortDirection));
+                            DictSortDescriptions[listView] = new SortDescription(sortKey, sortDirection);
                         }
                         else
                         {

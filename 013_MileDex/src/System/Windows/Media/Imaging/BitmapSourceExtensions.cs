@@ -7,8 +7,9 @@ namespace System.Windows.Media.Imaging
     public static class BitmapSourceExtensions
     {
         /// <summary>
-        /// Static, and keyed by the bitmap's ToString text. Any later bitmap that yields the same
-        /// text gets the stored bytes back.
+        /// Static, and keyed by the bitmap's ToString text, its source URI. Any later bitmap that
+        /// yields the same text gets the stored bytes back; a bitmap made in memory, whose text
+        /// is only its type name, is encoded each time.
         /// </summary>
         static Dictionary<string, byte[]> cache = new Dictionary<string, byte[]>();
         public static bool HasDimensions(this BitmapSource bmp, int width, int height)
@@ -38,7 +39,8 @@ namespace System.Windows.Media.Imaging
         public static byte[] PngToArray(this BitmapSource bitmapSource)
         {
             string key = bitmapSource.ToString();
-            if (cache.ContainsKey(key))
+            bool cacheable = key != bitmapSource.GetType().ToString();
+            if (cacheable && cache.ContainsKey(key))
             {
                 return cache[key];
             }
@@ -49,7 +51,8 @@ namespace System.Windows.Media.Imaging
                 var encoder = new PngBitmapEncoder {Frames = {BitmapFrame.Create(bitmapSource)}};
                 encoder.Save(memoryStream);
                 byteArray = memoryStream.ToArray();
-                cache.Add(key, byteArray);
+                if (cacheable)
+                    cache.Add(key, byteArray);
             }
             return byteArray;
         }
