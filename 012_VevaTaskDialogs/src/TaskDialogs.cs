@@ -92,8 +92,8 @@ namespace VevaTaskDialogs
                 case MessageBoxImage.Hand:
                     return Icon.Error;
                 case MessageBoxImage.Question:
-                    // Question is mapped to the Shield icon, not a question mark.
-                    return Icon.Shield;
+                    // The question mark icon, as the predefined Yes/No dialogs use.
+                    return Icon.SecurityQuestion;
                 default:
                     Logger.WriteWarning("Specified image ({0}) can not be converted to TaskDialog icon", image.ToString());
                     return Icon.None;
@@ -1002,9 +1002,8 @@ namespace VevaTaskDialogs
                     break;
                 default:
                     Logger.WriteError("Illegal TaskDialogId {0}",selector.ToString());
-                    // An unknown selector returns false, which callers cannot tell apart from a
-                    // real "No".
-                    return false; 
+                    // An unknown selector shows nothing and answers neither Yes nor No.
+                    return null; 
             }
 
             // Any Yes/No or Yes/No/Cancel dialog gets the question icon, overriding a Warning set
