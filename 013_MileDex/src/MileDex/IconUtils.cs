@@ -71,7 +71,9 @@ namespace MileDex
 
 
             //not cached - extract from OS
-            source = GetFileIcon(fileName, large ? SystemIconSize.Large : SystemIconSize.Small, linkOverlay).ToImageSource();
+            // The image source is a copy, so the icon and its handle are released at once.
+            using (var icon = GetFileIcon(fileName, large ? SystemIconSize.Large : SystemIconSize.Small, linkOverlay))
+                source = icon.ToImageSource();
 
 
             // Entries never expire by time; only memory pressure on the MemoryCache removes them.

@@ -51,6 +51,8 @@ namespace MileDex
 		/// </summary>
 		public void Dispose()
 		{
+			// A second Dispose does nothing.
+			if (_isDisposed) return;
 			Stop();
 			_timer.Dispose();
 			_timer = null;

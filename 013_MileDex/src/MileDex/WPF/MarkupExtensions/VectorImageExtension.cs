@@ -354,9 +354,9 @@ namespace MileDex.WPF.MarkupExtensions {
 				if (uiElementCache == null) {
 					uiElementCache = new Dictionary<int, ImageSource>();
 					ImageCacheColor.Add(uiElement, uiElementCache); // do not store grey images in color cache, those should be cached in own dictionary
-					// Logged whenever the entry count is a multiple of 1000 at the moment a new
-					// element is added.
-					if (CacheItemCount % 1000 == 0)
+					// Logged whenever the entry count is a non-zero multiple of 1000 at the moment a
+					// new element is added.
+					if (CacheItemCount > 0 && CacheItemCount % 1000 == 0)
 						Logger.WriteErrorOnce($"CHECK: ImageCacheColor now contains {CacheItemCount} items. Possible misuse with new UIElement (Canvas) instances all the time!");
 				}
 				uiElementCache.Add(targetSize, result);

@@ -148,11 +148,10 @@ namespace System.Windows.Controls
 							break; // search next column
 						}
 					}
-					// togglePreviousSort stays true, so a column already sorted gets its direction
-					// flipped rather than the stored one.
+					// The stored direction is applied as it is, also to a column already sorted.
 					if (!string.IsNullOrEmpty(sortKey))
 					{
-						dataGrid.Sort(sortKey, sortDirection);
+						dataGrid.Sort(sortKey, sortDirection, togglePreviousSort: false);
 					}
 
 					// Frozen count is set after DisplayIndex changes, so reordering happens
