@@ -32,9 +32,9 @@ namespace CommonLightweightUtils.FileHandling
         /// </summary>
         private T TryGetWorkingListItem(FileDeploymentContext<TContext> context, out bool found)
         {
-            var foundItem = _workingItemCollection.SingleOrDefault(item => _workItemMatchPredicate(item, context));
-            found = _workingItemCollection.Any(item => _workItemMatchPredicate(item, context));
-            return foundItem;
+            var matchingItems = _workingItemCollection.Where(item => _workItemMatchPredicate(item, context)).ToList();
+            found = matchingItems.Count != 0;
+            return matchingItems.SingleOrDefault();
         }
 
         public void AddWorkingListItem(BackupableFileWorkingItem<T> fileWorkingItem)
