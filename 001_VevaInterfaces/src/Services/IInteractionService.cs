@@ -336,7 +336,7 @@ namespace VevaInterfaces.Services
         /// Adds an annotation based on the provided annotation type at position of current mouse point.
         /// </summary>
         /// <returns>returns added annotation element.</returns>
-        IExtensible AddAnnotation(System.Windows.Point getPosition, VevaInterfaces.VevaTypes.AnnotationType type);
+        IExtensible AddAnnotation(System.Windows.Point position, VevaInterfaces.VevaTypes.AnnotationType type);
 
         /// <summary>
         /// Try to update the target data layout columns and projection property

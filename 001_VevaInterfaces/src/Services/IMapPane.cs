@@ -67,9 +67,9 @@ namespace VevaInterfaces.Services
         /// <summary>
         /// Transforms a point in viewport coordinates to project coordinates.
         /// </summary>
-        /// <param name="projectPoint">The point in viewport coordinates to be transformed</param>
+        /// <param name="viewportPoint">The point in viewport coordinates to be transformed</param>
         /// <returns>A point in project coordinates</returns>
-        Point ViewportToProject(Point projectPoint);
+        Point ViewportToProject(Point viewportPoint);
 
         /// <summary>
         /// Forwards to IMap.UpdateAdornersForElement(element)

@@ -14,7 +14,7 @@ namespace VevaInterfaces.Services
         event EventHandler OnMapInitialized;
         ICollection<IAdornerPresenter> Adorners { get; }
         Point ProjectToViewport(Point projectPoint);
-        Point ViewportToProject(Point projectPoint);
+        Point ViewportToProject(Point viewportPoint);
         double CenterScale { get; }
         System.Windows.UIElement MapContainer { get; }
         double Heading { get; }

@@ -45,7 +45,7 @@ namespace VevaInterfaces.Services
 
         void Remove(IEnumerable<ISelectable> elements);
 
-        bool IsElementSelected(ISelectable resizable);
+        bool IsElementSelected(ISelectable element);
 
         ICollection<ISelectable> SelectedElements { get; }
 
