@@ -52,9 +52,6 @@ namespace CommonLightweightUtils.Collections
                     {
                         newUniqueNames.Add(generatedUniqueId);
                         yield return new KeyValuePair<T, TIdValue>(newCollectionItem, generatedUniqueId);
-                    }
-                    if (!notUnique)
-                    {
                         break;
                     }
                 }

@@ -21,7 +21,6 @@ namespace CommonLightweightUtils.Comparer
         /// </summary>
         public LambdaEqualityComparer(CompareDelegate compareDelegate) : this(compareDelegate, (instance) => 0)
         {
-            _compareDelegate = compareDelegate;
         }
 
 

@@ -76,8 +76,7 @@ namespace CommonLightweightUtils.DirectoryHandling
         /// </summary>
         public static string TryGetNormalizedPath(string fileOrPath)
         {
-            string normalizedPath = TryNormalizePath(Path.GetFullPath(fileOrPath));
-            return normalizedPath;
+            return TryNormalizePath(Path.GetFullPath(fileOrPath));
         }
 
         private static string TryNormalizePath(string path)

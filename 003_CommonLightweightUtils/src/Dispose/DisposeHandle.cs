@@ -2,29 +2,18 @@ using System;
 
 namespace CommonLightweightUtils.Dispose
 {
-    /// <summary>
-    /// Dispose可能な型にDisposeの動作を渡すためのラッパークラスです。
-    /// </summary>
-    /// <typeparam name="T"></typeparam>
-    public class DisposeHandle<T> : IDisposable 
+    public class DisposeHandle : IDisposable
     {
-        private Action<T> _disposeAction;
-        private T _contextObject;
-
-        public DisposeHandle(T contextObject, Action<T> disposeAction)
+        private Action _disposeAction;
+        public DisposeHandle(Action disposeAction)
         {
-            _contextObject = contextObject;
             _disposeAction = disposeAction;
         }
-
         public void Dispose()
         {
-            _disposeAction.Invoke(_contextObject);
-
-            // After the first call, the action becomes a no-op and the context is released, so
-            // later Dispose calls do nothing.
-            _disposeAction = _ => { };
-            _contextObject = default(T);
+            // Runs the action once; the no-op swap below makes later Dispose calls do nothing.
+            _disposeAction();
+            _disposeAction = () => { };
         }
     }
 }

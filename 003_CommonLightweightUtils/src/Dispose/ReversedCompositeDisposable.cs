@@ -12,7 +12,7 @@ namespace CommonLightweightUtils.Dispose
     /// Represents a group of disposable resources that are disposed together.
     /// </summary>
     /// <remarks>
-    /// This implementation was only copied from original .（Except it is a reverse ordered collection.）
+    /// This implementation was only copied from the original CompositeDisposable (except that it is a reverse ordered collection).
     /// </remarks>
     public sealed class ReversedCompositeDisposable : ICollection<IDisposable>, ICancelable
     {

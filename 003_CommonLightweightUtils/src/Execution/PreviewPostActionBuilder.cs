@@ -48,10 +48,9 @@ namespace CommonLightweightUtils.Execution
             var availableActions = new[] {_previewAction, _action, _postAction}.Where(action => action != null).ToArray();
             // With no actions this gives a no-op, and with one it gives that delegate directly,
             // without a composite.
-            var execution = availableActions.Count() <= 1
+            return availableActions.Length <= 1
                 ? availableActions.FirstOrDefault() ?? (_ => { })
-                : new CompositeAction<T>(availableActions.ToArray()).Execute;
-            return execution;
+                : new CompositeAction<T>(availableActions).Execute;
         }
     }
 }

@@ -11,18 +11,18 @@ namespace CommonLightweightUtils.Extensions
         {
             // At most two elements are read. That is enough to tell zero, one and several apart
             // without enumerating the whole source.
-            var test = source
+            var firstTwo = source
                 .Take(2)
                 .ToArray();
 
             // A length of 0 or 2 gives default. Unlike SingleOrDefault, more than one match does
             // not throw.
-            if (test.Length != 1)
+            if (firstTwo.Length != 1)
             {
                 return default(TSource);
             }
 
-            return test[0];
+            return firstTwo[0];
         }
 
         public static TSource SingleOrDefaultIfMultiple<TSource>(this IEnumerable<TSource> source,
@@ -38,16 +38,16 @@ namespace CommonLightweightUtils.Extensions
         /// </summary>
         public static TSource SingleOrDefaultIfMultiple<TSource>(this IQueryable<TSource> source)
         {
-            var test = source
+            var firstTwo = source
                 .Take(2)
                 .ToArray();
 
-            if (test.Length != 1)
+            if (firstTwo.Length != 1)
             {
                 return default(TSource);
             }
 
-            return test[0];
+            return firstTwo[0];
         }
 
         public static TSource SingleOrDefaultIfMultiple<TSource>(this IQueryable<TSource> source,

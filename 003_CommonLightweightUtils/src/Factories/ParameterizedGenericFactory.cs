@@ -72,8 +72,7 @@ namespace CommonLightweightUtils.Factories
                 throw new KeyNotFoundException($"The factory rule for type '{type.Name}' was not found.");
             }
 
-            Func<TParameter, TResult> typedFactory = (TParameter param) =>(TResult)factoryRule(param);
-            return typedFactory;
+            return param => (TResult)factoryRule(param);
         }
 
         /// <summary>

@@ -58,8 +58,7 @@ namespace CommonLightweightUtils.FileHandling
             // source path.
             if (!recycled) workingListItem = _workItemFactoryFunc(new FileDeploymentContext<TContext>(_workingDirectory, context.FileName, context.ContextItem));
             var backupFileHandlingInfo = new FileBackupDescriptor(_workingDirectory, _backupDirectory, context.FileName, uniqueBackupFilename);
-            var fileWorkingItem = new BackupableFileWorkingItem<T>(workingListItem, backupFileHandlingInfo);
-            return fileWorkingItem;
+            return new BackupableFileWorkingItem<T>(workingListItem, backupFileHandlingInfo);
         }
 
         /// <summary>
@@ -74,8 +73,7 @@ namespace CommonLightweightUtils.FileHandling
             var workingItem = _workItemFactoryFunc(workingFileDeploymentInfo);
             _workingItemCollection.Add(workingItem);
             var backupFileHandlingInfo = new FileBackupDescriptor(_workingDirectory, _backupDirectory, context.FileName, uniqueBackupFilename);
-            var fileWorkingItem = new BackupableFileWorkingItem<T>(workingItem, backupFileHandlingInfo);
-            return fileWorkingItem;
+            return new BackupableFileWorkingItem<T>(workingItem, backupFileHandlingInfo);
         }
 
         public void PrepareBackupDirectory()

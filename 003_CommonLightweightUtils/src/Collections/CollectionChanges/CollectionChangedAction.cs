@@ -35,22 +35,19 @@ namespace CommonLightweightUtils.Collections.CollectionChanges
                     // Cast<T> throws InvalidCastException if an item cannot be cast to T.
                     var addedValues = @event.NewItems
                                          .Cast<T>()
-                                         .Select((item) => item)
                                          .ToList();
                     AddDelegate(collection, addedValues);
                     break;
                 case NotifyCollectionChangedAction.Remove:
                     var removedValues = @event.OldItems
                                             .Cast<T>()
-                                            .Select((item) => item)
                                             .ToList();
                     RemoveDelegate(collection, removedValues);
                     break;
                 case NotifyCollectionChangedAction.Replace:
                     // Only the first replaced item is passed, with the item it replaced: the
                     // collection already holds the new one at OldStartingIndex.
-                    var newReplacedItem = (T) @event.NewItems[0];
-                    ReplaceDelegate.Invoke(collection, @event.OldStartingIndex, (T) @event.OldItems[0], newReplacedItem);
+                    ReplaceDelegate.Invoke(collection, @event.OldStartingIndex, (T) @event.OldItems[0], (T) @event.NewItems[0]);
                     break;
                 case NotifyCollectionChangedAction.Move:
                     MoveDelegate?.Invoke(collection, @event.OldStartingIndex, @event.NewStartingIndex);

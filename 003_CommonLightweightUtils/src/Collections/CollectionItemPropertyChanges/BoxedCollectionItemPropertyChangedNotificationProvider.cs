@@ -71,7 +71,7 @@ namespace CommonLightweightUtils.Collections.CollectionItemPropertyChanges
                                         removedItems);
                             })
                             .WithReplaceAction(
-                                    (collection, replacedItemIndex, oldItem, newItems) =>
+                                    (collection, replacedItemIndex, oldItem, newItem) =>
                                     {
                                         // Runs as the outer collection's CollectionChanged is
                                         // raised, when the new item already sits at the index, so
@@ -80,7 +80,7 @@ namespace CommonLightweightUtils.Collections.CollectionItemPropertyChanges
                                         UnSubscribeFromInnerCollectionItemsPropertyChanged
                                         (oldItem
                                                 .ToEnumerable());
-                                        SubscribeToInnerCollectionItemsPropertyChanged(newItems
+                                        SubscribeToInnerCollectionItemsPropertyChanged(newItem
                                                 .ToEnumerable());
                                     })
                             .Build();

@@ -127,8 +127,8 @@ namespace CommonLightweightUtils.Collections.CollectionItemPropertyValueChanges
         {
             // Plain PropertyChangedEventArgs carry no values and are dropped; only args
             // implementing IPropertyValueChangedEventArgs reach callbacks.
-            var testSpecialPropertyChangedArgs = e as IPropertyValueChangedEventArgs;
-            if (testSpecialPropertyChangedArgs != null)
+            var propertyValueChangedArgs = e as IPropertyValueChangedEventArgs;
+            if (propertyValueChangedArgs != null)
             {
                 // The sender is cast to T, so an item must raise the event with itself as sender
                 // or this throws InvalidCastException.
@@ -136,7 +136,7 @@ namespace CommonLightweightUtils.Collections.CollectionItemPropertyValueChanges
                     UnderlyingCollection,
                     (T)sender,
                     /*This causes boxing...*/
-                    new PropertyValueChangedEventArgs<object>(e.PropertyName, testSpecialPropertyChangedArgs.OldValue, testSpecialPropertyChangedArgs.NewValue)));
+                    new PropertyValueChangedEventArgs<object>(e.PropertyName, propertyValueChangedArgs.OldValue, propertyValueChangedArgs.NewValue)));
             } // Else just ignore the action since it had not passed the core values.
         }
 

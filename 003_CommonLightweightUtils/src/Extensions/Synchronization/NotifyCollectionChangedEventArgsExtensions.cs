@@ -37,7 +37,7 @@ namespace CommonLightweightUtils.Extensions.Synchronization
                 {
                     // The new items are copied to a list first, so the loop does not enumerate
                     // args.NewItems while the target changes.
-                    var newItems = args.NewItems.Cast<T>().Select(item => item).ToList();
+                    var newItems = args.NewItems.Cast<T>().ToList();
                     // An index of -1 means no position was given, so the items are treated as
                     // appended to the source, which is the front of the reversed target.
                     if (args.NewStartingIndex == -1)
@@ -62,7 +62,7 @@ namespace CommonLightweightUtils.Extensions.Synchronization
                 case NotifyCollectionChangedAction.Remove:
                 {
                     // Removal goes by item rather than by mirrored index.
-                    var items = args.OldItems.Cast<T>().Select(item => item).ToList();
+                    var items = args.OldItems.Cast<T>().ToList();
                     targetCollection.RemoveRange(items);
                     break;
                 }
@@ -72,7 +72,7 @@ namespace CommonLightweightUtils.Extensions.Synchronization
                     var newItem = (T)args.NewItems[0];
                     // Example: with 5 items, source index 1 mirrors to target index 5 - 1 - 1 = 3.
                     var index = targetCollection.Count - 1 - args.OldStartingIndex;
-                    ((IList<T>)targetCollection)[index] = newItem;
+                    targetCollection[index] = newItem;
                     break;
                 }
                 case NotifyCollectionChangedAction.Move:
@@ -107,9 +107,8 @@ namespace CommonLightweightUtils.Extensions.Synchronization
                 }
                 case NotifyCollectionChangedAction.Add:
                 {
-                    var newItems = args.NewItems.Cast<TOuter>().Select(item => item);
-                    string lookUpPath;
-                    var innerPropertyGetter = PropertyAccessorCache<TOuter>.LookupPropertyGetters(innerPropertySelector, out lookUpPath);
+                    var newItems = args.NewItems.Cast<TOuter>();
+                    var innerPropertyGetter = PropertyAccessorCache<TOuter>.LookupPropertyGetters(innerPropertySelector, out _);
                     foreach (var newItem in newItems)
                     {
                         var innerCollection = innerPropertyGetter.Invoke(newItem);
@@ -121,9 +120,8 @@ namespace CommonLightweightUtils.Extensions.Synchronization
                 }
                 case NotifyCollectionChangedAction.Remove:
                 {
-                    var oldItems = args.OldItems.Cast<TOuter>().Select(item => item);
-                    string lookUpPath;
-                    var innerPropertyGetter = PropertyAccessorCache<TOuter>.LookupPropertyGetters(innerPropertySelector, out lookUpPath);
+                    var oldItems = args.OldItems.Cast<TOuter>();
+                    var innerPropertyGetter = PropertyAccessorCache<TOuter>.LookupPropertyGetters(innerPropertySelector, out _);
                     foreach (var oldItem in oldItems)
                     {
                         var innerCollection = innerPropertyGetter.Invoke(oldItem);
@@ -137,8 +135,7 @@ namespace CommonLightweightUtils.Extensions.Synchronization
                     // must run before the replace is applied to outerCollection.
                     var oldStartingIndex = outerCollection.Count - 1 - args.OldStartingIndex;
                     var oldItem = outerCollection[oldStartingIndex];
-                    string lookUpPath;
-                    var innerPropertyGetter = PropertyAccessorCache<TOuter>.LookupPropertyGetters(innerPropertySelector, out lookUpPath);
+                    var innerPropertyGetter = PropertyAccessorCache<TOuter>.LookupPropertyGetters(innerPropertySelector, out _);
                     var oldInnerCollection = innerPropertyGetter.Invoke(oldItem);
                     subscriptions.UnsubscribeWithRefCount(oldInnerCollection);
 
