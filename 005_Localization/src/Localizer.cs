@@ -281,7 +281,6 @@ namespace Localization
                 SaveXml(path, dict);
                 MessageBox.Show($"File '{path}'was successfully exported in '{culture.ToUpper()}'.", "XML Export");
             }
-            return;
         }
 
         /// <summary>
@@ -339,7 +338,6 @@ namespace Localization
                 }
                 MessageBox.Show($"Imported file was for '{culture.ToUpper()}' and contained {dict.Keys.Count} items. {updatedTranslations} texts updated, {emptyTranslations} translations are empty.", "XML Import");
             }
-            return;
         }
 
         private static bool LoadFromFile(SerializableDictionary<string, LocalizerCore.LocalizationItem> dict, string path = null)

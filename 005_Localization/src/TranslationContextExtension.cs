@@ -32,9 +32,9 @@ namespace Localization
       {
         // Suffix mode always reads the German text, whatever the current language.
         var deCulture = new CultureInfo("de");
-        var s = LocalizerCore.HasValue(key, deCulture) ? LocalizerCore.GetText(key, deCulture, true) : null;
+        var germanText = LocalizerCore.HasValue(key, deCulture) ? LocalizerCore.GetText(key, deCulture, true) : null;
         // A leading space is added only when a text exists, so missing texts leave no stray space.
-        return string.IsNullOrEmpty(s) ? string.Empty : " " + s;
+        return string.IsNullOrEmpty(germanText) ? string.Empty : " " + germanText;
       }
 
       // With any other parameter the key is returned with its prefix removed.
