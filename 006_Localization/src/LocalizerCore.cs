@@ -678,10 +678,10 @@ namespace Localization {
             targetCulture = _selectedCulture;
           }
 
-          string cultureNameUpper = targetCulture.Name;
+          string cultureName = targetCulture.Name;
           // Every culture except the default one is treated as fallback until a translation is
           // found. The default culture needs no lookup because the key itself is the text.
-          if (cultureNameUpper != DefaultCulture.Name) {
+          if (cultureName != DefaultCulture.Name) {
             fallbackMode = true;
             if (LocalizationItems.TryGetValue(lookupKey, out LocalizationItem item)) {
               if (!string.IsNullOrEmpty(hint)) {
@@ -693,13 +693,13 @@ namespace Localization {
                 item.LastAccessed = DateTime.UtcNow;
               }
 
-              if (item.CultureTexts.ContainsKey(cultureNameUpper)) {
-                return PostProcessResult($"{keyPrefix}{item.CultureTexts[cultureNameUpper]}{keyPostfix}",
+              if (item.CultureTexts.ContainsKey(cultureName)) {
+                return PostProcessResult($"{keyPrefix}{item.CultureTexts[cultureName]}{keyPostfix}",
                                              hyphenate, isTitle, keepHyphens, targetCulture: targetCulture);
               }
 
               // The logger formats its message, so braces in the key are swapped out first.
-              string loggerKey = $"[{cultureNameUpper}]: {ValidateLoggerOutputString(lookupKey)}";
+              string loggerKey = $"[{cultureName}]: {ValidateLoggerOutputString(lookupKey)}";
 
               // using warning once to avoid debug output flooding
               Logger.WriteWarningOnce($"Translation missing: {loggerKey}");
@@ -710,7 +710,7 @@ namespace Localization {
                 SetValue(lookupKey, hint: hint, origin: "CODE", ignoreTimeStamp: ignoreTimeStamp);
               }
 
-              Logger.WriteWarning($"Providing fallback for missing '{cultureNameUpper.ToUpper()}'-localization, key: '{ValidateLoggerOutputString(lookupKey)}'");
+              Logger.WriteWarning($"Providing fallback for missing '{cultureName.ToUpper()}'-localization, key: '{ValidateLoggerOutputString(lookupKey)}'");
             }
           }
         }
@@ -858,7 +858,7 @@ namespace Localization {
       if (LocalizationItems == null || RegisteredCultures == null) { return; }
 
       if (LocalizationItems.TryGetValue(key, out var item)) {
-        if (LocalizationItems[key].ArePropertiesEqualTo(localizedCulture, localizedText, hint, origin)) {
+        if (item.ArePropertiesEqualTo(localizedCulture, localizedText, hint, origin)) {
           if (ignoreTimeStamp) {
             // ignoring is a test mode
             return;
@@ -927,22 +927,22 @@ namespace Localization {
         LocalizationItems[fixedKey].LastAccessed = DateTime.UtcNow.Date; // day resolution
       }
 
-      string cultureNameUpper = localizedCulture?.Name;
+      string cultureName = localizedCulture?.Name;
 
       // With no culture or no text, only the hint, origin and time stamp are recorded. This is how
       // untranslated keys enter the dictionary.
       if (localizedCulture != null) {
         if (!string.IsNullOrEmpty(localizedText)) {
           var dict = LocalizationItems[fixedKey].CultureTexts;
-          if (dict.ContainsKey(cultureNameUpper) || dict.ContainsKey(cultureNameUpper)) {
-            Logger.WriteVerbose($"Updating '{cultureNameUpper}'-translation for '{fixedKey}' as '{localizedText}'");
-            dict[cultureNameUpper] = localizedText;
+          if (dict.ContainsKey(cultureName)) {
+            Logger.WriteVerbose($"Updating '{cultureName}'-translation for '{fixedKey}' as '{localizedText}'");
+            dict[cultureName] = localizedText;
           } else {
             // The dummy key is written once per culture, so logging it would only add noise.
             if(fixedKey != DummyKey) {
-              Logger.WriteVerbose($"Adding '{cultureNameUpper}'-translation for key '{fixedKey}' as '{localizedText}'");
+              Logger.WriteVerbose($"Adding '{cultureName}'-translation for key '{fixedKey}' as '{localizedText}'");
             }
-            dict.Add(cultureNameUpper, localizedText);
+            dict.Add(cultureName, localizedText);
           }
         }
       }
@@ -1037,10 +1037,9 @@ namespace Localization {
     /// </summary>
     private static string FindPrefix(string key) {
       string current = string.Empty;
-      string tmp = key;
 
-      for (int i = 0; i < tmp.Length; i++) {
-        char c = tmp[i];
+      for (int i = 0; i < key.Length; i++) {
+        char c = key[i];
         if (!IgnoredFirstCharacters.Contains(c)) {
           break;
         }
@@ -1190,7 +1189,7 @@ namespace Localization {
         }
       }
       catch {
-        Logger.WriteError($"Backup '{ResourceFilePath}' to '*{".bak"}' failed");
+        Logger.WriteError($"Backup '{ResourceFilePath}' to '*.bak' failed");
       }
     }
   }
