@@ -119,9 +119,8 @@ namespace System.Diagnostics
 
 				ProcessData(decompressedData);
 			}
-			catch (Exception ex)
+			catch (Exception)
 			{
-				string.Format("TCP trace message processing exception: {0}", ex.Message);
 			}
 		}
 
