@@ -29,7 +29,7 @@ using MileDex;
 
 namespace TraceClient
 {
-	public partial class TraceClientWindow : Window, IComponentConnector
+	public partial class TraceClientWindow : Window
 	{
 		private static readonly Thickness ParagraphMargin = new Thickness(1);
 		private static readonly List<string> ListWpfIndentKeys = new List<string>
@@ -407,7 +407,7 @@ namespace TraceClient
 
 				if (!wpfTrace && !sqlTrace)
 				{
-					Categories.AddUnique<string>(category);
+					Categories.AddUnique(category);
 				}
 
 				Paragraph paragraph = new Paragraph
@@ -428,11 +428,10 @@ namespace TraceClient
 					paragraph.Inlines.Add(run);
 				}
 
-				SolidColorBrush lightBlue = Brushes.LightBlue;
 				SolidColorBrush brush;
 				if (entryTraceLevel == TraceLevel.Verbose)
 				{
-					brush = sqlTrace ? Brushes.DarkGray : lightBlue;
+					brush = sqlTrace ? Brushes.DarkGray : Brushes.LightBlue;
 				}
 				else if (entryTraceLevel == TraceLevel.Info)
 				{
@@ -733,9 +732,7 @@ namespace TraceClient
 
 		private void OnIPConnectionsSelectionChanged(object sender, SelectionChangedEventArgs e)
 		{
-			string selectedItem = (string)listBoxIPConnections.SelectedItem;
-
-			_currentIPFilter = selectedItem;
+			_currentIPFilter = (string)listBoxIPConnections.SelectedItem;
 
 			flowDocument.Blocks.Clear();
 
@@ -755,8 +752,7 @@ namespace TraceClient
 
 		private FileVersionInfo GetAssemblyFileVersionInfo()
 		{
-			FileVersionInfo versionInfo = FileVersionInfo.GetVersionInfo(Assembly.GetEntryAssembly().GetModules()[0].FullyQualifiedName);
-			return versionInfo;
+			return FileVersionInfo.GetVersionInfo(Assembly.GetEntryAssembly().GetModules()[0].FullyQualifiedName);
 		}
 
 		#endregion Private Method
