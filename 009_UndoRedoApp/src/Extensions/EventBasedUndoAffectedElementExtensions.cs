@@ -47,14 +47,14 @@ namespace UndoRedo.App.Extensions
                     using (var dialog = dialogFactoryFunc(undoAffectedElemCollection))
                     {
                         // A null dialog result counts as cancel.
-                        var r = interactionService.ShowModalDialog(dialog).GetValueOrDefault();
+                        var accepted = interactionService.ShowModalDialog(dialog).GetValueOrDefault();
                         // Changes are flushed before the result is evaluated, so HasAnyChanges and
                         // ProperyChanges below include everything made during the dialog.
                         trac.FlushBufferedChanges(); //have to do manual flush since vie interaction methods are blocking 
 
                         // This returns before SuggestAutoCommit, so the transaction is disposed
                         // without it.
-                        if (!r)
+                        if (!accepted)
                         {
                             //means undo all changes
                             return false;
@@ -111,9 +111,9 @@ namespace UndoRedo.App.Extensions
                 {
                     using (var dialog = dialogFactoryFunc(undoAffectedElemCollection))
                     {
-                        var r = interactionService.ShowModalDialog(dialog).GetValueOrDefault();
+                        var accepted = interactionService.ShowModalDialog(dialog).GetValueOrDefault();
 
-                        if (!r)
+                        if (!accepted)
                         {
                             //means undo all changes
                             return false;
@@ -161,9 +161,9 @@ namespace UndoRedo.App.Extensions
                 {
                     using (var dialog = dialogFactoryFunc(propertyChangedCapableObject))
                     {
-                        var r = interactionService.ShowModalDialog(dialog).GetValueOrDefault();
+                        var accepted = interactionService.ShowModalDialog(dialog).GetValueOrDefault();
 
-                        if (!r)
+                        if (!accepted)
                         {
                             //means undo all changes
                             return false;
@@ -202,9 +202,9 @@ namespace UndoRedo.App.Extensions
                 {
                     using (var dialog = dialogFactoryFunc(propertyChangedCapableObject))
                     {
-                        var r = interactionService.ShowModalDialog(dialog).GetValueOrDefault();
+                        var accepted = interactionService.ShowModalDialog(dialog).GetValueOrDefault();
 
-                        if (!r)
+                        if (!accepted)
                         {
                             //means undo all changes
                             return false;
@@ -252,9 +252,9 @@ namespace UndoRedo.App.Extensions
                 {
                     using (var dialog = dialogFactoryFunc(propertyChangedCapableObject))
                     {
-                        var r = interactionService.ShowModalDialog(dialog).GetValueOrDefault();
+                        var accepted = interactionService.ShowModalDialog(dialog).GetValueOrDefault();
 
-                        if (!r)
+                        if (!accepted)
                         {
                             //means undo all changes
                             return false;
