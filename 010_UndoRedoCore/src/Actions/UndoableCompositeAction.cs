@@ -7,22 +7,22 @@ namespace UndoRedo.Core.Actions
 {
     public class UndoableCompositeAction : IUndoableAction
     {
-        private readonly IImmutableList<IUndoableAction> _compoisiteUndoableActions;
+        private readonly IImmutableList<IUndoableAction> _compositeUndoableActions;
 
         /// <summary>
         /// The array is copied into an immutable list, so later changes to the caller's array have
         /// no effect.
         /// </summary>
-        public UndoableCompositeAction(string localizedDescription, params IUndoableAction[] compoisiteUndoableActions)
-            : this(localizedDescription, compoisiteUndoableActions.ToImmutableList())
+        public UndoableCompositeAction(string localizedDescription, params IUndoableAction[] compositeUndoableActions)
+            : this(localizedDescription, compositeUndoableActions.ToImmutableList())
         {
         }
 
-        public UndoableCompositeAction(string localizedDescription, IImmutableList<IUndoableAction> compoisiteUndoableActions)
+        public UndoableCompositeAction(string localizedDescription, IImmutableList<IUndoableAction> compositeUndoableActions)
         {
             Description = localizedDescription;
 
-            _compoisiteUndoableActions = compoisiteUndoableActions;
+            _compositeUndoableActions = compositeUndoableActions;
         }
 
         public string Description { get; }
@@ -30,14 +30,14 @@ namespace UndoRedo.Core.Actions
         public IEnumerable<IUndoAffectedElement> AffectedElements
         {
             // Evaluated lazily on each read, so it reflects the children as they are at that time.
-            get { return _compoisiteUndoableActions.SelectMany(x => x.AffectedElements); }
+            get { return _compositeUndoableActions.SelectMany(x => x.AffectedElements); }
         }
 
         public void Do()
         {
-            foreach (IUndoableAction specialIfSetAction in _compoisiteUndoableActions)
+            foreach (IUndoableAction undoableAction in _compositeUndoableActions)
             {
-                specialIfSetAction.Do();
+                undoableAction.Do();
             }
         }
 
@@ -47,9 +47,9 @@ namespace UndoRedo.Core.Actions
         /// </summary>
         public void Undo()
         {
-            foreach (IUndoableAction specialIfSetAction in _compoisiteUndoableActions.Reverse())
+            foreach (IUndoableAction undoableAction in _compositeUndoableActions.Reverse())
             {
-                specialIfSetAction.Undo();
+                undoableAction.Undo();
             }
         }
 
@@ -58,9 +58,9 @@ namespace UndoRedo.Core.Actions
         /// </summary>
         public void Dispose()
         {
-            foreach (IUndoableAction specialIfSetAction in _compoisiteUndoableActions)
+            foreach (IUndoableAction undoableAction in _compositeUndoableActions)
             {
-                specialIfSetAction.Dispose();
+                undoableAction.Dispose();
             }
         }
     }

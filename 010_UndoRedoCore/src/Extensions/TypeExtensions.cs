@@ -23,8 +23,8 @@ namespace UndoRedo.Core.Extensions
                                                 : type.GetInterfaces();
 
             foreach (var undoAffectedType in typesToSearch
-                                                .Select(x => new { UndoAffectedType = x, UndoAffecedAttributes = x.GetCustomAttributes(typeof(UndoAffectedAttribute), false) })
-                                                .Where(x => x.UndoAffecedAttributes.Any()))
+                                                .Select(x => new { UndoAffectedType = x, UndoAffectedAttributes = x.GetCustomAttributes(typeof(UndoAffectedAttribute), false) })
+                                                .Where(x => x.UndoAffectedAttributes.Any()))
             {
                 IEnumerable<PropertyInfo> pi = undoAffectedType.UndoAffectedType
                                                 .GetProperties(BindingFlags.Instance | BindingFlags.Public)
@@ -33,7 +33,7 @@ namespace UndoRedo.Core.Extensions
                 // Single() throws if an interface carries more than one UndoAffectedAttribute.
                 // IncludingProperties true means all properties except those marked excluded;
                 // false means only those marked included.
-                if (((UndoAffectedAttribute)undoAffectedType.UndoAffecedAttributes.Single()).IncludingProperties)
+                if (((UndoAffectedAttribute)undoAffectedType.UndoAffectedAttributes.Single()).IncludingProperties)
                 {
                     // The first interface to supply a property name wins, so a later interface
                     // with the same name adds no duplicate.

@@ -34,15 +34,15 @@ namespace UndoRedo.Core.Engine.Deferred
                 this._decoratedUndoService.StartTransaction(title, affectedItems),
                 () => _deferredUndoableActions.Count > 0,
                 Execute,
-                ExecuteDefferedOnInternalCommitOrRollback,
-                ExecuteDefferedOnInternalCommitOrRollback);
+                ExecuteDeferredOnInternalCommitOrRollback,
+                ExecuteDeferredOnInternalCommitOrRollback);
 
         /// <summary>
         /// Hands every collected action to the wrapped service, which appends them to its innermost
         /// open transaction without running them again (they ran when executed here), then forgets
         /// them, so the next transaction does not hand them on again.
         /// </summary>
-        private void ExecuteDefferedOnInternalCommitOrRollback()
+        private void ExecuteDeferredOnInternalCommitOrRollback()
         {
             foreach (var deferredAction in _deferredUndoableActions)
             {
@@ -83,7 +83,7 @@ namespace UndoRedo.Core.Engine.Deferred
 
         private string GenerateUid(IUndoableAction undoableAction)
         {
-            var selector = undoableAction.AffectedElements.Select(x => this._objectIdGenerator.GetId(x, out var unused));
+            var selector = undoableAction.AffectedElements.Select(x => this._objectIdGenerator.GetId(x, out _));
             // Example: elements given ids 1 and 2 with description "Move" give the key "1_2_Move".
             return string.Join("_", selector) + "_" + undoableAction.Description;
         }
