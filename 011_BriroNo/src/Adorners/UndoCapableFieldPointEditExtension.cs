@@ -169,8 +169,7 @@ namespace BriroNo.Adorners
                 var delta = (nextFieldPointViewCoordinate - fieldPointViewCoordinate) / 2;
 
                 var centerPointCoordinate = fieldPointViewCoordinate + delta;
-                var offset = CalculateControlOffset(_masterFieldViewModel, _mapService.Heading, centerPointThumbCoordinate, centerPointCoordinate);
-                return offset;
+                return CalculateControlOffset(_masterFieldViewModel, _mapService.Heading, centerPointThumbCoordinate, centerPointCoordinate);
             });
 
             AdornerPresenter.SetPlacement(addFieldPointButton, addPointPlacement);
@@ -240,8 +239,7 @@ namespace BriroNo.Adorners
                 // offset is computed from the centre to the corner.
                 var delta = fieldPointViewCoordinate - centerPointThumbCoordinate;
 
-                var offset = CalculateMinusControlOffset(_masterFieldViewModel, _mapService.Heading, centerPointThumbCoordinate, centerPointThumbCoordinate +delta);
-                return offset;
+                return CalculateMinusControlOffset(_masterFieldViewModel, _mapService.Heading, centerPointThumbCoordinate, centerPointThumbCoordinate + delta);
             });
 
             AdornerPresenter.SetPlacement(removeFieldPointButton, removePointPlacement);
@@ -302,11 +300,7 @@ namespace BriroNo.Adorners
             normalized.Normalize();
 
             // 14 matches the button width and height.
-            var norm = normalized *14;
-
-            var norm2 = rotatedVector - norm;
-
-            return norm2;
+            return rotatedVector - normalized * 14;
         }
 
         protected void OnDragStarted(DragListener<ResizeThumb> drag)
@@ -328,7 +322,7 @@ namespace BriroNo.Adorners
                 return;
             }
 
-            var firsDeltaMemento = _initialMemento;
+            var firstDeltaMemento = _initialMemento;
             var lastMemento = GetMemento();
 
             // The field name is shortened to 40 characters for the undo description.
@@ -340,7 +334,7 @@ namespace BriroNo.Adorners
             var action = UndoableActionBuilderFactory
                 .CreateUndoableActionBuilder(this,
                     doAction => doAction.RestoreFromMemento(lastMemento),
-                    undoContext => undoContext.RestoreFromMemento(firsDeltaMemento),
+                    undoContext => undoContext.RestoreFromMemento(firstDeltaMemento),
                     finalizationContext => { })
                 .WithDescription(actionDescription)
                 .WithPostDoAction(_ =>

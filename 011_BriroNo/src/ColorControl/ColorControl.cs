@@ -35,7 +35,7 @@ namespace BriroNo.ColorControl
         public static readonly DependencyProperty ColorProperty = DependencyProperty.Register(
            nameof(Color), typeof(Color),
            typeof(ColorControl),
-           new PropertyMetadata(Colors.Transparent, new PropertyChangedCallback(ColorChanged)));
+           new PropertyMetadata(Colors.Transparent, ColorChanged));
 
         static ColorControl()
         {

@@ -109,13 +109,13 @@ namespace BriroNo.HatchStyleControl
         /// <param name="e"></param>
         private void OnCustomDrawHatchStyleGalleryItem(object sender, CustomDrawElementCustomDrawEventArgs e)
         {
-            var dalbelixHatchStyle = (VevaHatchStyle)e.Element.DataContext;
+            var hatchStyle = (VevaHatchStyle)e.Element.DataContext;
 
             var borderThickness = 1;
             var borderPen = new Pen(_drawBrush, borderThickness);
 
-            // Invalid is drawn as an outlined, unfilled rectangle.
-            var brush = dalbelixHatchStyle == VevaHatchStyle.None ? null : SysUtils.CreateFrozenHatchBrush(dalbelixHatchStyle, _drawBrush.Color);
+            // None is drawn as an outlined, unfilled rectangle.
+            var brush = hatchStyle == VevaHatchStyle.None ? null : SysUtils.CreateFrozenHatchBrush(hatchStyle, _drawBrush.Color);
 
             // Matches the MinWidth and MinHeight of the CustomDrawElement in the gallery template.
             var size = new Size(95, 21);
@@ -131,7 +131,7 @@ namespace BriroNo.HatchStyleControl
         /// <param name="e"></param>
         private void OnReset(object sender, ExecuteRoutedEventArgs e)
         {
-            // With no recorded initial value, reset falls back to Invalid.
+            // With no recorded initial value, reset falls back to None.
             HatchStyle = _initialHatchStyle ?? VevaHatchStyle.None;
         }
 
@@ -148,7 +148,7 @@ namespace BriroNo.HatchStyleControl
         }
 
         /// <summary>
-        /// Builds a 16x16 preview of the current style as the popup button's small image; Invalid
+        /// Builds a 16x16 preview of the current style as the popup button's small image; None
         /// gives an empty outlined square.
         /// </summary>
         private void RedrawPopupButtonImageSource()

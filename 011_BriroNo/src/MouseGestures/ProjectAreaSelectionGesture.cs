@@ -29,8 +29,8 @@ namespace BriroNo.MouseGestures
 
                 Rect rect = new Rect(StartPoint, endPoint);
                 var polygonPoints = rect.ToList();
-                var montePolygon = new Polygon(polygonPoints);
-                _map.SetAreaSelection(montePolygon);
+                var areaPolygon = new Polygon(polygonPoints);
+                _map.SetAreaSelection(areaPolygon);
             }
         }
 

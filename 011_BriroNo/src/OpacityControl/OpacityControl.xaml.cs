@@ -82,7 +82,7 @@ namespace BriroNo.OpacityControl
             // A click reuses the hover path to take the swatch's Opacity, then closes the popup,
             // which is where the change gets submitted.
             OnMouseEnter(sender, null);
-            (PopupOpacityButton as PopupButton).IsPopupOpen = false;
+            PopupOpacityButton.IsPopupOpen = false;
         }
 
         /// <summary>
@@ -93,8 +93,7 @@ namespace BriroNo.OpacityControl
         {
             if (sender is Button button)
             {
-                double value = button.Opacity;
-                OpacityValue = value;
+                OpacityValue = button.Opacity;
             }
         }
 
@@ -217,7 +216,7 @@ namespace BriroNo.OpacityControl
             drawingGroup.Children.Add(overlayDrawing);
             drawingGroup.Children.Add(borderDrawing);
 
-            (PopupOpacityButton as PopupButton).ImageSourceSmall = new DrawingImage(drawingGroup);
+            PopupOpacityButton.ImageSourceSmall = new DrawingImage(drawingGroup);
         }
     }
 }

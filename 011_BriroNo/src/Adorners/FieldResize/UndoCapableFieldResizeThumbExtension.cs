@@ -18,6 +18,7 @@ using UndoRedo.Core.Extensions;
 using VevaInterfaces;
 using VevaInterfaces.Services;
 using MileDex;
+using MileDex.DalbelixMath;
 using MileDex.WPF;
 using VevaViewModels.Domain;
 using Cursors = System.Windows.Input.Cursors;
@@ -122,14 +123,13 @@ namespace BriroNo.Adorners.FieldResize
                 Alignment = PlacementAlignment.Center
             };
 
-            designerThumb.MouseEnter += new MouseEventHandler(ThumbOnMouseEnter);
-            var thumb = designerThumb;
+            designerThumb.MouseEnter += ThumbOnMouseEnter;
             var thumbHandleMouseEnterListenerDispose = new DisposeHandle(() =>
             {
-                thumb.MouseEnter -= new MouseEventHandler(this.ThumbOnMouseEnter);
+                designerThumb.MouseEnter -= ThumbOnMouseEnter;
             });
 
-            var placement = PlaceThumb(ref designerThumb, PlacementAlignment.Center, () =>
+            var placement = PlaceThumb(designerThumb, PlacementAlignment.Center, () =>
             {
                 var contourPolygon = contourProvider.Invoke();
 
@@ -147,17 +147,17 @@ namespace BriroNo.Adorners.FieldResize
             _thumbs.Add(designerThumb, pointIndex);
 
             var cornerThumbListener = new DragListener<ResizeThumb>(designerThumb);
-            cornerThumbListener.Started += new DragHandler<ResizeThumb>(this.OnDragStarted);
-            cornerThumbListener.Changed += new DragHandler<ResizeThumb>(this.OnDragChanged);
-            cornerThumbListener.Aborted += new DragHandler<ResizeThumb>(this.OnDragAborted);
-            cornerThumbListener.Completed += new DragHandler<ResizeThumb>(this.OnDragCompleted);
+            cornerThumbListener.Started += OnDragStarted;
+            cornerThumbListener.Changed += OnDragChanged;
+            cornerThumbListener.Aborted += OnDragAborted;
+            cornerThumbListener.Completed += OnDragCompleted;
 
             var cornerThumbListenerDisposable = new DisposeHandle(() =>
             {
-                cornerThumbListener.Started -= new DragHandler<ResizeThumb>(this.OnDragStarted);
-                cornerThumbListener.Changed -= new DragHandler<ResizeThumb>(this.OnDragChanged);
-                cornerThumbListener.Aborted -= new DragHandler<ResizeThumb>(this.OnDragAborted);
-                cornerThumbListener.Completed -= new DragHandler<ResizeThumb>(this.OnDragCompleted);
+                cornerThumbListener.Started -= OnDragStarted;
+                cornerThumbListener.Changed -= OnDragChanged;
+                cornerThumbListener.Aborted -= OnDragAborted;
+                cornerThumbListener.Completed -= OnDragCompleted;
             });
 
             // Disposing this detaches the mouse-enter and drag handlers together.
@@ -178,7 +178,7 @@ namespace BriroNo.Adorners.FieldResize
             // minus 90 degrees.
             double radAngle = (adornedExtensible.IsAligned
                                   ? -adornedExtensible.Angle
-                                  : -adornedExtensible.Angle - mapAngle) * Math.PI / 180.0;
+                                  : -adornedExtensible.Angle - mapAngle) * MathUtils.DegToRad;
             var cos = Math.Cos(radAngle);
             var sin = Math.Sin(radAngle);
             return new Vector(
@@ -189,7 +189,7 @@ namespace BriroNo.Adorners.FieldResize
 
         private static RelativePlacement PlaceThumb
         (
-            ref ResizeThumb designerThumb,
+            ResizeThumb designerThumb,
             PlacementAlignment alignment,
             Func<Vector> calculateOffsetAction
         )

@@ -97,9 +97,7 @@ namespace BriroNo.Adorners.UndoRedo
                 var delta = (secondPointCoordinate - deltaCenterProjCoordinate) / 2;
 
                 var rotateInitPoint = deltaCenterProjCoordinate + delta;
-                var offset = CalculateThumbOffset(_masterField, _mapService.Heading, centerPointThumbCoordinate, rotateInitPoint);
-
-                return offset;
+                return CalculateThumbOffset(_masterField, _mapService.Heading, centerPointThumbCoordinate, rotateInitPoint);
             })
             { WidthRelativeToContentWidth = 1 };
 
@@ -185,10 +183,7 @@ namespace BriroNo.Adorners.UndoRedo
 
                 var action = new UndoableDeploymentAction<IOriginator<RotateThumbMemento>>("Undoable rotating element",
                     this,
-                    doOnceCtx =>
-                    {
-                        return;
-                    },
+                    doOnceCtx => { },
                     doAction =>
                     {
                         doAction.RestoreFromMemento(lastDeltaMemento);
@@ -199,10 +194,7 @@ namespace BriroNo.Adorners.UndoRedo
                         undoAction.RestoreFromMemento(firstDeltaMemento);
                         UpdateAccordingElementAdorner();
                     },
-                    finalizationAction =>
-                    {
-
-                    });
+                    finalizationAction => { });
 
 
                 _undoService.ExecuteCommitted(action, autotransaction);
@@ -271,9 +263,7 @@ namespace BriroNo.Adorners.UndoRedo
             // Pushes the thumb 14 px outward from the edge midpoint, away from the centre.
             var rotThumbOffset = normalized * 14;
 
-            var finalResult = resultVector + rotThumbOffset;
-
-            return finalResult;
+            return resultVector + rotThumbOffset;
         }
 
         public RotateThumbMemento GetMemento()

@@ -71,8 +71,6 @@ namespace BriroNo.Adorners.UndoRedo
             ExtendedItem.Location = memento.Location;
             ExtendedItem.Height = memento.Height;
             ExtendedItem.Width = memento.Width;
-
-            return;
         }
     }
 }

@@ -9,13 +9,13 @@ namespace BriroNo.Section.Visuals
     public class LayerDrawingVisual : DrawingVisual, INotifyPropertyChanged
     {
         public static readonly DependencyProperty IsVisibleProperty = DependencyProperty.Register("IsVisible", typeof(bool), typeof(LayerDrawingVisual)
-            , new FrameworkPropertyMetadata(true, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, new PropertyChangedCallback(OnIsVisibleChanged)));
+            , new FrameworkPropertyMetadata(true, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, OnIsVisibleChanged));
         /// <summary>
         /// IsUpdating defaults to true, so a new layer draws nothing until IsUpdating is set to
         /// false while IsVisible is true.
         /// </summary>
         public static readonly DependencyProperty IsUpdatingProperty = DependencyProperty.Register("IsUpdating", typeof(bool), typeof(LayerDrawingVisual)
-            , new FrameworkPropertyMetadata(true, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, new PropertyChangedCallback(OnIsUpdatingChanged)));
+            , new FrameworkPropertyMetadata(true, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, OnIsUpdatingChanged));
         public event PropertyChangedEventHandler PropertyChanged;
 
         public static readonly DependencyProperty MouseDoubleClickCommandProperty = DependencyProperty.Register("MouseDoubleClickCommand", typeof(ICommand),
