@@ -215,7 +215,7 @@ namespace VevaTaskDialogs
                 case TaskDialogId.TargetImportOptions:
                     mainInstruction = Px.TargetImportOptionsInstruction;
                     // Only this case keeps caller content as the fallback base; in the other cases
-                    // caller content still wins below because of the ?? at line 227.
+                    // caller content still wins below, where options.Content is set.
                     if (string.IsNullOrEmpty(content))
                     {
                         content = Px.TargetImportOptionsContent;
@@ -1213,18 +1213,18 @@ namespace VevaTaskDialogs
                     // int.Parse throw, with nothing here to catch it.
                     for (int i = 0; i < (serialization.Length/2); ++i)
                     {
-                        string keyValuePair = serialization[2*i];
+                        string keyName = serialization[2*i];
                         int defaultAction = int.Parse(serialization[2*i + 1], System.Globalization.CultureInfo.InvariantCulture);
 
                         TaskDialogId key = TaskDialogId.None;
                         try
                         {
                             // Enum.Parse also accepts numeric strings, and is case-sensitive here.
-                            key = (TaskDialogId)Enum.Parse(typeof(TaskDialogId), keyValuePair);
+                            key = (TaskDialogId)Enum.Parse(typeof(TaskDialogId), keyName);
                         }
                         catch (Exception e)
                         {
-                            Logger.WriteWarning(string.Format("Unknown TaskDialogId '{0}'\n{1}", keyValuePair, e.Message));
+                            Logger.WriteWarning(string.Format("Unknown TaskDialogId '{0}'\n{1}", keyName, e.Message));
                         }
 
                         // Unknown names stay None and are skipped, so state saved by a build with
