@@ -173,8 +173,7 @@ namespace UndoRedo.App.Extensions
                             //dont do commit if there were no changes
                             transaction.SuggestAutoCommit();
                             // Read after SuggestAutoCommit, while the tracker is still alive.
-                            var hasChanges = trac.HasAnyChanges;
-                            return hasChanges;
+                            return trac.HasAnyChanges;
                         }
                     }
 
