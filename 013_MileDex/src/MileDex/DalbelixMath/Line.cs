@@ -421,7 +421,7 @@ namespace MileDex.DalbelixMath
             // e.g. a line with gradient 0 and a line with gradient 1
             divisor = divisor - (divisor / 100000000000d);
 
-            angle = Math.Acos(divisor) * (180.0 / Math.PI);
+            angle = Math.Acos(divisor) * MathUtils.RadToDeg;
         }
 
         /// <summary>
@@ -453,7 +453,7 @@ namespace MileDex.DalbelixMath
             // e.g. a line with gradient 0 and a line with gradient 1
             divisor = divisor - (divisor / 100000000000d);
 
-            return Math.Acos(divisor) * (180.0 / Math.PI);
+            return Math.Acos(divisor) * MathUtils.RadToDeg;
         }
 
         /// <summary>

@@ -97,13 +97,13 @@ namespace System.IO
         {
             // The result only says whether the file was deleted; a failure to remove the parent
             // folder does not change it.
-            bool flag = false;
+            bool fileDeleted = false;
             try
             {
                 File.Delete( filePath );
                 // Set before the parent cleanup so the file deletion still counts if that step
                 // throws.
-                flag = true;
+                fileDeleted = true;
                 // Only the immediate parent is removed, and only when nothing else is left in it.
                 DeleteFolderIfEmpty(Path.GetDirectoryName(filePath));
             }
@@ -112,7 +112,7 @@ namespace System.IO
 // ReSharper disable once UnusedVariable
                 string message = ex.Message;
             }
-            return flag;
+            return fileDeleted;
         }
 
 

@@ -26,8 +26,8 @@ namespace MileDex.WPF.Converters {
 				if (!(flag is Enum)) throw new ArgumentException("Need flag value for conversion!");
 				if (targetType != typeof(bool) && targetType != typeof(bool?))
 					throw new InvalidOperationException($"Need bool or bool? as targetType in {nameof(EnumFlagsToBooleanConverter)}");
-				bool value2 = ((Enum)value).HasFlag((Enum)flag);
-				return Inverted ? !value2 : value2;
+				bool hasFlag = ((Enum)value).HasFlag((Enum)flag);
+				return Inverted ? !hasFlag : hasFlag;
 			}
 
 			/// <summary>
